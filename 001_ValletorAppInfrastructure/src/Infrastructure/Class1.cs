@@ -1,0 +1,9 @@
+namespace Infrastructure;
+
+/// <summary>
+/// Empty placeholder type with no members.
+/// </summary>
+public class Class1
+{
+
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+using System.Web;
+using Windows.Storage;
+using Valletor.App.Infrastructure.PocketBase;
+
+namespace Valletor.App.Infrastructure
+{
+    public class IsMakinaService
+    {
+        private readonly PocketBaseClient _pb;
+
+        public IsMakinaService(PocketBaseClient pb)
+        {
+            _pb = pb;
+        }
+
+        public async Task<List<MakinaCalismaRecord>> ListByProjectAsync(string projectId)
+        {
+            // A work log belongs to a project either directly or through its agreement's
+            // subcontractor's project, so both paths are matched.
+            var filter = Uri.EscapeDataString($"(proje_id='{projectId}' || makina_anlasma_id.taseron_id.proje_id='{projectId}')");
+            var url = $"/api/collections/makina_calisma/records?filter={filter}&sort=-calisma_tarihi&expand=taseron_id,makina_anlasma_id,makina_anlasma_id.taseron_id";
+            var result = await _pb.GetAsync<PbListResult<MakinaCalismaRecord>>(url, true);
+            // Items is returned as is, without the empty-list fallback used in the other services.
+            return result.Items;
+        }
+
+        /// <summary>
+        /// The file is optional; it goes in the fis_dosyasi field when given.
+        /// </summary>
+        public async Task<MakinaCalismaRecord> CreateAsync(Dictionary<string, string> data, StorageFile? file = null)
+        {
+            return await _pb.PostMultipartAsync<MakinaCalismaRecord>(
+                "/api/collections/makina_calisma/records",
+                data,
+                file,
+                "fis_dosyasi", // Field name for file
+                true
+            );
+        }
+
+        public async Task DeleteAsync(string recordId)
+        {
+            await _pb.DeleteAsync($"/api/collections/makina_calisma/records/{recordId}", true);
+        }
+
+        public string BuildFileUrl(MakinaCalismaRecord record)
+        {
+            // PocketBase file URL structure: /api/files/{collectionId}/{recordId}/{filename}
+            if (string.IsNullOrEmpty(record.FirstFile)) return "";
+            
+            return $"{_pb.BaseUrl}/api/files/{record.CollectionId}/{record.Id}/{record.FirstFile}";
+        }
+        public async Task<List<TaseronAnlasmaRecord>> ListAgreementsByTaseronAsync(string taseronId)
+        {
+            var filter = $"(taseron_id='{taseronId}')";
+            // Unlike the other queries here, this filter is put into the URL without escaping.
+            var url = $"/api/collections/taseron_anlasmalar/records?filter={filter}";
+            var result = await _pb.GetAsync<PbListResult<TaseronAnlasmaRecord>>(url, true);
+            return result.Items;
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading.Tasks;
+using Windows.Storage;
+
+namespace Valletor.App.Infrastructure.PocketBase
+{
+    public sealed class BetonService
+    {
+        private readonly PocketBaseClient _pb;
+
+        public BetonService(PocketBaseClient pb)
+        {
+            _pb = pb;
+        }
+
+        public async Task<List<BetonTakipRecord>> ListBetonKayitlariAsync(string projeId)
+        {
+            // The filter is not URL-escaped here; subcontractor details are expanded inline.
+            var path = $"/api/collections/beton_takip/records?filter=(proje_id='{projeId}')&sort=-tarih&expand=taseron_id";
+            var result = await _pb.GetAsync<PbListResult<BetonTakipRecord>>(path, requireToken: true);
+            return result.Items;
+        }
+
+        /// <summary>
+        /// A file is required here, always sent in the dosya field.
+        /// </summary>
+        public async Task<BetonTakipRecord> CreateBetonKaydiAsync(Dictionary<string, string> textFields, StorageFile file)
+        {
+            return await _pb.PostMultipartAsync<BetonTakipRecord>(
+                "/api/collections/beton_takip/records", 
+                textFields, 
+                file, 
+                "dosya", 
+                requireToken: true);
+        }
+
+        public async Task DeleteBetonKaydiAsync(string id)
+        {
+            await _pb.DeleteAsync($"/api/collections/beton_takip/records/{id}", requireToken: true);
+        }
+
+        public string BuildFileUrl(BetonTakipRecord record)
+        {
+            if (string.IsNullOrEmpty(record.Dosya)) return "";
+            return $"{_pb.BaseUrl}/api/files/{record.CollectionId}/{record.Id}/{record.Dosya}";
+        }
+    }
+}
