@@ -34,7 +34,7 @@ namespace Valletor.App.Infrastructure.PocketBase
             // 2. Login isteği — bearer zorunlu değil
             var url = $"/api/collections/{PbNames.AuthCollection}/auth-with-password";
             var data = new { identity, password };
-            var result = await _pb.PostJsonAsync<PbAuthResponse<PbUserRecord>>(url, data, requireAuth: false);
+            var result = await _pb.PostJsonAsync<PbAuthResponse<PbUserRecord>>(url, data, authRequired: false);
 
             // 3. Geçici olarak session'ı set et (API çağrıları için token gerekli)
             _session.Set(result.Token, result.Record);
@@ -92,7 +92,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                 device_registered_at = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss"),
                 last_seen_at = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss")
             };
-            await _pb.PatchJsonAsync<PbUserRecord>(url, data, requireAuth: true);
+            await _pb.PatchJsonAsync<PbUserRecord>(url, data, authRequired: true);
         }
 
         private async Task UpdateLastSeenAsync(string userId)
@@ -102,7 +102,7 @@ namespace Valletor.App.Infrastructure.PocketBase
             {
                 last_seen_at = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss")
             };
-            await _pb.PatchJsonAsync<PbUserRecord>(url, data, requireAuth: true);
+            await _pb.PatchJsonAsync<PbUserRecord>(url, data, authRequired: true);
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                 platform = platform,
                 status = "pending"
             };
-            await _pb.PostJsonAsync<object>(url, data, requireAuth: false);
+            await _pb.PostJsonAsync<object>(url, data, authRequired: false);
         }
 
         /// <summary>
@@ -138,7 +138,7 @@ namespace Valletor.App.Infrastructure.PocketBase
             {
                 // Kullanıcı kaydını sunucudan güncel olarak çek
                 var url = $"/api/collections/{PbNames.AuthCollection}/records/{_session.User.Id}";
-                var freshUser = await _pb.GetAsync<PbUserRecord>(url, requireAuth: true);
+                var freshUser = await _pb.GetAsync<PbUserRecord>(url, authRequired: true);
 
                 // Session'ı güncel verilerle tazele
                 _session.Set(_session.Token, freshUser);

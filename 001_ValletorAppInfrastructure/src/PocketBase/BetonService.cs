@@ -20,7 +20,7 @@ namespace Valletor.App.Infrastructure.PocketBase
         {
             // The filter is not URL-escaped here; subcontractor details are expanded inline.
             var path = $"/api/collections/beton_takip/records?filter=(proje_id='{projeId}')&sort=-tarih&expand=taseron_id";
-            var result = await _pb.GetAsync<PbListResult<BetonTakipRecord>>(path, requireToken: true);
+            var result = await _pb.GetAsync<PbListResult<BetonTakipRecord>>(path, authRequired: true);
             return result.Items;
         }
 
@@ -34,12 +34,12 @@ namespace Valletor.App.Infrastructure.PocketBase
                 textFields, 
                 file, 
                 "dosya", 
-                requireToken: true);
+                authRequired: true);
         }
 
         public async Task DeleteBetonKaydiAsync(string id)
         {
-            await _pb.DeleteAsync($"/api/collections/beton_takip/records/{id}", requireToken: true);
+            await _pb.DeleteAsync($"/api/collections/beton_takip/records/{id}", authRequired: true);
         }
 
         public string BuildFileUrl(BetonTakipRecord record)

@@ -79,8 +79,8 @@ namespace Valletor.App.Infrastructure.PocketBase
                      // Lookup by source id and type is tried first. A failed request falls through
                      // to the name lookup instead of aborting.
                      var filterId = Uri.EscapeDataString($"(baglanti_id='{FilterDegeri(baglantiId)}' && baglanti_tipi='{FilterDegeri(baglantiTipi)}')");
-                     var pathById = $"/api/collections/{PocketBaseConfig.Collections.CariHesaplar}/records?filter={filterId}&perPage=1";
-                     var resById = await _pb.GetAsync<PbListResult<CariHesapRecord>>(pathById, requiresAuth: true);
+                     var pathById = $"/api/collections/{CariNames.CariHesaplar}/records?filter={filterId}&perPage=1";
+                     var resById = await _pb.GetAsync<PbListResult<CariHesapRecord>>(pathById, authRequired: true);
                      
                      if (resById.Items != null && resById.Items.Count > 0)
                      {
@@ -102,8 +102,8 @@ namespace Valletor.App.Infrastructure.PocketBase
             try
             {
                 var escaped = Uri.EscapeDataString(filter);
-                var path = $"/api/collections/{PocketBaseConfig.Collections.CariHesaplar}/records?filter={escaped}&perPage=1";
-                var res = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, requiresAuth: true);
+                var path = $"/api/collections/{CariNames.CariHesaplar}/records?filter={escaped}&perPage=1";
+                var res = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, authRequired: true);
 
                 if (res.Items != null && res.Items.Count > 0)
                 {
@@ -135,9 +135,9 @@ namespace Valletor.App.Infrastructure.PocketBase
             // The created record is cached under the same key, so later records in one migration
             // run reuse it without another request.
             var created = await _pb.PostJsonAsync<CariHesapRecord>(
-                $"/api/collections/{PocketBaseConfig.Collections.CariHesaplar}/records", 
+                $"/api/collections/{CariNames.CariHesaplar}/records", 
                 body, 
-                requiresAuth: true);
+                authRequired: true);
                 
             localCache?.TryAdd(cacheKey, created);
             return created;
@@ -160,7 +160,7 @@ namespace Valletor.App.Infrastructure.PocketBase
         {
             // Net tutar hesapla
             var net = _hesaplama.HesaplaNetTutar(
-                brutTutar: tutar,
+                tutar: tutar,
                 kdvOran: kdvOran ?? 0,
                 stopajOran: stopajOran ?? 0,
                 digerKesintiler: digerKesintiler ?? 0);
@@ -191,9 +191,9 @@ namespace Valletor.App.Infrastructure.PocketBase
             // kaynak_id and kaynak_tipi are sent, but the duplicate check and the deleted-record
             // sync query baglanti_id and baglanti_tipi.
             await _pb.PostJsonAsync<CariHareketRecord>(
-                $"/api/collections/{PocketBaseConfig.Collections.CariHareketler}/records",
+                $"/api/collections/{CariNames.CariHareketler}/records",
                 body,
-                requiresAuth: true);
+                authRequired: true);
         }
 
         public async Task CreateHareketFromMalzemeAsync(
@@ -241,9 +241,9 @@ namespace Valletor.App.Infrastructure.PocketBase
             };
 
             await _pb.PostJsonAsync<CariHareketRecord>(
-                $"/api/collections/{PocketBaseConfig.Collections.CariHareketler}/records",
+                $"/api/collections/{CariNames.CariHareketler}/records",
                 body,
-                requiresAuth: true);
+                authRequired: true);
         }
 
         /// <summary>
@@ -255,8 +255,8 @@ namespace Valletor.App.Infrastructure.PocketBase
             try
             {
                 var filter = Uri.EscapeDataString($"(baglanti_id='{FilterDegeri(baglantiId)}' && baglanti_tipi='{FilterDegeri(baglantiTipi)}')");
-                var path = $"/api/collections/{PocketBaseConfig.Collections.CariHareketler}/records?filter={filter}&perPage=1&fields=id";
-                var res = await _pb.GetAsync<PbListResult<CariHareketRecord>>(path, requiresAuth: true);
+                var path = $"/api/collections/{CariNames.CariHareketler}/records?filter={filter}&perPage=1&fields=id";
+                var res = await _pb.GetAsync<PbListResult<CariHareketRecord>>(path, authRequired: true);
                 return res.Items != null && res.Items.Count > 0;
             }
             catch 
@@ -434,9 +434,9 @@ namespace Valletor.App.Infrastructure.PocketBase
                         };
                         
                         await _pb.PostJsonAsync<CariHareketRecord>(
-                            $"/api/collections/{PocketBaseConfig.Collections.CariHareketler}/records",
+                            $"/api/collections/{CariNames.CariHareketler}/records",
                             body,
-                            requiresAuth: true);
+                            authRequired: true);
 
                         result.BasariliSayisi++;
                     }
@@ -476,8 +476,8 @@ namespace Valletor.App.Infrastructure.PocketBase
                 // Mevcut makina hareketlerini getir
                 var filter = Uri.EscapeDataString($"(proje_id='{FilterDegeri(projeId)}' && baglanti_tipi='makina_calisma')");
                 // Only the first 500 entries are read; entries beyond one page are not updated.
-                var path = $"/api/collections/{PocketBaseConfig.Collections.CariHareketler}/records?filter={filter}&perPage=500";
-                var res = await _pb.GetAsync<PbListResult<CariHareketRecord>>(path, requiresAuth: true);
+                var path = $"/api/collections/{CariNames.CariHareketler}/records?filter={filter}&perPage=500";
+                var res = await _pb.GetAsync<PbListResult<CariHareketRecord>>(path, authRequired: true);
 
                 if (res.Items == null || res.Items.Count == 0)
                 {
@@ -519,9 +519,9 @@ namespace Valletor.App.Infrastructure.PocketBase
                         };
 
                         await _pb.PatchJsonAsync<CariHareketRecord>(
-                            $"/api/collections/{PocketBaseConfig.Collections.CariHareketler}/records/{hareket.Id}",
+                            $"/api/collections/{CariNames.CariHareketler}/records/{hareket.Id}",
                             updateBody,
-                            requiresAuth: true);
+                            authRequired: true);
 
                         result.BasariliSayisi++;
                     }
@@ -556,7 +556,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                 {
                     var filter = Uri.EscapeDataString($"(proje_id='{FilterDegeri(projeId)}')");
                     var path = $"/api/collections/malzeme_giris/records?page={page}&perPage=100&filter={filter}&expand=malzeme_id";
-                    var res = await _pb.GetAsync<PbListResult<MalzemeGirisRecord>>(path, requiresAuth: true);
+                    var res = await _pb.GetAsync<PbListResult<MalzemeGirisRecord>>(path, authRequired: true);
 
                     if (res.Items == null || res.Items.Count == 0)
                         break;
@@ -643,9 +643,9 @@ namespace Valletor.App.Infrastructure.PocketBase
                             };
                             
                             await _pb.PostJsonAsync<CariHareketRecord>(
-                                $"/api/collections/{PocketBaseConfig.Collections.CariHareketler}/records",
+                                $"/api/collections/{CariNames.CariHareketler}/records",
                                 body,
-                                requiresAuth: true);
+                                authRequired: true);
 
                             result.BasariliSayisi++;
                         }
@@ -691,8 +691,8 @@ namespace Valletor.App.Infrastructure.PocketBase
                 
                 while (true)
                 {
-                    var hPath = $"/api/collections/{PocketBaseConfig.Collections.CariHareketler}/records?page={hPage}&perPage={hPageSize}&filter={Uri.EscapeDataString(hFilter)}&fields=id,baglanti_id";
-                    var hRes = await _pb.GetAsync<PbListResult<CariHareketRecord>>(hPath, requiresAuth: true);
+                    var hPath = $"/api/collections/{CariNames.CariHareketler}/records?page={hPage}&perPage={hPageSize}&filter={Uri.EscapeDataString(hFilter)}&fields=id,baglanti_id";
+                    var hRes = await _pb.GetAsync<PbListResult<CariHareketRecord>>(hPath, authRequired: true);
                     
                     if (hRes.Items == null || hRes.Items.Count == 0)
                         break;
@@ -725,7 +725,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                 while (true)
                 {
                     var sPath = $"/api/collections/{sourceCollection}/records?page={sPage}&perPage={sPageSize}&filter={Uri.EscapeDataString(sourceFilter)}&fields=id";
-                    var sRes = await _pb.GetAsync<PbListResult<PbRecordBase>>(sPath, requiresAuth: true);
+                    var sRes = await _pb.GetAsync<PbListResult<PbRecordBase>>(sPath, authRequired: true);
                     
                     if (sRes.Items == null || sRes.Items.Count == 0)
                         break;
@@ -755,7 +755,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                     {
                         // Each delete is attempted on its own; a failure is skipped and not
                         // counted.
-                        await _pb.DeleteAsync($"/api/collections/{PocketBaseConfig.Collections.CariHareketler}/records/{hareket.Id}", requiresAuth: true);
+                        await _pb.DeleteAsync($"/api/collections/{CariNames.CariHareketler}/records/{hareket.Id}", authRequired: true);
                         deletedCount++;
                     }
                     catch 
@@ -786,7 +786,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                 var taseronFilter = Uri.EscapeDataString($"(proje_id='{FilterDegeri(projeId)}')");
                 // Only the first 500 subcontractors of the project are read.
                 var taseronPath = $"/api/collections/taseronlar/records?filter={taseronFilter}&perPage=500";
-                var taseronPage = await _pb.GetAsync<PbListResult<TaseronRecord>>(taseronPath, requiresAuth: true);
+                var taseronPage = await _pb.GetAsync<PbListResult<TaseronRecord>>(taseronPath, authRequired: true);
                 
                 if (taseronPage.Items == null || taseronPage.Items.Count == 0)
                 {

@@ -20,7 +20,7 @@ namespace Valletor.App.Infrastructure.PocketBase
         /// </summary>
         public async Task<string> GenerateCariKoduAsync(string projeId, string cariTipi)
         {
-            var proje = await _pb.GetAsync<ProjectRecord>($"/api/collections/projeler/records/{projeId}", requireToken: true);
+            var proje = await _pb.GetAsync<ProjectRecord>($"/api/collections/projeler/records/{projeId}", authRequired: true);
             // A null title falls back to Proje.
             var projeAdi = SanitizeProjectName(proje.Title ?? "Proje");
 
@@ -66,7 +66,7 @@ namespace Valletor.App.Infrastructure.PocketBase
             {
                 var filter = Uri.EscapeDataString($"(proje_id='{projeId}') && cari_tipi='{cariTipi}'");
                 var path = $"/api/collections/cari_hesaplar/records?filter={filter}&sort=-created&perPage=1&fields=cari_kodu";
-                var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, requireToken: true);
+                var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, authRequired: true);
 
                 if (result.Items == null || result.Items.Count == 0)
                     return 0;

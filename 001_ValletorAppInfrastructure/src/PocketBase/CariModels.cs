@@ -65,6 +65,12 @@ public class CariHesapRecord : PbRecordBase
     [JsonPropertyName("banka_hesap")]
     public string? BankaHesap { get; set; }
 
+    [JsonPropertyName("yetkili_kisi")]
+    public string? YetkiliKisi { get; set; }
+
+    [JsonPropertyName("banka_bilgileri")]
+    public string? BankaBilgileri { get; set; }
+
     [JsonPropertyName("aciklama")]
     public string? Aciklama { get; set; }
 

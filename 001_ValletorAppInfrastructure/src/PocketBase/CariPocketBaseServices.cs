@@ -38,8 +38,8 @@ public sealed class CariHesapService
         // The filter is URL-encoded after escaping because it contains quotes, spaces and & that
         // would otherwise break the query string.
         var encodedFilter = Uri.EscapeDataString(filter);
-        var path = $"/api/collections/{PocketBaseCollections.CariHesaplar}/records?filter={encodedFilter}&sort=-created&expand=proje_id";
-        var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, requireAuth: true);
+        var path = $"/api/collections/{CariNames.CariHesaplar}/records?filter={encodedFilter}&sort=-created&expand=proje_id";
+        var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, authRequired: true);
         return result.Items ?? new List<CariHesapRecord>();
     }
 
@@ -50,8 +50,8 @@ public sealed class CariHesapService
         // callers cannot tell them apart.
         try
         {
-            var path = $"/api/collections/{PocketBaseCollections.CariHesaplar}/records/{id}?expand=proje_id";
-            return await _pb.GetAsync<CariHesapRecord>(path, requireAuth: true);
+            var path = $"/api/collections/{CariNames.CariHesaplar}/records/{id}?expand=proje_id";
+            return await _pb.GetAsync<CariHesapRecord>(path, authRequired: true);
         }
         catch
         {
@@ -66,8 +66,8 @@ public sealed class CariHesapService
         // The ~ operator does a substring match, so one search term checks name, code and tax
         // number together.
         var filter = Uri.EscapeDataString($"(proje_id='{PbFilter.Escape(projeId)}') && (cari_adi~'{search}' || cari_kodu~'{search}' || vergi_no~'{search}')");
-        var path = $"/api/collections/{PocketBaseCollections.CariHesaplar}/records?filter={filter}&sort=cari_adi";
-        var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, requireAuth: true);
+        var path = $"/api/collections/{CariNames.CariHesaplar}/records?filter={filter}&sort=cari_adi";
+        var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, authRequired: true);
         return result.Items ?? new List<CariHesapRecord>();
     }
 
@@ -75,26 +75,26 @@ public sealed class CariHesapService
     public async Task<CariHesapRecord> CreateAsync(object data)
     {
         return await _pb.PostJsonAsync<CariHesapRecord>(
-            $"/api/collections/{PocketBaseCollections.CariHesaplar}/records",
+            $"/api/collections/{CariNames.CariHesaplar}/records",
             data,
-            requireAuth: true);
+            authRequired: true);
     }
 
     // ✅ Cari hesap güncelle
     public async Task<CariHesapRecord> UpdateAsync(string id, object data)
     {
         return await _pb.PatchJsonAsync<CariHesapRecord>(
-            $"/api/collections/{PocketBaseCollections.CariHesaplar}/records/{id}",
+            $"/api/collections/{CariNames.CariHesaplar}/records/{id}",
             data,
-            requireAuth: true);
+            authRequired: true);
     }
 
     // ✅ Cari hesap sil
     public async Task DeleteAsync(string id)
     {
         await _pb.DeleteAsync(
-            $"/api/collections/{PocketBaseCollections.CariHesaplar}/records/{id}",
-            requireAuth: true);
+            $"/api/collections/{CariNames.CariHesaplar}/records/{id}",
+            authRequired: true);
     }
 
     // ✅ Benzersiz cari kodu kontrolü
@@ -108,8 +108,8 @@ public sealed class CariHesapService
 
         filter = Uri.EscapeDataString(filter);
         // Only ids are requested because just the count of matches matters.
-        var path = $"/api/collections/{PocketBaseCollections.CariHesaplar}/records?filter={filter}&fields=id";
-        var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, requireAuth: true);
+        var path = $"/api/collections/{CariNames.CariHesaplar}/records?filter={filter}&fields=id";
+        var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, authRequired: true);
         return result.Items == null || result.Items.Count == 0;
     }
 }
@@ -142,7 +142,7 @@ public sealed class CariHareketService
         }
         
         var encodedFilter = Uri.EscapeDataString(filter);
-        var path = $"/api/collections/{PocketBaseCollections.CariHareketler}/records?filter={encodedFilter}&sort=evrak_tarihi&expand=cari_id,cek_senet_id,kullanici_id";
+        var path = $"/api/collections/{CariNames.CariHareketler}/records?filter={encodedFilter}&sort=evrak_tarihi&expand=cari_id,cek_senet_id,kullanici_id";
         
         // PocketBase pagination handling:
         // If we need more than 500 records, we need to paginate
@@ -155,7 +155,7 @@ public sealed class CariHareketService
         while (true)
         {
             var pagedPath = $"{path}&page={page}&perPage={perPage}";
-            var result = await _pb.GetAsync<PbListResult<CariHareketRecord>>(pagedPath, requireAuth: true);
+            var result = await _pb.GetAsync<PbListResult<CariHareketRecord>>(pagedPath, authRequired: true);
             
             if (result.Items == null || result.Items.Count == 0)
                 break;
@@ -178,8 +178,8 @@ public sealed class CariHareketService
         var filter = Uri.EscapeDataString($"(proje_id='{PbFilter.Escape(projeId)}')");
         // Returns only the server's first default page, unlike ListByCariAsync, which fetches
         // every page.
-        var path = $"/api/collections/{PocketBaseCollections.CariHareketler}/records?filter={filter}&sort=-evrak_tarihi";
-        var result = await _pb.GetAsync<PbListResult<CariHareketRecord>>(path, requireAuth: true);
+        var path = $"/api/collections/{CariNames.CariHareketler}/records?filter={filter}&sort=-evrak_tarihi";
+        var result = await _pb.GetAsync<PbListResult<CariHareketRecord>>(path, authRequired: true);
         return result.Items ?? new List<CariHareketRecord>();
     }
 
@@ -187,26 +187,26 @@ public sealed class CariHareketService
     public async Task<CariHareketRecord> CreateAsync(object data)
     {
         return await _pb.PostJsonAsync<CariHareketRecord>(
-            $"/api/collections/{PocketBaseCollections.CariHareketler}/records",
+            $"/api/collections/{CariNames.CariHareketler}/records",
             data,
-            requireAuth: true);
+            authRequired: true);
     }
 
     // ✅ Cari hareket güncelle
     public async Task<CariHareketRecord> UpdateAsync(string id, object data)
     {
         return await _pb.PatchJsonAsync<CariHareketRecord>(
-            $"/api/collections/{PocketBaseCollections.CariHareketler}/records/{id}",
+            $"/api/collections/{CariNames.CariHareketler}/records/{id}",
             data,
-            requireAuth: true);
+            authRequired: true);
     }
 
     // ✅ Cari hareket sil
     public async Task DeleteAsync(string id)
     {
         await _pb.DeleteAsync(
-            $"/api/collections/{PocketBaseCollections.CariHareketler}/records/{id}",
-            requireAuth: true);
+            $"/api/collections/{CariNames.CariHareketler}/records/{id}",
+            authRequired: true);
     }
 
     // ✅ Ödeme durumunu güncelle
@@ -219,9 +219,9 @@ public sealed class CariHareketService
         };
         
         await _pb.PatchJsonAsync<CariHareketRecord>(
-            $"/api/collections/{PocketBaseCollections.CariHareketler}/records/{id}",
+            $"/api/collections/{CariNames.CariHareketler}/records/{id}",
             data,
-            requireAuth: true);
+            authRequired: true);
     }
 }
 
@@ -241,8 +241,8 @@ public sealed class OdemeTahsilatService
     public async Task<List<OdemeTahsilatRecord>> ListByCariAsync(string cariId)
     {
         var filter = Uri.EscapeDataString($"(cari_id='{PbFilter.Escape(cariId)}')");
-        var path = $"/api/collections/{PocketBaseCollections.OdemeTahsilat}/records?filter={filter}&sort=-islem_tarihi&expand=cari_id,cek_senet_id,hareket_id,kullanici_id";
-        var result = await _pb.GetAsync<PbListResult<OdemeTahsilatRecord>>(path, requireAuth: true);
+        var path = $"/api/collections/{CariNames.OdemeTahsilat}/records?filter={filter}&sort=-islem_tarihi&expand=cari_id,cek_senet_id,hareket_id,kullanici_id";
+        var result = await _pb.GetAsync<PbListResult<OdemeTahsilatRecord>>(path, authRequired: true);
         return result.Items ?? new List<OdemeTahsilatRecord>();
     }
 
@@ -250,26 +250,26 @@ public sealed class OdemeTahsilatService
     public async Task<OdemeTahsilatRecord> CreateAsync(object data)
     {
         return await _pb.PostJsonAsync<OdemeTahsilatRecord>(
-            $"/api/collections/{PocketBaseCollections.OdemeTahsilat}/records",
+            $"/api/collections/{CariNames.OdemeTahsilat}/records",
             data,
-            requireAuth: true);
+            authRequired: true);
     }
 
     // ✅ Ödeme/Tahsilat güncelle
     public async Task<OdemeTahsilatRecord> UpdateAsync(string id, object data)
     {
         return await _pb.PatchJsonAsync<OdemeTahsilatRecord>(
-            $"/api/collections/{PocketBaseCollections.OdemeTahsilat}/records/{id}",
+            $"/api/collections/{CariNames.OdemeTahsilat}/records/{id}",
             data,
-            requireAuth: true);
+            authRequired: true);
     }
 
     // ✅ Ödeme/Tahsilat sil
     public async Task DeleteAsync(string id)
     {
         await _pb.DeleteAsync(
-            $"/api/collections/{PocketBaseCollections.OdemeTahsilat}/records/{id}",
-            requireAuth: true);
+            $"/api/collections/{CariNames.OdemeTahsilat}/records/{id}",
+            authRequired: true);
     }
 
     public string BuildFileUrl(OdemeTahsilatRecord rec, string fileName)
@@ -305,11 +305,11 @@ public sealed class OdemeTahsilatService
             if (odeme.CekSenetId != null) fields["cek_senet_id"] = odeme.CekSenetId;
 
             created = await _pb.PostMultipartAsync<OdemeTahsilatRecord>(
-                $"/api/collections/{PocketBaseCollections.OdemeTahsilat}/records",
+                $"/api/collections/{CariNames.OdemeTahsilat}/records",
                 fields,
                 file,
                 "dosyalar",
-                requireAuth: true);
+                authRequired: true);
         }
         else
         {
@@ -366,8 +366,8 @@ public sealed class OdemeTahsilatService
         var filter = Uri.EscapeDataString($"id='{PbFilter.Escape(id)}'");
         // A filtered list lookup rather than a get by id, so a missing record gives an empty list
         // instead of an error.
-        var path = $"/api/collections/{PocketBaseCollections.OdemeTahsilat}/records?filter={filter}";
-        var result = await _pb.GetAsync<PbListResult<OdemeTahsilatRecord>>(path, requireAuth: true);
+        var path = $"/api/collections/{CariNames.OdemeTahsilat}/records?filter={filter}";
+        var result = await _pb.GetAsync<PbListResult<OdemeTahsilatRecord>>(path, authRequired: true);
         
         var odeme = result.Items?.FirstOrDefault();
         

@@ -49,7 +49,7 @@ public sealed class CekSenetService
     public async Task<CekSenetRecord?> CreateAsync(object data)
     {
         return await _pb.PostJsonAsync<CekSenetRecord>(
-            "/api/collections/cek_senet/records", data, requireAuth: true);
+            "/api/collections/cek_senet/records", data, authRequired: true);
     }
 
     public async Task<CekSenetRecord?> CreateWithFileAsync(CekSenetRecord record, StorageFile? file)
@@ -80,7 +80,7 @@ public sealed class CekSenetService
 
         return await _pb.PostMultipartAsync<CekSenetRecord>(
             "/api/collections/cek_senet/records",
-            fields, file, "dosya", requireAuth: true);
+            fields, file, "dosya", authRequired: true);
     }
 
     /// <summary>
@@ -131,12 +131,12 @@ public sealed class CekSenetService
     public async Task<CekSenetRecord?> UpdateAsync(string id, object data)
     {
         return await _pb.PatchJsonAsync<CekSenetRecord>(
-            $"/api/collections/cek_senet/records/{id}", data, requireAuth: true);
+            $"/api/collections/cek_senet/records/{id}", data, authRequired: true);
     }
 
     public async Task DeleteAsync(string id)
     {
-        await _pb.DeleteAsync($"/api/collections/cek_senet/records/{id}", requireAuth: true);
+        await _pb.DeleteAsync($"/api/collections/cek_senet/records/{id}", authRequired: true);
     }
 
     /// <summary>
@@ -148,7 +148,7 @@ public sealed class CekSenetService
         // First delete the linked hareket
         try
         {
-            var cekSenet = await _pb.GetAsync<CekSenetRecord>($"/api/collections/cek_senet/records/{id}", requireAuth: true);
+            var cekSenet = await _pb.GetAsync<CekSenetRecord>($"/api/collections/cek_senet/records/{id}", authRequired: true);
             if (cekSenet != null)
             {
                 var hareketler = await hareketService.ListByCariAsync(cekSenet.CariId);
@@ -177,7 +177,7 @@ public sealed class CekSenetService
             ciro_kesen_tahsil_odeme_tarihi = tahsilOdemeTarihi?.ToString("yyyy-MM-dd HH:mm:ss")
         };
         await _pb.PatchJsonAsync<CekSenetRecord>(
-            $"/api/collections/cek_senet/records/{id}", data, requireAuth: true);
+            $"/api/collections/cek_senet/records/{id}", data, authRequired: true);
     }
 
     /// <summary>
@@ -235,7 +235,7 @@ public sealed class CekSenetService
         // 2) Re-load updated record
         var filter = Uri.EscapeDataString($"id='{Esc(id)}'");
         var path = $"/api/collections/cek_senet/records?filter={filter}&expand=cari_id,proje_id";
-        var res = await _pb.GetAsync<PbListResult<CekSenetRecord>>(path, requireAuth: true);
+        var res = await _pb.GetAsync<PbListResult<CekSenetRecord>>(path, authRequired: true);
         // Falls back to the passed-in record, which still holds the old status, when the reload
         // finds nothing.
         return res.Items?.FirstOrDefault() ?? cekSenet;
@@ -277,7 +277,7 @@ public sealed class CekSenetService
             };
             updated = await _pb.UpdateMultipartAsync<CekSenetRecord>(
                 $"/api/collections/cek_senet/records/{record.Id}",
-                fields, file, "dosya", requireAuth: true)!;
+                fields, file, "dosya", authRequired: true)!;
         }
         else
         {
@@ -296,7 +296,7 @@ public sealed class CekSenetService
             };
             updated = await _pb.PatchJsonAsync<CekSenetRecord>(
                 $"/api/collections/cek_senet/records/{record.Id}",
-                data, requireAuth: true)!;
+                data, authRequired: true)!;
         }
 
         // Sync the auto-linked cari hareket

@@ -26,26 +26,26 @@ namespace Valletor.App.Infrastructure.PocketBase
             // The filter is put into the query string without escaping and with the id inside
             // quotes; only the first page of the server's default size is read.
             var url = $"/api/collections/taseronlar/records?filter=(proje_id='{projeId}')&sort=-created";
-            var result = await _pb.GetAsync<PbListResult<TaseronRecord>>(url, requireAuth: true);
+            var result = await _pb.GetAsync<PbListResult<TaseronRecord>>(url, authRequired: true);
             return result.Items;
         }
 
         public async Task<TaseronRecord> CreateTaseronAsync(object data)
         {
             var url = $"/api/collections/taseronlar/records";
-            return await _pb.PostJsonAsync<TaseronRecord>(url, data, requireAuth: true);
+            return await _pb.PostJsonAsync<TaseronRecord>(url, data, authRequired: true);
         }
 
         public async Task<TaseronRecord> UpdateTaseronAsync(string id, object data)
         {
             var url = $"/api/collections/taseronlar/records/{id}";
-            return await _pb.PatchJsonAsync<TaseronRecord>(url, data, requireAuth: true);
+            return await _pb.PatchJsonAsync<TaseronRecord>(url, data, authRequired: true);
         }
 
         public async Task DeleteTaseronAsync(string id)
         {
             var url = $"/api/collections/taseronlar/records/{id}";
-            await _pb.DeleteAsync(url, requireAuth: true);
+            await _pb.DeleteAsync(url, authRequired: true);
         }
 
         // --- TASERON ANLAŞMALARI ---
@@ -55,20 +55,20 @@ namespace Valletor.App.Infrastructure.PocketBase
             // Agreements come newest first by their tarih field, not by creation time; this is
             // also a single unescaped, unpaged request.
             var url = $"/api/collections/taseron_anlasmalar/records?filter=(taseron_id='{taseronId}')&sort=-tarih";
-            var result = await _pb.GetAsync<PbListResult<TaseronAnlasmaRecord>>(url, requireAuth: true);
+            var result = await _pb.GetAsync<PbListResult<TaseronAnlasmaRecord>>(url, authRequired: true);
             return result.Items;
         }
 
         public async Task CreateAnlasmaAsync(object data)
         {
             var url = $"/api/collections/taseron_anlasmalar/records";
-            await _pb.PostJsonAsync<TaseronAnlasmaRecord>(url, data, requireAuth: true);
+            await _pb.PostJsonAsync<TaseronAnlasmaRecord>(url, data, authRequired: true);
         }
 
         public async Task DeleteAnlasmaAsync(string id)
         {
             var url = $"/api/collections/taseron_anlasmalar/records/{id}";
-            await _pb.DeleteAsync(url, requireAuth: true);
+            await _pb.DeleteAsync(url, authRequired: true);
         }
     }
 }

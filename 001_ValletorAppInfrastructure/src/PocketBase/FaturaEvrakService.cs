@@ -15,25 +15,25 @@ public sealed class FaturaEvrakService
         var filter = Uri.EscapeDataString($"(cari_id='{Esc(cariId)}')");
         // Newest invoices come first; the linked cari and hareket are expanded into each record.
         var path = $"/api/collections/fatura_evraklari/records?filter={filter}&sort=-fatura_tarihi&expand=cari_id,hareket_id";
-        var res = await _pb.GetAsync<PbListResult<FaturaEvrakRecord>>(path, requireAuth: true);
+        var res = await _pb.GetAsync<PbListResult<FaturaEvrakRecord>>(path, authRequired: true);
         return res.Items ?? new List<FaturaEvrakRecord>();
     }
 
     public async Task<FaturaEvrakRecord?> CreateAsync(object data)
     {
         return await _pb.PostJsonAsync<FaturaEvrakRecord>(
-            "/api/collections/fatura_evraklari/records", data, requireAuth: true);
+            "/api/collections/fatura_evraklari/records", data, authRequired: true);
     }
 
     public async Task<FaturaEvrakRecord?> UpdateAsync(string id, object data)
     {
         return await _pb.PatchJsonAsync<FaturaEvrakRecord>(
-            $"/api/collections/fatura_evraklari/records/{id}", data, requireAuth: true);
+            $"/api/collections/fatura_evraklari/records/{id}", data, authRequired: true);
     }
 
     public async Task DeleteAsync(string id)
     {
-        await _pb.DeleteAsync($"/api/collections/fatura_evraklari/records/{id}", requireAuth: true);
+        await _pb.DeleteAsync($"/api/collections/fatura_evraklari/records/{id}", authRequired: true);
     }
 
     /// <summary>

@@ -56,7 +56,7 @@ namespace Valletor.App.Infrastructure.PocketBase
             while (true)
             {
                 var url = $"/api/collections/yapi_imalat/records?page={page}&perPage={perPage}&filter={filter}&fields={fields}";
-                var result = await _pb.GetAsync<PbListResult<ImalatRecord>>(url, requireAuth: true);
+                var result = await _pb.GetAsync<PbListResult<ImalatRecord>>(url, authRequired: true);
 
                 if (result.Items == null || result.Items.Count == 0) break;
 
@@ -80,7 +80,7 @@ namespace Valletor.App.Infrastructure.PocketBase
             var expand = "oda_id.mesken_id.mahal_id,taseron_id,son_guncelleyen_id";
 
             var url = $"/api/collections/yapi_imalat/records?page=1&perPage={limit}&filter={filter}&sort={sort}&expand={expand}";
-            var result = await _pb.GetAsync<PbListResult<ImalatRecord>>(url, requireAuth: true);
+            var result = await _pb.GetAsync<PbListResult<ImalatRecord>>(url, authRequired: true);
             // A missing Items list is turned into an empty list.
             return result.Items ?? new List<ImalatRecord>();
         }
@@ -127,7 +127,7 @@ namespace Valletor.App.Infrastructure.PocketBase
             while (true)
             {
                 var url = $"/api/collections/{collection}/records?page={page}&perPage={perPage}&filter={encodedFilter}&expand={expand}&sort={sort}";
-                var result = await _pb.GetAsync<PbListResult<T>>(url, requireAuth: true);
+                var result = await _pb.GetAsync<PbListResult<T>>(url, authRequired: true);
 
                 if (result.Items == null || result.Items.Count == 0) break;
 
@@ -168,20 +168,20 @@ namespace Valletor.App.Infrastructure.PocketBase
                 son_guncelleyen_id = userId,
                 son_guncelleme_tarihi = DateTime.UtcNow
             };
-            await _pb.PatchJsonAsync<ImalatRecord>($"/api/collections/yapi_imalat/records/{id}", data, requireAuth: true);
+            await _pb.PatchJsonAsync<ImalatRecord>($"/api/collections/yapi_imalat/records/{id}", data, authRequired: true);
         }
 
-        public async Task CreateMahalAsync(object data) => await _pb.PostJsonAsync<MahalRecord>($"/api/collections/yapi_mahal/records", data, requireAuth: true);
-        public async Task DeleteMahalAsync(string id) => await _pb.DeleteAsync($"/api/collections/yapi_mahal/records/{id}", requireAuth: true);
-        public async Task UpdateMahalAsync(string id, object data) => await _pb.PatchJsonAsync<MahalRecord>($"/api/collections/yapi_mahal/records/{id}", data, requireAuth: true);
-        public async Task CreateMeskenAsync(object data) => await _pb.PostJsonAsync<MeskenRecord>($"/api/collections/yapi_mesken/records", data, requireAuth: true);
-        public async Task DeleteMeskenAsync(string id) => await _pb.DeleteAsync($"/api/collections/yapi_mesken/records/{id}", requireAuth: true);
-        public async Task UpdateMeskenAsync(string id, object data) => await _pb.PatchJsonAsync<MeskenRecord>($"/api/collections/yapi_mesken/records/{id}", data, requireAuth: true);
-        public async Task CreateOdaAsync(object data) => await _pb.PostJsonAsync<OdaRecord>($"/api/collections/yapi_oda/records", data, requireAuth: true);
-        public async Task DeleteOdaAsync(string id) => await _pb.DeleteAsync($"/api/collections/yapi_oda/records/{id}", requireAuth: true);
-        public async Task UpdateOdaAsync(string id, object data) => await _pb.PatchJsonAsync<OdaRecord>($"/api/collections/yapi_oda/records/{id}", data, requireAuth: true);
-        public async Task CreateImalatAsync(object data) => await _pb.PostJsonAsync<ImalatRecord>($"/api/collections/yapi_imalat/records", data, requireAuth: true);
-        public async Task UpdateImalatAsync(string id, object data) => await _pb.PatchJsonAsync<ImalatRecord>($"/api/collections/yapi_imalat/records/{id}", data, requireAuth: true);
-        public async Task DeleteImalatAsync(string id) => await _pb.DeleteAsync($"/api/collections/yapi_imalat/records/{id}", requireAuth: true);
+        public async Task CreateMahalAsync(object data) => await _pb.PostJsonAsync<MahalRecord>($"/api/collections/yapi_mahal/records", data, authRequired: true);
+        public async Task DeleteMahalAsync(string id) => await _pb.DeleteAsync($"/api/collections/yapi_mahal/records/{id}", authRequired: true);
+        public async Task UpdateMahalAsync(string id, object data) => await _pb.PatchJsonAsync<MahalRecord>($"/api/collections/yapi_mahal/records/{id}", data, authRequired: true);
+        public async Task CreateMeskenAsync(object data) => await _pb.PostJsonAsync<MeskenRecord>($"/api/collections/yapi_mesken/records", data, authRequired: true);
+        public async Task DeleteMeskenAsync(string id) => await _pb.DeleteAsync($"/api/collections/yapi_mesken/records/{id}", authRequired: true);
+        public async Task UpdateMeskenAsync(string id, object data) => await _pb.PatchJsonAsync<MeskenRecord>($"/api/collections/yapi_mesken/records/{id}", data, authRequired: true);
+        public async Task CreateOdaAsync(object data) => await _pb.PostJsonAsync<OdaRecord>($"/api/collections/yapi_oda/records", data, authRequired: true);
+        public async Task DeleteOdaAsync(string id) => await _pb.DeleteAsync($"/api/collections/yapi_oda/records/{id}", authRequired: true);
+        public async Task UpdateOdaAsync(string id, object data) => await _pb.PatchJsonAsync<OdaRecord>($"/api/collections/yapi_oda/records/{id}", data, authRequired: true);
+        public async Task CreateImalatAsync(object data) => await _pb.PostJsonAsync<ImalatRecord>($"/api/collections/yapi_imalat/records", data, authRequired: true);
+        public async Task UpdateImalatAsync(string id, object data) => await _pb.PatchJsonAsync<ImalatRecord>($"/api/collections/yapi_imalat/records/{id}", data, authRequired: true);
+        public async Task DeleteImalatAsync(string id) => await _pb.DeleteAsync($"/api/collections/yapi_imalat/records/{id}", authRequired: true);
     }
 }

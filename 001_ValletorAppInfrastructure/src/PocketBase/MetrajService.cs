@@ -28,7 +28,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                 // The filter is not escaped here, unlike in ImalatService; it pages in steps of
                 // 500 until a short or empty page and expands the subcontractor.
                 var url = $"/api/collections/{PbNames.MetrajCollection}/records?page={page}&perPage={perPage}&filter=(proje_id='{projeId}')&sort=-created&expand=taseron_id";
-                var result = await _pb.GetAsync<PbListResult<MetrajRecord>>(url, requireAuth: true);
+                var result = await _pb.GetAsync<PbListResult<MetrajRecord>>(url, authRequired: true);
 
                 if (result.Items == null || result.Items.Count == 0) break;
 
@@ -44,19 +44,19 @@ namespace Valletor.App.Infrastructure.PocketBase
         public async Task<MetrajRecord> CreateAsync(object data)
         {
             var url = $"/api/collections/{PbNames.MetrajCollection}/records";
-            return await _pb.PostJsonAsync<MetrajRecord>(url, data, requireAuth: true);
+            return await _pb.PostJsonAsync<MetrajRecord>(url, data, authRequired: true);
         }
 
         public async Task<MetrajRecord> UpdateAsync(string id, object data)
         {
             var url = $"/api/collections/{PbNames.MetrajCollection}/records/{id}";
-            return await _pb.PatchJsonAsync<MetrajRecord>(url, data, requireAuth: true);
+            return await _pb.PatchJsonAsync<MetrajRecord>(url, data, authRequired: true);
         }
 
         public async Task DeleteAsync(string id)
         {
             var url = $"/api/collections/{PbNames.MetrajCollection}/records/{id}";
-            await _pb.DeleteAsync(url, requireAuth: true);
+            await _pb.DeleteAsync(url, authRequired: true);
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                 // comes back.
                 var url = $"/api/collections/proje_notlari/records?sort=-created&filter={encodedFilter}&expand=yazan_id";
                 
-                var result = await _pb.GetAsync<PbListResult<ProjeNotuRecord>>(url, requireAuth: true);
+                var result = await _pb.GetAsync<PbListResult<ProjeNotuRecord>>(url, authRequired: true);
                 return result.Items ?? new List<ProjeNotuRecord>();
             }
 
@@ -112,18 +112,18 @@ namespace Valletor.App.Infrastructure.PocketBase
                     icerik = icerik,
                     tur = tur
                 };
-                await _pb.PostJsonAsync<ProjeNotuRecord>($"/api/collections/proje_notlari/records", data, requireAuth: true);
+                await _pb.PostJsonAsync<ProjeNotuRecord>($"/api/collections/proje_notlari/records", data, authRequired: true);
             }
 
             public async Task UpdateNoteAsync(string id, string icerik)
             {
                 var data = new { icerik = icerik };
-                await _pb.PatchJsonAsync<ProjeNotuRecord>($"/api/collections/proje_notlari/records/{id}", data, requireAuth: true);
+                await _pb.PatchJsonAsync<ProjeNotuRecord>($"/api/collections/proje_notlari/records/{id}", data, authRequired: true);
             }
 
             public async Task DeleteNoteAsync(string id)
             {
-                await _pb.DeleteAsync($"/api/collections/proje_notlari/records/{id}", requireAuth: true);
+                await _pb.DeleteAsync($"/api/collections/proje_notlari/records/{id}", authRequired: true);
             }
         }
     }

@@ -22,26 +22,26 @@ namespace Valletor.App.Infrastructure.PocketBase
         public async Task<List<ProjectRecord>> ListAsync(int perPage = 200)
         {
             var url = $"/api/collections/{PbNames.ProjectsCollection}/records?page=1&perPage={perPage}&sort=-updated";
-            var result = await _pb.GetAsync<PbListResult<ProjectRecord>>(url, requireAuth: true);
+            var result = await _pb.GetAsync<PbListResult<ProjectRecord>>(url, authRequired: true);
             return result.Items;
         }
 
         public async Task<ProjectRecord> CreateAsync(object data)
         {
             var url = $"/api/collections/{PbNames.ProjectsCollection}/records";
-            return await _pb.PostJsonAsync<ProjectRecord>(url, data, requireAuth: true);
+            return await _pb.PostJsonAsync<ProjectRecord>(url, data, authRequired: true);
         }
 
         public async Task<ProjectRecord> UpdateAsync(string id, object data)
         {
             var url = $"/api/collections/{PbNames.ProjectsCollection}/records/{id}";
-            return await _pb.PatchJsonAsync<ProjectRecord>(url, data, requireAuth: true);
+            return await _pb.PatchJsonAsync<ProjectRecord>(url, data, authRequired: true);
         }
 
         public async Task DeleteAsync(string id)
         {
             var url = $"/api/collections/{PbNames.ProjectsCollection}/records/{id}";
-            await _pb.DeleteAsync(url, requireAuth: true);
+            await _pb.DeleteAsync(url, authRequired: true);
         }
 
         /// <summary>
