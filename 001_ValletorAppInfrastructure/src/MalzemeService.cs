@@ -33,6 +33,11 @@ namespace Valletor.App.Infrastructure
             await _pb.PatchJsonAsync<MalzemeRecord>($"/api/collections/malzeme_tanimlari/records/{id}", data, true);
         }
 
+        public async Task DeleteMalzemeAsync(string id)
+        {
+            await _pb.DeleteAsync($"/api/collections/malzeme_tanimlari/records/{id}", true);
+        }
+
         // --- GİRİŞLER (İRSALİYE) ---
         public async Task<List<MalzemeGirisRecord>> ListGirislerAsync(string projectId)
         {

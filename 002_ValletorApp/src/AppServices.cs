@@ -21,9 +21,9 @@ public static class AppServices
     public static ProjectContext Project { get; } = new ProjectContext();
     /// <summary>
     /// Every service below gets this one client, built over the same Session that AuthService
-    /// receives.
+    /// receives. The backend URL comes from the VALLETOR_BACKEND_URL setting, else the fixed one.
     /// </summary>
-    public static Infrastructure.PocketBase.PocketBaseClient PocketBase { get; }  = new Infrastructure.PocketBase.PocketBaseClient("https://beta.backend.example", Session);
+    public static Infrastructure.PocketBase.PocketBaseClient PocketBase { get; }  = new Infrastructure.PocketBase.PocketBaseClient(Environment.GetEnvironmentVariable("VALLETOR_BACKEND_URL") ?? "https://beta.backend.example", Session);
 
 
     public static Infrastructure.PocketBase.AuthService Auth { get; } = new(PocketBase, Session);
@@ -36,6 +36,7 @@ public static class AppServices
     public static Infrastructure.PocketBase.BetonService Beton { get; } = new Infrastructure.PocketBase.BetonService(PocketBase);
     public static Infrastructure.IsMakinaService IsMakina { get; } = new Infrastructure.IsMakinaService(PocketBase);
     public static Infrastructure.MalzemeService Malzeme { get; } = new Infrastructure.MalzemeService(PocketBase);
+    public static Infrastructure.AuditHistoryService AuditHistory { get; } = new Infrastructure.AuditHistoryService(PocketBase, Session);
     public static Infrastructure.DosyaService Dosya { get; } = new Infrastructure.DosyaService(PocketBase);
     public static Infrastructure.PocketBase.CariHesapService CariHesap { get; } = new Infrastructure.PocketBase.CariHesapService(PocketBase);
     public static Infrastructure.PocketBase.CariHareketService CariHareket { get; } = new Infrastructure.PocketBase.CariHareketService(PocketBase);

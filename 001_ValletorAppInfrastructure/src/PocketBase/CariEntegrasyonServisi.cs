@@ -168,28 +168,26 @@ namespace Valletor.App.Infrastructure.PocketBase
             // Cari hesap hareketi oluştur (BORÇLU - Taşeron alacaklı oluyor)
             var body = new
             {
-                cari_hesap_id = taseronId,
+                cari_id = taseronId,
                 proje_id = projeId,
-                borc_alacak = "ALACAK",
-                hareket_tipi = "HAKEDIS",
+                hareket_tipi = "ALACAK",
+                evrak_tipi = "HAKEDIS",
                 evrak_no = evrakNo ?? "",
                 evrak_tarihi = (evrakTarihi ?? DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss"),
                 aciklama = "Hakediş'ten otomatik oluşturuldu",
-                brut_tutar = tutar,
-                kdv_orani = kdvOran ?? 0,
+                tutar = tutar,
+                kdv_oran = kdvOran ?? 0,
                 kdv_tutar = _hesaplama.HesaplaKdvTutar(tutar, kdvOran ?? 0),
-                stopaj_orani = stopajOran ?? 0,
+                stopaj_oran = stopajOran ?? 0,
                 stopaj_tutar = _hesaplama.HesaplaStopajTutar(tutar, stopajOran ?? 0),
                 diger_kesintiler = digerKesintiler ?? 0,
                 net_tutar = net,
                 odeme_durumu = "ODENMEDI",
                 odenen_tutar = 0,
-                kaynak_id = hakedisId,
-                kaynak_tipi = "hakedis"
+                baglanti_id = hakedisId,
+                baglanti_tipi = "hakedis"
             };
 
-            // kaynak_id and kaynak_tipi are sent, but the duplicate check and the deleted-record
-            // sync query baglanti_id and baglanti_tipi.
             await _pb.PostJsonAsync<CariHareketRecord>(
                 $"/api/collections/{CariNames.CariHareketler}/records",
                 body,
@@ -220,24 +218,24 @@ namespace Valletor.App.Infrastructure.PocketBase
             // Cari hesap hareketi oluştur (BORÇLU - Tedarikçiye borçlanıyoruz)
             var body = new
             {
-                cari_hesap_id = cariHesap.Id,
+                cari_id = cariHesap.Id,
                 proje_id = projeId,
-                borc_alacak = "ALACAK", // Bizim borcumuz artıyor
-                hareket_tipi = "FATURA",
+                hareket_tipi = "ALACAK", // Bizim borcumuz artıyor
+                evrak_tipi = "FATURA",
                 evrak_no = irsaliyeNo ?? "",
                 evrak_tarihi = (tarih ?? DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss"),
                 aciklama = $"Malzeme Alımı: {miktar} br x {birimFiyat:N2}",
-                brut_tutar = brutTutar,
-                kdv_orani = kdvOran ?? 0,
+                tutar = brutTutar,
+                kdv_oran = kdvOran ?? 0,
                 kdv_tutar = kdv,
-                stopaj_orani = stopajOran ?? 0,
+                stopaj_oran = stopajOran ?? 0,
                 stopaj_tutar = stopaj,
                 diger_kesintiler = 0,
                 net_tutar = net,
                 odeme_durumu = "ODENMEDI",
                 odenen_tutar = 0,
-                kaynak_id = malzemeGirisId,
-                kaynak_tipi = "malzeme_giris"
+                baglanti_id = malzemeGirisId,
+                baglanti_tipi = "malzeme_giris"
             };
 
             await _pb.PostJsonAsync<CariHareketRecord>(
@@ -412,25 +410,25 @@ namespace Valletor.App.Infrastructure.PocketBase
 
                         var body = new
                         {
-                            cari_hesap_id = cariHesap.Id,
+                            cari_id = cariHesap.Id,
                             proje_id = projeId,
-                            borc_alacak = "ALACAK",
-                            hareket_tipi = "IRSALIYE",
+                            hareket_tipi = "ALACAK",
+                            evrak_tipi = "IRSALIYE",
                             evrak_no = "", // KASTEN BOŞ
                             evrak_tarihi = c.CalismaTarihi ?? DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                             aciklama = $"Makina Çalışma: {makinaTipiMetin} ({c.CalismaSuresi} Saat) +%20 KDV",
                             
-                            brut_tutar = baseKdv20,
-                            kdv_orani = oran20,
+                            tutar = baseKdv20,
+                            kdv_oran = oran20,
                             kdv_tutar = val20,
-                            stopaj_orani = 0,
+                            stopaj_oran = 0,
                             stopaj_tutar = 0,
                             net_tutar = toplam20,
 
                             // Ödeme durumu ve Kaynak bilgileri
                             odeme_durumu = "ODENMEDI", 
-                            kaynak_id = c.Id,
-                            kaynak_tipi = "makina_calisma"
+                            baglanti_id = c.Id,
+                            baglanti_tipi = "makina_calisma"
                         };
                         
                         await _pb.PostJsonAsync<CariHareketRecord>(
@@ -512,7 +510,7 @@ namespace Valletor.App.Infrastructure.PocketBase
 
                         var updateBody = new
                         {
-                            kdv_orani = oran20,
+                            kdv_oran = oran20,
                             kdv_tutar = val20,
                             net_tutar = toplam20, // Net tutar da güncelleniyor
                             aciklama = aciklama
@@ -620,26 +618,26 @@ namespace Valletor.App.Infrastructure.PocketBase
 
                             var body = new
                             {
-                                cari_hesap_id = cariHesap.Id,
+                                cari_id = cariHesap.Id,
                                 proje_id = projeId,
-                                borc_alacak = "ALACAK", 
-                                hareket_tipi = "IRSALIYE",
+                                hareket_tipi = "ALACAK", 
+                                evrak_tipi = "IRSALIYE",
                                 evrak_no = m.IrsaliyeNo ?? "",
                                 evrak_tarihi = DateTime.TryParse(m.Tarih, out var t) ? t.ToString("yyyy-MM-dd HH:mm:ss") : DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                                 aciklama = string.IsNullOrEmpty(aciklama) ? $"Malzeme: {m.Miktar} {m.Expand?.Malzeme?.Birim ?? "br"}" : aciklama,
                                 
-                                brut_tutar = brutTutar,
-                                kdv_orani = kdvOran, // Kaynak kayıttaki ile AYNI
+                                tutar = brutTutar,
+                                kdv_oran = kdvOran, // Kaynak kayıttaki ile AYNI
                                 kdv_tutar = kdvTutar, // Eğer oran 0 ise bu da 0 olur
-                                stopaj_orani = 0,
+                                stopaj_oran = 0,
                                 stopaj_tutar = 0,
                                 diger_kesintiler = 0,
                                 net_tutar = netTutar,
                                 
                                 odeme_durumu = "ODENMEDI",
                                 odenen_tutar = 0,
-                                kaynak_id = m.Id,
-                                kaynak_tipi = "malzeme_giris"
+                                baglanti_id = m.Id,
+                                baglanti_tipi = "malzeme_giris"
                             };
                             
                             await _pb.PostJsonAsync<CariHareketRecord>(

@@ -29,13 +29,13 @@ namespace Valletor.App.Infrastructure.PocketBase
         [JsonPropertyName("registered_device_name")]
         public string? RegisteredDeviceName { get; set; }
 
-        [JsonPropertyName("registered_platform")]
+        [JsonPropertyName("device_platform")]
         public string? RegisteredPlatform { get; set; }
 
         [JsonPropertyName("device_registered_at")]
         public string? DeviceRegisteredAt { get; set; }
 
-        [JsonPropertyName("device_last_seen")]
+        [JsonPropertyName("last_seen_at")]
         public string? DeviceLastSeen { get; set; }
 
         // Helper property
@@ -646,6 +646,12 @@ namespace Valletor.App.Infrastructure.PocketBase
 
         [JsonPropertyName("min_stok")]
         public double? MinStok { get; set; }
+
+        [JsonPropertyName("birim_fiyat")]
+        public double? BirimFiyat { get; set; }
+
+        [JsonPropertyName("lokasyon")]
+        public string? Lokasyon { get; set; }
 
         [JsonPropertyName("stok_miktari")]
         public double? StokMiktari { get; set; }

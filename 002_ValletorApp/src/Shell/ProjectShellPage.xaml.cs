@@ -31,7 +31,7 @@ namespace Valletor.App.Shell
             // skips setting the title.
             if (!AppServices.Project.HasProjectSelected)
             {
-                App.MainWindowInstance.Navigate(typeof(ProjectsPage), null, animated: true);
+                App.MainWindowInstance.Navigate(typeof(ProjectsPage), null, clearBackStack: true);
                 return;
             }
 
@@ -80,7 +80,7 @@ namespace Valletor.App.Shell
                     AppServices.Session.Save();
 
                     // 3) ProjectsPage'e dön
-                    App.MainWindowInstance.Navigate(typeof(ProjectsPage), null, animated: true);
+                    App.MainWindowInstance.Navigate(typeof(ProjectsPage), null, clearBackStack: true);
                     break;
 
                 case "frontpage":

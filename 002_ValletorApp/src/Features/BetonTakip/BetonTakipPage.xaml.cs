@@ -355,3 +355,20 @@ public sealed partial class BetonTakipPage : Page
 		}
 	}
 }
+
+// ── Gruplama Helper Sınıfı ──
+public class BetonGroup
+{
+	/// <summary>
+	/// Holds one day's pours; the key is the display date the records were grouped by.
+	/// </summary>
+	public BetonGroup(string key, List<BetonTakipRecord> items)
+	{
+		DateDisplay = key;
+		Items = items;
+	}
+
+	public string DateDisplay { get; }
+	public List<BetonTakipRecord> Items { get; }
+	public string TotalAmountDisplay => $"{Items.Sum(x => x.BetonMiktari ?? 0):N1} m³";
+}

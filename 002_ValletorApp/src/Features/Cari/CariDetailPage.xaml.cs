@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Input;
-using Valletor.App.ViewModels;
 using System;
 
 namespace Valletor.App.Features.Cari;
@@ -149,6 +148,22 @@ public sealed partial class CariDetailPage : Page
                     await ViewModel.DeleteOdemeCommand.ExecuteAsync(odeme);
                 }
             }
+        }
+    }
+
+    private async void OnOpenOdemeDocumentClick(object sender, RoutedEventArgs e)
+    {
+        if (sender is MenuFlyoutItem menuItem && menuItem.DataContext is Infrastructure.PocketBase.OdemeTahsilatRecord record)
+        {
+            await ViewModel.OpenOdemeDocumentCommand.ExecuteAsync(record);
+        }
+    }
+
+    private async void OnOpenCekSenetDocumentClick(object sender, RoutedEventArgs e)
+    {
+        if (sender is MenuFlyoutItem menuItem && menuItem.DataContext is Infrastructure.PocketBase.CekSenetRecord record)
+        {
+            await ViewModel.OpenCekSenetDocumentCommand.ExecuteAsync(record);
         }
     }
 

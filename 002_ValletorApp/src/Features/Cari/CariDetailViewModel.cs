@@ -230,6 +230,8 @@ public partial class CariDetailViewModel : ObservableObject
     [RelayCommand]
     private void EditCari()
     {
+        // The form loads the account by its id and offers save and delete in edit mode.
+        App.MainWindowInstance.TryNavigateInShell(typeof(CariFormPage), CariId);
     }
 
     /// <summary>

@@ -174,19 +174,19 @@ public partial class CariFormViewModel : ObservableObject
         {
             var data = new
             {
-                ProjeId = _session.CurrentProjeId!,
-                CariKodu = CariKodu,
-                CariAdi = CariAdi,
-                CariTipi = SelectedCariTipi,
-                VergiDairesi = VergiDairesi,
-                VergiNo = VergiNo,
-                Telefon = Telefon,
-                Email = Email,
-                Adres = Adres,
-                YetkiliKisi = YetkiliKisi,
-                BankaBilgileri = BankaBilgileri,
-                Aciklama = Aciklama,
-                Aktif = Aktif
+                proje_id = _session.CurrentProjeId!,
+                cari_kodu = CariKodu,
+                cari_adi = CariAdi,
+                cari_tipi = SelectedCariTipi,
+                vergi_dairesi = VergiDairesi,
+                vergi_no = VergiNo,
+                telefon = Telefon,
+                email = Email,
+                adres = Adres,
+                yetkili_kisi = YetkiliKisi,
+                banka_bilgileri = BankaBilgileri,
+                aciklama = Aciklama,
+                aktif = Aktif
             };
 
             if (IsEditMode)

@@ -2,8 +2,8 @@ using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using System;
 using System.Threading.Tasks;
-using ServiceInfra = Valletor.App.Infrastructure.Services;
-using AppServices = Valletor.App.Infrastructure.Services.App;
+using ServiceInfra = Valletor.App.Infrastructure.PocketBase;
+using AppServices = Valletor.App.AppServices;
 using Valletor.App.Infrastructure.PocketBase; // TaseronRecord ve TaseronAnlasmaRecord'u görmesi için
 
 namespace Valletor.App.Features.Contractors;
@@ -202,11 +202,11 @@ public sealed partial class ContractorsPage : Page
 
             // The date is sent as yyyy-MM-dd, or as an empty string when none was picked.
             var data = new {
-                taseron = _selectedTaseron.Id,
-                isKonusu = txtIs.Text,
-                tur = turCode,
-                birimFiyat = birimFiyat,
-                goturuTutar = goturuTutar,
+                taseron_id = _selectedTaseron.Id,
+                is_konusu = txtIs.Text,
+                anlasma_turu = turCode,
+                birim_fiyat = birimFiyat,
+                goturu_bedel = goturuTutar,
                 birim = txtBirim.Text,
                 tarih = calTarih.Date?.ToString("yyyy-MM-dd") ?? ""
             };
@@ -245,8 +245,8 @@ public sealed partial class ContractorsPage : Page
             // The project id is read when saving, so an edited record is written with the project
             // current at that moment.
             var data = new { 
-                proje = AppServices.Project.CurrentProjectId, 
-                firmaAdi = txtFirma.Text, 
+                proje_id = AppServices.Project.CurrentProjectId, 
+                firma_adi = txtFirma.Text, 
                 yetkili = txtYetkili.Text, 
                 telefon = txtTelefon.Text 
             };

@@ -12,6 +12,7 @@ using QuestPDF.Fluent;
 using QuestPDF.Helpers;
 using QuestPDF.Infrastructure;
 using Valletor.App.Infrastructure.PocketBase;
+using Valletor.App.Converters;
 using Windows.Storage;
 using Windows.Storage.Pickers;
 using WinRT.Interop;

@@ -1,6 +1,4 @@
-using Valletor.App.Features.Shell;
 using Valletor.App.Infrastructure.PocketBase;
-using Valletor.App.Services;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Controls.Primitives;

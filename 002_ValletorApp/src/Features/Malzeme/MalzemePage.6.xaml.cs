@@ -1,13 +1,14 @@
 using System;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
+using Microsoft.UI.Xaml.Input;
 using Valletor.App.Infrastructure.PocketBase;
 
 namespace Valletor.App.Features.Malzeme
 {
     public sealed partial class MalzemePage : Page
     {
-        private async void OnNewSozlesme(object sender, RoutedEventArgs e)
+        private async void OnNewContractClicked(object sender, RoutedEventArgs e)
         {
             var datePicker = new CalendarDatePicker { Header = "Sipariş Tarihi", Date = DateTime.Now, HorizontalAlignment = HorizontalAlignment.Stretch };
             var malzemeCombo = new ComboBox { Header = "Malzeme", HorizontalAlignment = HorizontalAlignment.Stretch, DisplayMemberPath = "MalzemeAdi", ItemsSource = _allMalzemeler, PlaceholderText = "Seçiniz..." };
@@ -90,7 +91,7 @@ namespace Valletor.App.Features.Malzeme
             }
         }
 
-        private async void OnNewMalzeme(object sender, RoutedEventArgs e)
+        private async void OnNewMalzemeClicked(object sender, RoutedEventArgs e)
         {
             var txtAdi = new TextBox { Header = "Malzeme Adı", PlaceholderText = "Örn: Çimento, Tuğla..." };
             var cmbBirim = new ComboBox { Header = "Birim", HorizontalAlignment = HorizontalAlignment.Stretch, IsEditable = true, PlaceholderText = "Seçiniz veya yazınız" };
@@ -233,54 +234,7 @@ namespace Valletor.App.Features.Malzeme
             }
         }
 
-        private async void OnSozlesmeSelected(object sender, SelectionChangedEventArgs e)
-        {
-            // Selection changes raised while LoadData repopulates the lists are ignored, so a
-            // refresh does not trigger navigation to a detail page.
-            if (_isLoading) return;
-            if (GetActiveListBox().SelectedItem is MalzemeSozlesmeRecord record)
-            {
-                // Güvenli navigasyon - NavigationRoot null ise alternatif yol dene
-                var navRoot = NavigationRoot;
-                // Navigation tries three targets in order: NavigationRoot as a Frame, then the
-                // nearest parent Frame, then App.MainFrame.
-                if (navRoot is Frame frame)
-                {
-                    frame.Navigate(typeof(SozlesmeDetayPage), record.Id);
-                }
-                else
-                {
-                    // NavigationRoot bulunamazsa, root frame'i bulmaya çalış
-                    var rootFrame = FindParent<Frame>(this);
-                    if (rootFrame != null)
-                    {
-                        rootFrame.Navigate(typeof(SozlesmeDetayPage), record.Id);
-                    }
-                    else
-                    {
-                        App.MainFrame.Navigate(typeof(SozlesmeDetayPage), record.Id);
-                    }
-                }
-            }
-        }
-
         #region CRUD & Context Menu
-        
-        private async void OnEditSozlesme(object sender, RoutedEventArgs e)
-        {
-            if (sender is not FrameworkElement fe || fe.DataContext is not MalzemeSozlesmeRecord record) return;
-            
-            // Sipariş düzenleme - Detay sayfasına yönlendir
-            var navRoot = NavigationRoot;
-            if (navRoot is Frame frame)
-            {
-                frame.Navigate(typeof(SozlesmeDetayPage), record.Id);
-            }
-            else
-            {
-                App.MainFrame.Navigate(typeof(SozlesmeDetayPage), record.Id);
-            }
-        }
         
         private async void OnDeleteSozlesme(object sender, RoutedEventArgs e)
         {
@@ -352,7 +306,7 @@ namespace Valletor.App.Features.Malzeme
                 Text = "Düzenle",
                 Icon = new SymbolIcon(Symbol.Edit)
             };
-            editItem.Click += (s, e) => NavigateToSozlesmeDetail(record);
+            editItem.Click += async (s, e) => await EditSozlesmeAsync(record);
             items.Items.Add(editItem);
             
             var deleteItem = new MenuFlyoutItem
@@ -370,23 +324,6 @@ namespace Valletor.App.Features.Malzeme
             
             // The menu is anchored to the ListView itself, not to the clicked item.
             items.ShowAt(sender);
-        }
-        
-        /// <summary>
-        /// This helper is shared by the context menu's edit item and uses the same NavigationRoot,
-        /// then MainFrame, order.
-        /// </summary>
-        private void NavigateToSozlesmeDetail(MalzemeSozlesmeRecord record)
-        {
-            var navRoot = NavigationRoot;
-            if (navRoot is Frame frame)
-            {
-                frame.Navigate(typeof(SozlesmeDetayPage), record.Id);
-            }
-            else
-            {
-                App.MainFrame.Navigate(typeof(SozlesmeDetayPage), record.Id);
-            }
         }
         
         #endregion

@@ -14,7 +14,7 @@ namespace Valletor.App.Features.Malzeme
         /// Records a stock issue for the selected material. Exceptions from saving are caught and
         /// shown in a dialog, because this is an async void handler.
         /// </summary>
-        private async void BtnQuickCikisProcess_Click(object sender, RoutedEventArgs e)
+        private async void OnQuickCikisClicked(object sender, RoutedEventArgs e)
         {
             if (cmbQuickCikisMalzeme.SelectedItem is Infrastructure.PocketBase.MalzemeRecord mal)
             {
@@ -77,7 +77,7 @@ namespace Valletor.App.Features.Malzeme
         /// Records a stock receipt, with optional VAT and an optional delivery-note photo, then
         /// raises the stored stock by the quantity.
         /// </summary>
-        private async void BtnQuickGirisProcess_Click(object sender, RoutedEventArgs e)
+        private async void OnQuickGirisClicked(object sender, RoutedEventArgs e)
         {
             if (cmbQuickGirisMalzeme.SelectedItem is Infrastructure.PocketBase.MalzemeRecord mal)
             {
@@ -153,7 +153,15 @@ namespace Valletor.App.Features.Malzeme
                     txtQuickGirisToplam.Text = "Toplam: 0 TL";
                     // Cleared so the next receipt does not reuse this photo.
                     _selectedGirisFile = null;
-                    btnQuickGirisPhoto.Content = "📸 İrsaliye Fotoğrafı Ekle";
+                    if (btnQuickGirisPhoto != null)
+                    {
+                        // Undoes the fixed width of 100 set when a photo was picked. Children[1] is
+                        // the second FontIcon in the button content, so it depends on the order in the
+                        // XAML.
+                        btnQuickGirisPhoto.ClearValue(FrameworkElement.WidthProperty);
+                        var panel = btnQuickGirisPhoto.Content as StackPanel;
+                        if (panel != null) panel.Children[1].Visibility = Visibility.Collapsed;
+                    }
                     
                     await LoadData();
                     await new ContentDialog { Title = "Başarılı", Content = "Giriş kaydı eklendi.", CloseButtonText = "Tamam", XamlRoot = this.XamlRoot }.ShowAsync();

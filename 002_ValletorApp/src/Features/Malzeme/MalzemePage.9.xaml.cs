@@ -65,6 +65,41 @@ public class LogItemViewModel
     /// </summary>
     public string PriceDetailDisplay => UnitPrice != 0 ? $"{UnitPrice:N2} TL{(string.IsNullOrEmpty(KdvRate) ? "" : " + KDV (" + KdvRate + ")")}" : "";
     public string TotalPriceDisplay => TotalPrice > 0 ? $"{TotalPrice:N2} TL" : "";
+
+    // Hareketler listesinin satırı (MalzemePage.xaml)
+    public string Tag { get; set; } = "";
+    public string Quantity { get; set; } = "";
+    public string Description { get; set; } = "";
+    public string Icon { get; set; } = "";
+    public string Color { get; set; } = "";
+
+    // Düzenleme penceresi için kaydın kendisi (JSON) ve alanları
+    public string JsonData { get; set; } = "";
+    public double? RawBirimFiyat { get; set; }
+    public string? RawIrsaliyeNo { get; set; }
+    public string? RawTedarikci { get; set; }
+    public string? RawKullanimYeri { get; set; }
+    public string? RawPersonel { get; set; }
+    public string? RawMalzemeAdi { get; set; }
+    public string? RawOlcu { get; set; }
+    public string? RawLokasyon { get; set; }
+    public string? RawKategori { get; set; }
+    public double? RawKritikStok { get; set; }
+    public double? RawStokMiktari { get; set; }
+}
+
+/// <summary>
+/// Tek dosya seçtirir; pencere tutamacı ana pencereden alınır. Vazgeçilirse null döner.
+/// </summary>
+public static class ProjectManager
+{
+    public static async Task<StorageFile?> PickFileAsync()
+    {
+        var picker = new Windows.Storage.Pickers.FileOpenPicker();
+        InitializeWithWindow.Initialize(picker, WindowNative.GetWindowHandle(App.MainWindowInstance));
+        picker.FileTypeFilter.Add("*");
+        return await picker.PickSingleFileAsync();
+    }
 }
 
 public class StatusColorConverter : IValueConverter
@@ -95,7 +130,7 @@ public sealed partial class MalzemePage : Page
         var numMiktar = new NumberBox { Header = "Gelen Miktar", SpinButtonPlacementMode = NumberBoxSpinButtonPlacementMode.Inline };
         var txtIrsaliye = new TextBox { Header = "İrsaliye No / Açıklama" };
         
-        string? selectedFile = null;
+        StorageFile? selectedFile = null;
         var btnFile = new Button { Content = "İrsaliye Fotoğrafı", HorizontalAlignment = HorizontalAlignment.Stretch };
         // The lambda captures selectedFile, so whatever was picked last is what gets saved. If the
         // picker returns null, the choice is cleared and the button label resets.

@@ -2,7 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Valletor.App.Infrastructure.PocketBase;
-using Valletor.App.Infrastructure.Services.UploadPipeline;
+using Valletor.App.Features.Malzeme.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,10 +48,10 @@ namespace Valletor.App.Features.Malzeme
             {
                 LoadingRing.IsActive = true;
 
-                var task1 = AppServices.Malzeme.GetMalzemelerAsync();
-                var task2 = AppServices.Malzeme.GetSozlesmelerAsync();
-                var task3 = AppServices.Malzeme.GetAllGirislerAsync();
-                var task4 = AppServices.Malzeme.GetCikislarAsync();
+                var task1 = AppServices.Malzeme.ListMalzemelerAsync(AppServices.Project.CurrentProjectId ?? "");
+                var task2 = AppServices.Malzeme.ListSozlesmelerAsync(AppServices.Project.CurrentProjectId ?? "");
+                var task3 = AppServices.Malzeme.ListGirislerAsync(AppServices.Project.CurrentProjectId ?? "");
+                var task4 = AppServices.Malzeme.ListCikislarAsync(AppServices.Project.CurrentProjectId ?? "");
                 // The four requests run in parallel. After WhenAll, reading .Result cannot block.
                 // If any request fails, WhenAll throws into the catch below before any field is
                 // reassigned, so the lists keep what they showed before.
@@ -86,41 +86,41 @@ namespace Valletor.App.Features.Malzeme
                         Title = matMalzeme?.MalzemeAdi ?? "Silinmiş Malzeme",
                         Subtitle = $"Tedarikçi: {g.Tedarikci ?? "-"} | İrsaliye: {g.IrsaliyeNo ?? "-"}",
                         Tag = "GİRİŞ",
-                        Quantity = $"+{g.Miktar} {matMalzeme?.Olcu ?? "Adet"}",
+                        Quantity = $"+{g.Miktar} {matMalzeme?.Birim ?? "Adet"}",
                         Description = !string.IsNullOrEmpty(g.Aciklama) ? g.Aciklama : $"Fiyat: {g.BirimFiyat} TL",
-                        Date = g.GirisTarihi ?? g.GetDateTime("created"),
+                        Date = DateTime.TryParse(g.Tarih, out var gTarih) ? gTarih : DateTime.Parse(g.Created),
                         Icon = "\uE896", // Delivery
                         Color = "#2E7D32", // Green
                         JsonData = JsonSerializer.Serialize(g),
                         RawBirimFiyat = g.BirimFiyat,
                         RawIrsaliyeNo = g.IrsaliyeNo,
                         RawTedarikci = g.Tedarikci,
-                        Files = ParseFileNames(g.Photos)
+                        Files = ParseFileNames(g.Dosya)
                     });
                 }
 
                 // Map Cikislar
                 foreach (var c in _allCikislar)
                 {
-                    // Only the first name in Personel is shown in the subtitle.
+                    // The receiver (TeslimAlan) is shown in the subtitle.
                     var matMalzeme = _allMalzemeler.FirstOrDefault(m => m.Id == c.MalzemeId);
                     allLogs.Add(new LogItemViewModel
                     {
                         RecordId = c.Id,
                         RecordType = "cikis",
                         Title = matMalzeme?.MalzemeAdi ?? "Silinmiş Malzeme",
-                        Subtitle = $"Kullanım Yeri: {c.KullanimYeri ?? "-"} | Personel: {c.Personel?.FirstOrDefault() ?? "-"}",
+                        Subtitle = $"Kullanım Yeri: {c.KullanimYeri ?? "-"} | Personel: {c.TeslimAlan ?? "-"}",
                         Tag = "ÇIKIŞ",
-                        Quantity = $"-{c.Miktar} {matMalzeme?.Olcu ?? "Adet"}",
+                        Quantity = $"-{c.Miktar} {matMalzeme?.Birim ?? "Adet"}",
                         Description = !string.IsNullOrEmpty(c.Aciklama) ? c.Aciklama : "-",
-                        Date = c.CikisTarihi ?? c.GetDateTime("created"),
+                        Date = DateTime.TryParse(c.Tarih, out var cTarih) ? cTarih : DateTime.Parse(c.Created),
                         Icon = "\uE898", // Out
                         Color = "#C62828", // Red
                         JsonData = JsonSerializer.Serialize(c),
-                        RawBirimFiyat = 0m,
+                        RawBirimFiyat = 0,
                         RawIrsaliyeNo = null, // Cikis record does not have IrsaliyeNo mapped here.
                         RawKullanimYeri = c.KullanimYeri,
-                        RawPersonel = c.Personel,
+                        RawPersonel = c.TeslimAlan,
                         Files = new List<string>()
                     });
                 }
@@ -158,11 +158,11 @@ namespace Valletor.App.Features.Malzeme
                                 Color = "#F59E0B", // Amber
                                 JsonData = JsonSerializer.Serialize(edit),
                                 RawMalzemeAdi = m.MalzemeAdi,
-                                RawOlcu = m.Olcu,
+                                RawOlcu = m.Birim,
                                 RawBirimFiyat = m.BirimFiyat,
                                 RawLokasyon = m.Lokasyon,
                                 RawKategori = m.Kategori,
-                                RawKritikStok = m.KritikStok,
+                                RawKritikStok = m.MinStok,
                                 RawStokMiktari = m.StokMiktari
                             });
                         }
@@ -209,152 +209,6 @@ namespace Valletor.App.Features.Malzeme
         #endregion
 
         #region AppBar Buttons (Quick Entry / Exit)
-
-        private async void OnQuickGirisClicked(object sender, RoutedEventArgs e)
-        {
-            // "dd-MM-yyyy" gives day-month-year joined by literal dashes. In "HH:mm" the colon is
-            // the current culture's time separator, and the hour is in 24-hour form. The same
-            // strings are reused below as the upload's date and time.
-            DateTime now = DateTime.Now;
-            string datePart = now.ToString("dd-MM-yyyy");
-            string timePart = now.ToString("HH:mm");
-            
-            var giris = new CreateMalzemeGirisRequest
-            {
-                MalzemeId = cmbQuickGirisMalzeme.SelectedValue?.ToString() ?? "",
-                Miktar = txtQuickGirisMiktar.Value,
-                BirimFiyat = double.IsNaN(txtQuickGirisFiyat.Value) ? 0 : txtQuickGirisFiyat.Value,
-                KdvDahil = chkKdvEkle.IsChecked == true,
-                KdvOran = chkKdvEkle.IsChecked == true ? (double.TryParse((cmbKdvOran.SelectedItem as ComboBoxItem)?.Content?.ToString()?.Replace("%", ""), out double kdv) ? kdv : 0) : 0,
-                GirisTarihi = datePart,
-                GirisSaati = timePart,
-                Operator = AppSession.GetCurrentUserName(),
-                Tedarikci = txtQuickGirisTedarikci.Text,
-                IrsaliyeNo = txtQuickGirisIrsaliye.Text,
-                Aciklama = txtQuickGirisAciklama.Text
-            };
-
-            // Rejects a zero or negative quantity, or no selected material, before any server call
-            // is made.
-            if (giris.Miktar <= 0 || string.IsNullOrWhiteSpace(giris.MalzemeId))
-            {
-                var err = new ContentDialog { Title = "Hata", Content = "Geçerli bir malzeme ve miktar giriniz.", CloseButtonText = "Tamam", XamlRoot = this.XamlRoot };
-                await err.ShowAsync();
-                return;
-            }
-            try 
-            {
-                LoadingRing.IsActive = true;
-                // Creating the entry and writing the new stock count are two separate requests, in
-                // this order.
-                await AppServices.Malzeme.CreateGirisAsync(giris);
-                
-                // Update Stock
-                var mat = _allMalzemeler.FirstOrDefault(m => m.Id == giris.MalzemeId);
-                // The new count is based on the cached value from the last load, not re-read from
-                // the server. For example, a cached 40 plus an entry of 12.5 writes 52.5. A null
-                // stock counts as 0.
-                if (mat != null)
-                {
-                    var newStock = (mat.StokMiktari ?? 0) + giris.Miktar;
-                    var updates = new Dictionary<string, object> { { "stok_miktari", newStock } };
-                    await AppServices.Malzeme.UpdateMalzemeAsync(mat.Id, updates);
-                }
-
-                // The file is uploaded after the entry and the stock are saved. It is keyed by
-                // material id plus the date and time strings, not by the new record's id. If the
-                // upload fails, the entry and the stock change still stand.
-                if (_selectedGirisFile != null)
-                {
-                    try
-                    {
-                        await AppServices.Malzeme.UploadGirisFileAsync(_selectedGirisFile, giris.MalzemeId, giris.GirisTarihi, giris.GirisSaati);
-                    }
-                    catch (Exception uploadEx)
-                    {
-                        var errDialog = new ContentDialog { Title = "Dosya Yükleme Hatası", Content = $"Stok girişi kaydedildi ancak dosya yüklenemedi: {uploadEx.Message}", CloseButtonText = "Tamam", XamlRoot = this.XamlRoot };
-                        await errDialog.ShowAsync();
-                    }
-                }
-                await LoadData();
-                
-                // Clear
-                txtQuickGirisMiktar.Value = 0;
-                // Resetting these controls fires their ValueChanged and Checked handlers, so the
-                // total label is recomputed back to zero.
-                txtQuickGirisFiyat.Value = 0;
-                txtQuickGirisTedarikci.Text = "";
-                txtQuickGirisIrsaliye.Text = "";
-                txtQuickGirisAciklama.Text = "";
-                chkKdvEkle.IsChecked = false;
-                cmbQuickGirisMalzeme.SelectedIndex = -1;
-                // The chosen file is cleared only on success. After a validation stop or a failure
-                // it stays selected for the next attempt.
-                _selectedGirisFile = null;
-                
-                if (btnQuickGirisPhoto != null)
-                {
-                    // Undoes the fixed width of 100 set when a photo was picked. Children[1] is
-                    // the second FontIcon in the button content, so it depends on the order in the
-                    // XAML.
-                    btnQuickGirisPhoto.ClearValue(FrameworkElement.WidthProperty);
-                    var panel = btnQuickGirisPhoto.Content as StackPanel;
-                    if (panel != null) panel.Children[1].Visibility = Visibility.Collapsed;
-                }
-            } 
-            finally { LoadingRing.IsActive = false; }
-        }
-
-        private async void OnQuickCikisClicked(object sender, RoutedEventArgs e)
-        {
-            DateTime now = DateTime.Now;
-            string datePart = now.ToString("dd-MM-yyyy");
-            string timePart = now.ToString("HH:mm");
-            
-            var cik = new CreateMalzemeCikisRequest
-            {
-                MalzemeId = cmbQuickCikisMalzeme.SelectedValue?.ToString() ?? "",
-                Miktar = txtQuickCikisMiktar.Value,
-                KullanimYeri = txtQuickCikisYer.Text,
-                CikisTarihi = datePart,
-                CikisSaati = timePart,
-                Personel = new[] { AppSession.GetCurrentUserName() },
-                Aciklama = txtQuickCikisAciklama.Text
-            };
-
-            if (cik.Miktar <= 0 || string.IsNullOrWhiteSpace(cik.MalzemeId))
-            {
-                var err = new ContentDialog { Title = "Hata", Content = "Geçerli bir malzeme ve miktar giriniz.", CloseButtonText = "Tamam", XamlRoot = this.XamlRoot };
-                await err.ShowAsync();
-                return;
-            }
-            try 
-            {
-                LoadingRing.IsActive = true;
-                await AppServices.Malzeme.CreateCikisAsync(cik);
-                
-                // Update Stock
-                var mat = _allMalzemeler.FirstOrDefault(m => m.Id == cik.MalzemeId);
-                if (mat != null)
-                {
-                    var newStock = (mat.StokMiktari ?? 0) - cik.Miktar;
-                    // Stock is floored at 0. With 3 in stock and an exit of 5, the count becomes
-                    // 0, while the exit record still says 5.
-                    if (newStock < 0) newStock = 0;
-                    var updates = new Dictionary<string, object> { { "stok_miktari", newStock } };
-                    await AppServices.Malzeme.UpdateMalzemeAsync(mat.Id, updates);
-                }
-
-                await LoadData();
-                
-                // Clear
-                txtQuickCikisMiktar.Value = 0;
-                txtQuickCikisYer.Text = "";
-                txtQuickCikisAciklama.Text = "";
-                cmbQuickCikisMalzeme.SelectedIndex = -1;
-            } 
-            finally { LoadingRing.IsActive = false; }
-        }
         
         // Xaml bindings for total calculation
         public void CalculateQuickEntryTotal()
@@ -407,34 +261,6 @@ namespace Valletor.App.Features.Malzeme
         #endregion
 
         #region Stok Tab (Add - Direct Save)
-
-        private async void OnNewMalzemeClicked(object sender, RoutedEventArgs e)
-        {
-            var dialog = new StokEditDialog();
-            dialog.XamlRoot = this.XamlRoot;
-            
-            var result = await dialog.ShowAsync();
-            if (result == ContentDialogResult.Primary)
-            {
-                var req = dialog.GetCreateRequest();
-                // A null request from the dialog means nothing is saved and no message is shown.
-                if (req != null)
-                {
-                    try
-                    {
-                        LoadingRing.IsActive = true;
-                        await AppServices.Malzeme.CreateMalzemeAsync(req);
-                        await LoadData();
-                    }
-                    catch (Exception err)
-                    {
-                        var errDialog = new ContentDialog { Title = "Hata", Content = $"Kayıt hatası: {err.Message}", CloseButtonText = "Tamam", XamlRoot = this.XamlRoot };
-                        await errDialog.ShowAsync();
-                    }
-                    finally { LoadingRing.IsActive = false; }
-                }
-            }
-        }
         #endregion
 
         #region Log Context Menu (Edit/Delete)
@@ -508,7 +334,7 @@ namespace Valletor.App.Features.Malzeme
 
                             // The audit entry is written after the record and the stock, with the
                             // snapshot as the before state.
-                            await AppServices.AuditHistory.LogChangesAsync(origRecord: originalRecord, modifiedRecord: req, reason: reason, sourcePath: "malzeme", groupId: vm.RecordId, priority: "HIGH");
+                            await AppServices.AuditHistory.LogChangesAsync(origRecord: originalRecord, modifiedRecord: req, reason: reason, sourcePath: "malzeme", groupId: req.MalzemeId, priority: "HIGH");
 
                             await LoadData();
                         }
@@ -559,7 +385,7 @@ namespace Valletor.App.Features.Malzeme
                                 await AppServices.Malzeme.UpdateMalzemeAsync(mat.Id, updates);
                             }
 
-                            await AppServices.AuditHistory.LogChangesAsync(origRecord: originalRecord, modifiedRecord: req, reason: reason, sourcePath: "malzeme", groupId: vm.RecordId, priority: "HIGH");
+                            await AppServices.AuditHistory.LogChangesAsync(origRecord: originalRecord, modifiedRecord: req, reason: reason, sourcePath: "malzeme", groupId: req.MalzemeId, priority: "HIGH");
 
                             await LoadData();
                         }
@@ -660,46 +486,6 @@ namespace Valletor.App.Features.Malzeme
 
         #region Contract Actions
 
-        private async void OnNewContractClicked(object sender, RoutedEventArgs e)
-        {
-            var dialog = new ContractEditDialog();
-            dialog.XamlRoot = XamlRoot;
-            dialog.Title = "Yeni Sözleşme Ekle";
-
-            if (await dialog.ShowAsync() == ContentDialogResult.Primary)
-            {
-                var req = dialog.GetCreateRequest();
-
-                var reason = dialog.EditReason;
-                // A reason is required even when creating a contract. It is stored with a null
-                // before state.
-                if (string.IsNullOrWhiteSpace(reason))
-                {
-                    var errDlg = new ContentDialog { Title = "Hata", Content = "Değişiklik yapmak için lütfen geçerli bir 'Düzenleme Nedeni' yazın.", CloseButtonText = "Tamam", XamlRoot = this.XamlRoot };
-                    await errDlg.ShowAsync();
-                    return;
-                }
-                try
-                {
-                    LoadingRing.IsActive = true;
-                    var created = await AppServices.Malzeme.CreateSozlesmeAsync(req);
-                    if (created != null)
-                    {
-                        // The audit entry is written only when the service returns the created
-                        // record, because its Id is the group key.
-                        await AppServices.AuditHistory.LogChangesAsync(origRecord: null, modifiedRecord: req, reason: reason, sourcePath: "malzeme_sozlesmeler", groupId: created.Id, priority: "MEDIUM");
-                    }
-                    await LoadData();
-                }
-                catch (Exception ex)
-                {
-                    var errDlg = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "Tamam", XamlRoot = XamlRoot };
-                    await errDlg.ShowAsync();
-                }
-                finally { LoadingRing.IsActive = false; }
-            }
-        }
-
         private async void OnContractItemClick(object sender, ItemClickEventArgs e)
         {
             if (e.ClickedItem is MalzemeSozlesmeRecord contract)
@@ -719,9 +505,8 @@ namespace Valletor.App.Features.Malzeme
                             // The serialize and deserialize round trip yields a separate copy, so
                             // the before state cannot change with the record.
                             var origRecord = System.Text.Json.JsonSerializer.Deserialize<MalzemeSozlesmeRecord>(System.Text.Json.JsonSerializer.Serialize(record));
-                            // The anonymous object's member name is sent as the field name, so it
-                            // must match the collection's snake_case key.
-                            await AppServices.Malzeme.UpdateSozlesmeAsync(record.Id, new { durum = "Aktif" });
+                            // Only the durum field is patched.
+                            await AppServices.Malzeme.UpdateSozlesmeDurumAsync(record.Id, "Aktif");
                             await AppServices.AuditHistory.LogChangesAsync(origRecord: origRecord, modifiedRecord: null, reason: "Arşivden çıkarıldı", sourcePath: "malzeme_sozlesmeler", groupId: record.Id, priority: "LOW");
                             await LoadData();
                         }
@@ -740,156 +525,16 @@ namespace Valletor.App.Features.Malzeme
                 }
 
                 var editItem = new MenuFlyoutItem { Text = "Düzenle", Icon = new FontIcon { Glyph = "\uE70F" } };
-                editItem.Click += async (s, a) => await ShowEditContractDialog(contract);
+                editItem.Click += async (s, a) => await EditSozlesmeAsync(contract);
                 flyout.Items.Add(editItem);
 
                 var delItem = new MenuFlyoutItem { Text = "Sil", Icon = new FontIcon { Glyph = "\uE74D" } };
-                delItem.Click += async (s, a) => await DeleteContract(contract);
+                delItem.Click += async (s, a) => await DeleteContractAsync(contract);
                 flyout.Items.Add(delItem);
 
                 // ContainerFromItem returns null for an item that is not realized, and the flyout
                 // then anchors to the grid itself.
                 flyout.ShowAt(ListContracts.ContainerFromItem(contract) as FrameworkElement ?? ListContracts);
-            }
-        }
-
-        private async Task ShowTeslimatDialog(MalzemeSozlesmeRecord contract)
-        {
-            if (contract == null) return;
-            var dialog = new TeslimatDialog(contract);
-            dialog.XamlRoot = XamlRoot;
-            if (await dialog.ShowAsync() == ContentDialogResult.Primary)
-            {
-                var req = dialog.GetSaveRequest();
-                // A zero quantity or no material closes the dialog with nothing saved and no
-                // message.
-                if (req.Miktar > 0 && !string.IsNullOrWhiteSpace(req.MalzemeId))
-                {
-                    try
-                    {
-                        LoadingRing.IsActive = true;
-                        string today = DateTime.Now.ToString("dd-MM-yyyy");
-                        string curTime = DateTime.Now.ToString("HH:mm");
-
-                        // The delivered amount goes in VardiyaTeslimati, and Quantity is sent as
-                        // 0.
-                        var teslimat = new CreateMalzemeTeslimatRequest
-                        {
-                            SozlesmeId = req.SozlesmeId,
-                            MalzemeId = req.MalzemeId,
-                            VardiyaTeslimati = req.Miktar,
-                            TeslimatMetodu = "Depo Çıkışı",
-                            TeslimTarihi = today,
-                            TeslimSaati = curTime,
-                            Quantity = 0,
-                            Operator = AppSession.GetCurrentUserName()
-                        };
-
-                        // The writes happen in this order: delivery, exit record, contract total,
-                        // stock. Each is its own request. A failure part way through shows its
-                        // message, and the steps already finished stay saved.
-                        await AppServices.Malzeme.CreateTeslimatAsync(teslimat);
-
-                        var cikis = new CreateMalzemeCikisRequest
-                        {
-                            MalzemeId = req.MalzemeId,
-                            Miktar = req.Miktar,
-                            KullanimYeri = $"Sözleşme ({contract.SirketAdi})",
-                            CikisTarihi = today,
-                            CikisSaati = curTime,
-                            Personel = new[] { AppSession.GetCurrentUserName() },
-                            Aciklama = string.IsNullOrWhiteSpace(req.Aciklama) ? "Sözlesme Teslimatı" : req.Aciklama
-                        };
-                        // The exit record makes the delivery appear as ÇIKIŞ in the movement log.
-                        await AppServices.Malzeme.CreateCikisAsync(cikis);
-
-                        // Update Sozlesme Total
-                        double oldTotal = contract.ToplamTeslimat ?? 0;
-                        // The total is built from the contract as loaded. For example, 120 plus a
-                        // delivery of 30 writes 150.
-                        var newTotal = oldTotal + teslimat.VardiyaTeslimati;
-                        await AppServices.Malzeme.UpdateSozlesmeAsync(contract.Id, new { toplam_teslimat = newTotal });
-
-                        // Update Stock
-                        var mat = _allMalzemeler.FirstOrDefault(m => m.Id == req.MalzemeId);
-                        if (mat != null)
-                        {
-                            var newStock = (mat.StokMiktari ?? 0) - req.Miktar;
-                            // Floored at 0, as in the quick exit.
-                            if (newStock < 0) newStock = 0;
-                            await AppServices.Malzeme.UpdateMalzemeAsync(mat.Id, new Dictionary<string, object> { { "stok_miktari", newStock } });
-                        }
-                        
-                        await LoadData();
-
-                        // auto show history
-                        var updatedContract = _allContracts.FirstOrDefault(c => c.Id == contract.Id);
-                        if (updatedContract != null)
-                        {
-                            await ShowTeslimatGecmisiDialog(updatedContract);
-                        }
-                    }
-                    catch (Exception ex)
-                    {
-                        var errDlg = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "Tamam", XamlRoot = XamlRoot };
-                        await errDlg.ShowAsync();
-                    }
-                    finally { LoadingRing.IsActive = false; }
-                }
-            }
-        }
-
-        private async Task ShowTeslimatGecmisiDialog(MalzemeSozlesmeRecord contract)
-        {
-            if (contract == null) return;
-            var dialog = new TeslimatGecmisiDialog(contract);
-            dialog.XamlRoot = XamlRoot;
-            
-            // A ContentDialog is shown again only after a delete. The dialog is rebuilt from the
-            // reloaded contract so its list is current. Any other close, an error, or a contract
-            // that is gone ends the loop.
-            while (true)
-            {
-                var result = await dialog.ShowAsync();
-                if (result == ContentDialogResult.Primary && dialog.ShouldDelete)
-                {
-                    var delteslimat = dialog.DeletedTeslimat;
-                    if (delteslimat != null)
-                    {
-                        try
-                        {
-                            LoadingRing.IsActive = true;
-                            await AppServices.Malzeme.DeleteTeslimatAsync(delteslimat.Id);
-                            
-                            // Revert usage quantity to stock
-                            var mat = _allMalzemeler.FirstOrDefault(m => m.Id == delteslimat.MalzemeId);
-                            if (mat != null)
-                            {
-                                // The deleted delivery's amount is added back to the cached stock.
-                                var newStock = (mat.StokMiktari ?? 0) + (delteslimat.VardiyaTeslimati ?? 0);
-                                await AppServices.Malzeme.UpdateMalzemeAsync(mat.Id, new Dictionary<string, object> { { "stok_miktari", newStock } });
-                            }
-
-                            await LoadData();
-
-                            // re-fetch contract
-                            var updatedContract = _allContracts.FirstOrDefault(c => c.Id == contract.Id);
-                            if (updatedContract != null)
-                            {
-                                dialog = new TeslimatGecmisiDialog(updatedContract);
-                                dialog.XamlRoot = XamlRoot;
-                                continue; // Re-show
-                            }
-                        }
-                        catch (Exception ex)
-                        {
-                            var errDlg = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "Tamam", XamlRoot = XamlRoot };
-                            await errDlg.ShowAsync();
-                        }
-                        finally { LoadingRing.IsActive = false; }
-                    }
-                }
-                break;
             }
         }
         #endregion
@@ -947,7 +592,7 @@ namespace Valletor.App.Features.Malzeme
                     // Only the first file is shown. The collection is fixed to "malzeme_giris"
                     // because exit rows always carry an empty file list.
                     string fileName = vm.Files[0]; // Open the first attached file
-                    await ShowImageDialog("malzeme_giris", vm.RecordId, fileName);
+                    await ShowMetrajPreviewAsync("malzeme_giris", vm.RecordId, fileName);
                 }
             }
         }
@@ -1017,43 +662,6 @@ namespace Valletor.App.Features.Malzeme
         #endregion
 
         #region Contract Edit/Delete Helpers
-
-        private async Task ShowEditContractDialog(MalzemeSozlesmeRecord contract)
-        {
-            if (contract == null) return;
-
-            var dialog = new ContractEditDialog(contract);
-            dialog.XamlRoot = XamlRoot;
-            dialog.Title = "Sözleşmeyi Düzenle";
-
-            if (await dialog.ShowAsync() == ContentDialogResult.Primary)
-            {
-                var reason = dialog.EditReason;
-                if (string.IsNullOrWhiteSpace(reason))
-                {
-                    var errDlg = new ContentDialog { Title = "Hata", Content = "Değişiklik yapmak için lütfen geçerli bir 'Düzenleme Nedeni' yazın.", CloseButtonText = "Tamam", XamlRoot = this.XamlRoot };
-                    await errDlg.ShowAsync();
-                    return;
-                }
-
-                var req = dialog.GetUpdateRequest();
-                var origRecord = System.Text.Json.JsonSerializer.Deserialize<MalzemeSozlesmeRecord>(System.Text.Json.JsonSerializer.Serialize(contract));
-
-                try
-                {
-                    LoadingRing.IsActive = true;
-                    await AppServices.Malzeme.UpdateSozlesmeAsync(contract.Id, req);
-                    await AppServices.AuditHistory.LogChangesAsync(origRecord: origRecord, modifiedRecord: req, reason: reason, sourcePath: "malzeme_sozlesmeler", groupId: contract.Id, priority: "MEDIUM");
-                    await LoadData();
-                }
-                catch (Exception ex)
-                {
-                    var errDlg = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "Tamam", XamlRoot = XamlRoot };
-                    await errDlg.ShowAsync();
-                }
-                finally { LoadingRing.IsActive = false; }
-            }
-        }
 
         private async Task DeleteContract(MalzemeSozlesmeRecord contract)
         {

@@ -94,12 +94,12 @@ namespace Valletor.App.Features.Metraj
 
                 var body = new
                 {
-                    projectId = AppServices.Project.CurrentProjectId,
-                    taseronId = selectedTaseron?.Id ?? "",
-                    anaBaslik = TxtAnaBaslik.Text?.Trim() ?? "Genel",
-                    altBaslik = TxtAltBaslik.Text?.Trim() ?? "",
-                    imalatAdi = TxtImalatAdi.Text.Trim(),
-                    imalatYeri = TxtKonum.Text?.Trim() ?? "",
+                    proje_id = AppServices.Project.CurrentProjectId,
+                    taseron_id = selectedTaseron?.Id ?? "",
+                    ana_baslik = TxtAnaBaslik.Text?.Trim() ?? "Genel",
+                    alt_baslik = TxtAltBaslik.Text?.Trim() ?? "",
+                    imalat_adi = TxtImalatAdi.Text.Trim(),
+                    imalat_yeri = TxtKonum.Text?.Trim() ?? "",
                     miktar = NbMiktar.Value,
                     birim = CmbBirim.SelectedItem?.ToString() ?? "birim",
                     aciklama = TxtAciklama.Text?.Trim() ?? ""

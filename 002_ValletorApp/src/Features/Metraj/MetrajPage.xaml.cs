@@ -18,7 +18,7 @@ using Valletor.App.Infrastructure.PocketBase;
 using QuestPDF.Fluent;
 using QuestPDF.Helpers;
 using QuestPDF.Infrastructure;
-using AppServices = Valletor.App.Infrastructure.AppServices;
+using AppServices = Valletor.App.AppServices;
 
 namespace Valletor.App.Features.Metraj;
 
@@ -56,11 +56,11 @@ public sealed partial class MetrajPage : Page
             LoadingRing.IsActive = true;
             EmptyText.Visibility = Visibility.Collapsed;
 
-            var projeId = Infrastructure.AppServices.Project.CurrentProjectId ?? "";
+            var projeId = AppServices.Project.CurrentProjectId ?? "";
             if (string.IsNullOrEmpty(projeId)) return;
 
-            var taskMetraj = Infrastructure.AppServices.Metraj.ListByProjeAsync(projeId);
-            var taskTaseron = Infrastructure.AppServices.Contractors.ListTaseronlarAsync(projeId);
+            var taskMetraj = AppServices.Metraj.ListByProjeAsync(projeId);
+            var taskTaseron = AppServices.Contractors.ListTaseronlarAsync(projeId);
 
             // Both requests run concurrently. After WhenAll, .Result does not block, and a failure
             // in either one reaches the catch below.
@@ -234,7 +234,7 @@ public sealed partial class MetrajPage : Page
             try
             {
                 LoadingRing.IsActive = true;
-                await Infrastructure.AppServices.Metraj.DeleteAsync(itemToRemove.Id);
+                await AppServices.Metraj.DeleteAsync(itemToRemove.Id);
 
                 // The item is looked up again by Id. After a reload, the row's view model may not
                 // be the instance held in the list.

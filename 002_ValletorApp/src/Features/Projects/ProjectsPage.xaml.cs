@@ -244,12 +244,12 @@ public sealed partial class ProjectsPage : Page
             {
                 var data = new
                 {
-                    title = fieldTitle.Text,
+                    ad = fieldTitle.Text,
                     lokasyon = fieldLokasyon.Text,
                     durum = comboStatus.SelectedItem?.ToString(),
                     baslangic_tarihi = fieldDate.Text,
                     // Tenant ID atama — kayıt kullanıcının şirketine bağlı
-                    sirket = AppServices.Session.User?.SirketId
+                    sirket_id = AppServices.Session.User?.SirketId
                 };
 
                 if (isEdit)

@@ -4,7 +4,6 @@ using Microsoft.UI.Xaml.Media;
 using QuestPDF.Fluent;
 using QuestPDF.Helpers;
 using QuestPDF.Infrastructure;
-using Valletor.App.Core;
 using Valletor.App.Features.ProjectFrontPage;
 using Valletor.App.Infrastructure.PocketBase;
 using System;
@@ -254,7 +253,7 @@ namespace Valletor.App.Features.Imalat.RaporAnaliz
             {
                 SuggestedStartLocation = Windows.Storage.Pickers.PickerLocationId.DocumentsLibrary
             };
-            savePicker.FileTypeChoices.Add("PDF Dosyası", new() { ".pdf" });
+            savePicker.FileTypeChoices.Add("PDF Dosyası", new List<string>() { ".pdf" });
             savePicker.SuggestedFileName = $"Santiye_Rapor_{DateTime.Now:yyyyMMdd_HHmm}";
 
             // In a desktop WinUI 3 app the picker must be tied to a window handle, or
@@ -395,7 +394,7 @@ namespace Valletor.App.Features.Imalat.RaporAnaliz
             {
                 SuggestedStartLocation = Windows.Storage.Pickers.PickerLocationId.DocumentsLibrary
             };
-            savePicker.FileTypeChoices.Add("Excel Dosyası", new() { ".xls" });
+            savePicker.FileTypeChoices.Add("Excel Dosyası", new List<string>() { ".xls" });
             savePicker.SuggestedFileName = $"Santiye_Rapor_{DateTime.Now:yyyyMMdd_HHmm}";
 
             IntPtr hwnd = WindowNative.GetWindowHandle(App.MainWindowInstance);

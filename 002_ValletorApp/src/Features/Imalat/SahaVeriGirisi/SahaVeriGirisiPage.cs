@@ -118,7 +118,7 @@ public sealed partial class SahaVeriGirisiPage : Page
         {
             // The same payload shape serves create and update, so an edit also resends the current
             // project id.
-            var data = new { projeId = AppServices.Project.CurrentProjectId, ad = txtAd.Text };
+            var data = new { proje_id = AppServices.Project.CurrentProjectId, ad = txtAd.Text };
             if (isEditing)
             {
                 await AppServices.Imalat.UpdateMahalAsync(existing!.Id, data);
@@ -215,7 +215,7 @@ public sealed partial class SahaVeriGirisiPage : Page
 
             if (await dialog.ShowAsync() == ContentDialogResult.Primary && !string.IsNullOrWhiteSpace(txtAd.Text))
             {
-                var data = new { projeId = AppServices.Project.CurrentProjectId, mahalId = selectedMahal.Id, ad = txtAd.Text };
+                var data = new { proje_id = AppServices.Project.CurrentProjectId, mahal_id = selectedMahal.Id, ad = txtAd.Text };
                 if (isEditing)
                 {
                     await AppServices.Imalat.UpdateMeskenAsync(existing!.Id, data);
@@ -310,7 +310,7 @@ public sealed partial class SahaVeriGirisiPage : Page
 
             if (await dialog.ShowAsync() == ContentDialogResult.Primary && !string.IsNullOrWhiteSpace(txtAd.Text))
             {
-                var data = new { projeId = AppServices.Project.CurrentProjectId, meskenId = selectedMesken.Id, ad = txtAd.Text };
+                var data = new { proje_id = AppServices.Project.CurrentProjectId, mesken_id = selectedMesken.Id, ad = txtAd.Text };
                 if (isEditing)
                 {
                     await AppServices.Imalat.UpdateOdaAsync(existing!.Id, data);
@@ -555,13 +555,13 @@ public sealed partial class SahaVeriGirisiPage : Page
                 {
                     var updateData = new
                     {
-                        projeId = AppServices.Project.CurrentProjectId,
-                        odaId = selectedOda.Id,
+                        proje_id = AppServices.Project.CurrentProjectId,
+                        oda_id = selectedOda.Id,
                         ad = txtAd.Text,
                         not = txtNot.Text,
-                        taseronId = selectedTaseronId,
-                        sonGuncelleyen = AppServices.Session.User?.Id,
-                        sonGuncellemeTarihi = DateTime.UtcNow
+                        taseron_id = selectedTaseronId,
+                        son_guncelleyen_id = AppServices.Session.User?.Id,
+                        son_guncelleme_tarihi = DateTime.UtcNow
                     };
                     await AppServices.Imalat.UpdateImalatAsync(existing!.Id, updateData);
                 }
@@ -569,14 +569,14 @@ public sealed partial class SahaVeriGirisiPage : Page
                 {
                     var createData = new
                     {
-                        projeId = AppServices.Project.CurrentProjectId,
-                        odaId = selectedOda.Id,
+                        proje_id = AppServices.Project.CurrentProjectId,
+                        oda_id = selectedOda.Id,
                         ad = txtAd.Text,
                         not = txtNot.Text,
-                        taseronId = selectedTaseronId,
+                        taseron_id = selectedTaseronId,
                         durum = "YAPILMADI",
-                        sonGuncelleyen = AppServices.Session.User?.Id,
-                        sonGuncellemeTarihi = DateTime.UtcNow
+                        son_guncelleyen_id = AppServices.Session.User?.Id,
+                        son_guncelleme_tarihi = DateTime.UtcNow
                     };
                     await AppServices.Imalat.CreateImalatAsync(createData);
                 }
