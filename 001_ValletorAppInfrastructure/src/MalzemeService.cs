@@ -49,7 +49,7 @@ namespace Valletor.App.Infrastructure
         public async Task<MalzemeGirisRecord> CreateGirisAsync(Dictionary<string, object> data, StorageFile? file = null)
         {
             // Without a file the record goes as JSON and values keep their types; with a file
-            // every value becomes a string for the multipart form.
+            // every value becomes a string (invariant culture, so 12.5 stays "12.5") for the multipart form.
             if(file == null)
             {
                  return await _pb.PostJsonAsync<MalzemeGirisRecord>("/api/collections/malzeme_giris/records", data, true);
@@ -59,7 +59,7 @@ namespace Valletor.App.Infrastructure
                 var textFields = new Dictionary<string, string>();
                 foreach(var kvp in data)
                 {
-                    textFields[kvp.Key] = kvp.Value?.ToString() ?? "";
+                    textFields[kvp.Key] = Convert.ToString(kvp.Value, System.Globalization.CultureInfo.InvariantCulture) ?? "";
                 }
                 return await _pb.PostMultipartAsync<MalzemeGirisRecord>("/api/collections/malzeme_giris/records", textFields, file, "dosya", true);
             }
@@ -153,7 +153,7 @@ namespace Valletor.App.Infrastructure
                 var textFields = new Dictionary<string, string>();
                 foreach (var kvp in data)
                 {
-                    textFields[kvp.Key] = kvp.Value?.ToString() ?? "";
+                    textFields[kvp.Key] = Convert.ToString(kvp.Value, System.Globalization.CultureInfo.InvariantCulture) ?? "";
                 }
                 // The delivery document is stored in the irsaliye_evrak field, not dosya as in the
                 // other uploads.

@@ -132,13 +132,13 @@ public sealed class Store
     static string HashPassword(string password)
     {
         var salt = RandomNumberGenerator.GetBytes(16);
-        return Convert.ToHexString(salt) + ":" + Convert.ToHexString(Rfc2898DeriveBytes.Pbkdf2(password, salt, 100_000, HashAlgorithmName.SHA256, 32));
+        return Convert.ToHexString(salt) + ":" + Convert.ToHexString(Rfc2898DeriveBytes.Pbkdf2(password, salt, 10_000, HashAlgorithmName.SHA256, 32));
     }
 
     static bool Verify(string? stored, string password)
     {
         if (stored == null || stored.Split(':') is not [var salt, var hash]) return false;
-        var got = Rfc2898DeriveBytes.Pbkdf2(password, Convert.FromHexString(salt), 100_000, HashAlgorithmName.SHA256, 32);
+        var got = Rfc2898DeriveBytes.Pbkdf2(password, Convert.FromHexString(salt), 10_000, HashAlgorithmName.SHA256, 32);
         return CryptographicOperations.FixedTimeEquals(got, Convert.FromHexString(hash));
     }
 

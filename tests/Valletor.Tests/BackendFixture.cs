@@ -23,7 +23,6 @@ public sealed class BackendFixture : IAsyncLifetime
     {
         Directory.CreateDirectory(Home);
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Home, "data"));
-        Environment.SetEnvironmentVariable("LOCALAPPDATA", Path.Combine(Home, "data"));
     }
 
     readonly string _dataDir = Path.Combine(Home, "pb_data");

@@ -54,8 +54,9 @@ public sealed partial class FileManagerPage : Page
 
     private async void OnBreadcrumbClicked(BreadcrumbBar sender, BreadcrumbBarItemClickedEventArgs args)
     {
-        if (args.Item is DosyaKlasorRecord folder)
-            await ViewModel.NavigateToCommand.ExecuteAsync(folder);
+        // args.Item is the item's Content (the folder name), so the folder is taken by index.
+        if (args.Index >= 0 && args.Index < ViewModel.Breadcrumbs.Count)
+            await ViewModel.NavigateToCommand.ExecuteAsync(ViewModel.Breadcrumbs[args.Index]);
     }
 
     private async void OnNewFolderClicked(object sender, RoutedEventArgs e)

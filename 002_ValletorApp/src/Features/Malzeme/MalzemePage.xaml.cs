@@ -592,7 +592,7 @@ namespace Valletor.App.Features.Malzeme
                     // Only the first file is shown. The collection is fixed to "malzeme_giris"
                     // because exit rows always carry an empty file list.
                     string fileName = vm.Files[0]; // Open the first attached file
-                    await ShowMetrajPreviewAsync("malzeme_giris", vm.RecordId, fileName);
+                    await ShowImageDialog("malzeme_giris", vm.RecordId, fileName);
                 }
             }
         }
@@ -609,7 +609,7 @@ namespace Valletor.App.Features.Malzeme
                 byte[] data = await httpClient.GetByteArrayAsync(url);
 
                 string tempFilePath = System.IO.Path.Combine(
-                    Windows.Storage.ApplicationData.Current.TemporaryFolder.Path,
+                    System.IO.Path.GetTempPath(),
                     "LogPreview_" + fileName);
                 // The same file name always maps to the same temp path, so a later preview
                 // overwrites an earlier one.
