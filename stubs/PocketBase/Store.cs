@@ -320,6 +320,21 @@ public sealed class Store
             Records(col).Remove(rec);
             if (Directory.Exists(RecordDir(col, id))) Directory.Delete(RecordDir(col, id), true);
             Save(col);
+            // As PocketBase does for relations without cascade delete: the id is removed where it is referenced.
+            foreach (var other in Schema.Collections)
+                foreach (var f in other.Fields.Values.Where(f => f.Type == "relation" && Schema.Find(f.Target!) == col))
+                {
+                    var list = Records(other);
+                    var hits = list.Where(r => Ids(r[f.Name]).Contains(id)).ToList();
+                    foreach (var r in hits)
+                    {
+                        var copy = r.DeepClone().AsObject();
+                        copy[f.Name] = Coerce(f, new JsonArray(Ids(r[f.Name]).Where(x => x != id).Select(x => (JsonNode)JsonValue.Create(x)).ToArray()));
+                        copy["updated"] = Stamp();
+                        list[list.IndexOf(r)] = copy;
+                    }
+                    if (hits.Count > 0) Save(other);
+                }
         }
     }
 
