@@ -484,3 +484,21 @@ public class IsMakinaGroup : ObservableObject
 
     public string DateDisplay { get; }
 }
+
+// ── Süre Gösterimi ──
+/// <summary>
+/// Writes the decimal hours saved by OnAddClicked back as hours and minutes: 2.5 → "2 sa 30 dk";
+/// null gives an empty text.
+/// </summary>
+public class DurationConverter : Microsoft.UI.Xaml.Data.IValueConverter
+{
+    public object Convert(object value, Type targetType, object parameter, string language)
+    {
+        if (value is not double saat) return "";
+        var toplamDakika = (int)Math.Round(saat * 60);
+        return $"{toplamDakika / 60} sa {toplamDakika % 60} dk";
+    }
+
+    public object ConvertBack(object value, Type targetType, object parameter, string language)
+        => throw new NotSupportedException();
+}
