@@ -43,6 +43,15 @@ public sealed class BackendFixture : IAsyncLifetime
         try { Directory.Delete(Home, true); } catch (IOException) { }
     }
 
+    /// <summary>A plain file under the test home, opened through the StorageFile stand-in as the pages' pickers hand it on.</summary>
+    public static async Task<Windows.Storage.StorageFile> TempFileAsync(string name, byte[] bytes)
+    {
+        var path = Path.Combine(Home, "files", Guid.NewGuid().ToString("N"), name);
+        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
+        await File.WriteAllBytesAsync(path, bytes);
+        return await Windows.Storage.StorageFile.GetFileFromPathAsync(path);
+    }
+
     /// <summary>Makes a user through the public users create, then signs in through AuthService as the app does.</summary>
     public async Task<SignedIn> SignInNewUserAsync()
     {

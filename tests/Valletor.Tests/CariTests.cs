@@ -34,13 +34,6 @@ public class CariTests(BackendFixture backend)
         EvrakTarihi = "2024-05-01", Aciklama = $"{tip} kaydı", Tutar = tutar, NetTutar = tutar
     };
 
-    static async Task<Windows.Storage.StorageFile> TempFileAsync(string name, byte[] bytes)
-    {
-        var path = Path.Combine(Path.GetTempPath(), $"{Guid.NewGuid():N}-{name}");
-        await File.WriteAllBytesAsync(path, bytes);
-        return await Windows.Storage.StorageFile.GetFileFromPathAsync(path);
-    }
-
     [Fact]
     public async Task Account_form_creates_with_a_generated_code_not_reused_then_edits_and_deletes()
     {
@@ -106,7 +99,7 @@ public class CariTests(BackendFixture backend)
         var odemeler = new OdemeTahsilatService(c.S.Pb);
         var cari = await c.Cari.CreateAsync(CariForm(c.ProjeId, "KuleA-TSR-001", "Yıldız İnşaat"));
         byte[] bytes = [0xFF, 0xD8, 0xFF, 1, 2, 3];
-        var file = await TempFileAsync("dekont.jpg", bytes);
+        var file = await BackendFixture.TempFileAsync("dekont.jpg", bytes);
 
         // OdemeTahsilatDialog's record with the owner CariDetailViewModel.OpenYeniOdemeDialog sets.
         var odeme = new OdemeTahsilatRecord
@@ -142,7 +135,7 @@ public class CariTests(BackendFixture backend)
         var c = await NewProjectAsync();
         var cekler = new CekSenetService(c.S.Pb);
         var cari = await c.Cari.CreateAsync(CariForm(c.ProjeId, "KuleA-MST-001", "Ak Konut", "MUSTERI"));
-        var file = await TempFileAsync("cek.png", [0x89, 0x50, 0x4E, 0x47]);
+        var file = await BackendFixture.TempFileAsync("cek.png", [0x89, 0x50, 0x4E, 0x47]);
 
         // CekSenetDialog's record for a received cheque, with the owner the view model sets.
         var cek = new CekSenetRecord

@@ -70,10 +70,7 @@ public class ContractorsMetrajHakedisTests(BackendFixture backend)
         var rec = await svc.CreateAsync(MetrajBody(projeId, t.Id, "İç Sıva", 12.5));
         await svc.UpdateAsync(rec.Id, MetrajBody(projeId, t.Id, "Dış Sıva", 20));
 
-        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "olcu.pdf");
-        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
-        await File.WriteAllTextAsync(path, "ölçü krokisi");
-        var file = await StorageFile.GetFileFromPathAsync(path);
+        var file = await BackendFixture.TempFileAsync("olcu.pdf", System.Text.Encoding.UTF8.GetBytes("ölçü krokisi"));
         await s.Pb.UpdateMultipartAsync<MetrajRecord>($"/api/collections/{PbNames.MetrajCollection}/records/{rec.Id}", new Dictionary<string, string>(), file, "dosyalar");
 
         var listed = (await svc.ListByProjeAsync(projeId)).Single();

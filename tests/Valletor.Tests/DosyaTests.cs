@@ -53,9 +53,7 @@ public class DosyaTests(BackendFixture backend)
         var folder = await CreateFolderAsync(svc, projeId, "Sözleşmeler", null);
 
         var bytes = Enumerable.Range(0, 3000).Select(i => (byte)(i * 7)).ToArray();
-        var path = Path.Combine(Path.GetTempPath(), $"sozlesme-{Guid.NewGuid():N}.pdf");
-        await File.WriteAllBytesAsync(path, bytes);
-        var file = await Windows.Storage.StorageFile.GetFileFromPathAsync(path);
+        var file = await BackendFixture.TempFileAsync("sozlesme.pdf", bytes);
 
         // FileManagerPage.OnUploadClicked
         await svc.UploadFileAsync(new Dictionary<string, object>
@@ -79,6 +77,5 @@ public class DosyaTests(BackendFixture backend)
 
         await svc.DeleteFileAsync(listed.Id);
         Assert.Empty(await svc.ListFilesAsync(projeId, folder.Id));
-        File.Delete(path);
     }
 }

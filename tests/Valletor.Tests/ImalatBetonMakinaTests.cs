@@ -40,14 +40,6 @@ public class ImalatBetonMakinaTests(BackendFixture backend)
     static Task NewImalatAsync(SignedIn s, ImalatService svc, string projeId, string odaId, string ad, string not, string taseronId) =>
         svc.CreateImalatAsync(new { proje_id = projeId, oda_id = odaId, ad, not, taseron_id = taseronId, durum = "YAPILMADI", son_guncelleyen_id = s.Session.User?.Id, son_guncelleme_tarihi = DateTime.UtcNow });
 
-    static async Task<StorageFile> TempFileAsync(string name, string text)
-    {
-        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), name);
-        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
-        await File.WriteAllTextAsync(path, text);
-        return await StorageFile.GetFileFromPathAsync(path);
-    }
-
     [Fact]
     public async Task Site_entry_chain_with_status_change_edit_and_deletes()
     {
@@ -160,7 +152,7 @@ public class ImalatBetonMakinaTests(BackendFixture backend)
         var projeId = await NewProjectAsync(s);
         var svc = new BetonService(s.Pb);
         var taseron = await NewTaseronAsync(s, projeId, "Hazır Beton");
-        var file = await TempFileAsync("irsaliye.pdf", "%PDF irsaliye");
+        var file = await BackendFixture.TempFileAsync("irsaliye.pdf", System.Text.Encoding.UTF8.GetBytes("%PDF irsaliye"));
 
         // BetonTakipPage.OnAddClicked's fields.
         await svc.CreateBetonKaydiAsync(new Dictionary<string, string>
@@ -209,7 +201,7 @@ public class ImalatBetonMakinaTests(BackendFixture backend)
             { "calisma_suresi", sure.ToString(CultureInfo.InvariantCulture) },
             { "toplam_tutar", (sure * (anlasma.BirimFiyat ?? 0)).ToString(CultureInfo.InvariantCulture) },
             { "aciklama", "Temel kazısı" }
-        }, await TempFileAsync("fis.jpg", "fis"));
+        }, await BackendFixture.TempFileAsync("fis.jpg", System.Text.Encoding.UTF8.GetBytes("fis")));
 
         var rec = Assert.Single(await svc.ListByProjectAsync(projeId));
         Assert.Equal("Kazı Ltd", rec.TaseronAdi);

@@ -20,14 +20,6 @@ public class MalzemeTests(BackendFixture backend)
             ["min_stok"] = 5.0, ["stok_miktari"] = stok, ["aciklama"] = ""
         });
 
-    static async Task<StorageFile> TempFileAsync(string name, byte[] bytes)
-    {
-        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), name);
-        Directory.CreateDirectory(Path.GetDirectoryName(path)!);
-        await File.WriteAllBytesAsync(path, bytes);
-        return await StorageFile.GetFileFromPathAsync(path);
-    }
-
     static async Task<double?> StockAsync(MalzemeService svc, string projeId, string id) =>
         (await svc.ListMalzemelerAsync(projeId)).Single(m => m.Id == id).StokMiktari;
 
@@ -54,7 +46,7 @@ public class MalzemeTests(BackendFixture backend)
         await NewMalzemeAsync(svc, await NewProjectAsync(s), "Başka projenin", 1);
 
         var photo = Enumerable.Range(0, 2000).Select(i => (byte)(i * 13)).ToArray();
-        await QuickGirisAsync(svc, projeId, mal, 10, 25, await TempFileAsync("irsaliye.jpg", photo));
+        await QuickGirisAsync(svc, projeId, mal, 10, 25, await BackendFixture.TempFileAsync("irsaliye.jpg", photo));
         var listed = Assert.Single(await svc.ListMalzemelerAsync(projeId));
         Assert.Equal(("Çimento", "Torba", 5.0, 50.0), (listed.MalzemeAdi, listed.Birim, listed.MinStok, listed.StokMiktari));
 
@@ -96,7 +88,7 @@ public class MalzemeTests(BackendFixture backend)
         Assert.Equal(("Demir", "Kardemir", "Aktif"), (contract.MalzemeAdi, contract.Tedarikci, contract.Durum));
 
         // MalzemePage.ShowTeslimatDialog (.9): delivery with its waybill photo, a stock entry, the stock, the contract.
-        var file = await TempFileAsync("irs.png", [1, 2, 3, 4]);
+        var file = await BackendFixture.TempFileAsync("irs.png", [1, 2, 3, 4]);
         await svc.CreateTeslimatAsync(new Dictionary<string, object>
         {
             { "sozlesme_id", contract.Id }, { "teslim_miktari", 30.0 }, { "teslim_tarihi", "2025-03-05 00:00:00" },
@@ -207,7 +199,7 @@ public class MalzemeTests(BackendFixture backend)
         try
         {
             CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
-            await QuickGirisAsync(svc, projeId, mal, 2.5, 12.5, await TempFileAsync("f.jpg", [9]));
+            await QuickGirisAsync(svc, projeId, mal, 2.5, 12.5, await BackendFixture.TempFileAsync("f.jpg", [9]));
         }
         finally { CultureInfo.CurrentCulture = culture; }
 

@@ -44,10 +44,8 @@ public class ProjectsTests(BackendFixture backend)
         var projects = new ProjectsService(s.Pb);
         Assert.Equal("", projects.BuildProjectImageUrl(await projects.CreateAsync(ProjectForm(s, "Resimsiz", "Aktif"))));
 
-        var path = Path.Combine(Path.GetTempPath(), $"kapak-{Guid.NewGuid():N}.png");
         byte[] bytes = [0x89, 0x50, 0x4E, 0x47, 1, 2, 3];
-        await File.WriteAllBytesAsync(path, bytes);
-        var file = await Windows.Storage.StorageFile.GetFileFromPathAsync(path);
+        var file = await BackendFixture.TempFileAsync("kapak.png", bytes);
         var withImage = await s.Pb.PostMultipartAsync<ProjectRecord>($"/api/collections/{PbNames.ProjectsCollection}/records",
             new Dictionary<string, string> { ["ad"] = "Resimli" }, file, "resim");
 
