@@ -33,11 +33,8 @@ namespace Valletor.App.Infrastructure
             }
 
             // The filter is escaped as a whole after the ids are interpolated, so the ids
-            // themselves go into the quoted filter text unchanged.
-            var url = $"/api/collections/dosya_klasorler/records?filter={Uri.EscapeDataString(filter)}&sort=sira,klasor_adi";
-            var res = await _pb.GetAsync<PbListResult<DosyaKlasorRecord>>(url, true);
-            // A missing Items list becomes an empty list, so callers never get null.
-            return res.Items ?? new List<DosyaKlasorRecord>();
+            // themselves go into the quoted filter text unchanged; every page is read.
+            return await _pb.FetchAllItemsAsync<DosyaKlasorRecord>("dosya_klasorler", filter: filter, sort: "sira,klasor_adi");
         }
 
         public async Task<DosyaKlasorRecord> CreateFolderAsync(Dictionary<string, object> data)
@@ -70,10 +67,8 @@ namespace Valletor.App.Infrastructure
                 filter = $"(proje_id='{projectId}' && klasor_id='{folderId}')";
             }
 
-            // Newest files come first.
-            var url = $"/api/collections/proje_dosyalar/records?filter={Uri.EscapeDataString(filter)}&sort=-created";
-            var res = await _pb.GetAsync<PbListResult<ProjeDosyaRecord>>(url, true);
-            return res.Items ?? new List<ProjeDosyaRecord>();
+            // Newest files come first; every page is read.
+            return await _pb.FetchAllItemsAsync<ProjeDosyaRecord>("proje_dosyalar", filter: filter, sort: "-created");
         }
 
         public async Task<ProjeDosyaRecord> UploadFileAsync(Dictionary<string, object> data, StorageFile file)

@@ -21,11 +21,8 @@ namespace Valletor.App.Infrastructure
         {
             // A work log belongs to a project either directly or through its agreement's
             // subcontractor's project, so both paths are matched.
-            var filter = Uri.EscapeDataString($"(proje_id='{projectId}' || makina_anlasma_id.taseron_id.proje_id='{projectId}')");
-            var url = $"/api/collections/makina_calisma/records?filter={filter}&sort=-calisma_tarihi&expand=taseron_id,makina_anlasma_id,makina_anlasma_id.taseron_id";
-            var result = await _pb.GetAsync<PbListResult<MakinaCalismaRecord>>(url, true);
-            // Items is returned as is, without the empty-list fallback used in the other services.
-            return result.Items;
+            var filter = $"(proje_id='{projectId}' || makina_anlasma_id.taseron_id.proje_id='{projectId}')";
+            return await _pb.FetchAllItemsAsync<MakinaCalismaRecord>("makina_calisma", filter: filter, expand: "taseron_id,makina_anlasma_id,makina_anlasma_id.taseron_id", sort: "-calisma_tarihi");
         }
 
         /// <summary>

@@ -9,8 +9,8 @@ using System.Text.Json.Nodes;
 
 namespace PocketBaseStub;
 
-/// <summary>One field of the schema: type number, bool, text, file or relation (with target), single or multiple.</summary>
-public sealed record Field(string Name, string Type, bool Multiple, string? Target);
+/// <summary>One field of the schema: type number, bool, text, file or relation (with target and cascade delete), single or multiple.</summary>
+public sealed record Field(string Name, string Type, bool Multiple, string? Target, bool Cascade = false);
 
 public sealed class Collection
 {
@@ -29,7 +29,8 @@ public sealed class Schema
 
     /// <summary>
     /// collections.json: { "name": { "id"?: "...", "auth"?: true, "fields": { "field": "number" | "bool" |
-    /// "text" | "file" | "file[]" | "relation target" | "relation[] target" } } }.
+    /// "text" | "file" | "file[]" | "relation target" | "relation[] target" } } }; a relation followed by
+    /// "cascade" deletes its records when the target record is deleted.
     /// </summary>
     public static Schema Load(string? path)
     {
@@ -45,7 +46,7 @@ public sealed class Schema
             {
                 var parts = spec!.ToString().Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 var type = parts[0].TrimEnd('[', ']');
-                col.Fields[field] = new Field(field, type, parts[0].EndsWith("[]"), parts.Length > 1 ? parts[1] : null);
+                col.Fields[field] = new Field(field, type, parts[0].EndsWith("[]"), parts.Length > 1 ? parts[1] : null, parts.Length > 2 && parts[2] == "cascade");
             }
             schema.Collections.Add(col);
         }
@@ -320,12 +321,18 @@ public sealed class Store
             Records(col).Remove(rec);
             if (Directory.Exists(RecordDir(col, id))) Directory.Delete(RecordDir(col, id), true);
             Save(col);
-            // As PocketBase does for relations without cascade delete: the id is removed where it is referenced.
+            // As PocketBase does: records of a cascade relation are deleted with it (and so on down); for
+            // other relations the id is removed where it is referenced.
             foreach (var other in Schema.Collections)
                 foreach (var f in other.Fields.Values.Where(f => f.Type == "relation" && Schema.Find(f.Target!) == col))
                 {
                     var list = Records(other);
                     var hits = list.Where(r => Ids(r[f.Name]).Contains(id)).ToList();
+                    if (f.Cascade)
+                    {
+                        foreach (var r in hits) if (list.Contains(r)) Delete(other, r["id"]!.ToString());
+                        continue;
+                    }
                     foreach (var r in hits)
                     {
                         var copy = r.DeepClone().AsObject();
@@ -379,6 +386,8 @@ public sealed class Store
                 continue;
             }
             rec[key] = Coerce(f, raw);
+            if (f.Type == "number" && rec[key] is JsonValue num && num.TryGetValue<double>(out var x) && !double.IsFinite(x))
+                errors[key] = Err("validation_not_a_number", "The submitted number is not properly formatted.");
             if (f.Type == "relation" && Schema.Find(f.Target!) is { } target && Ids(rec[key]).Any(id => Get(target, id) == null))
                 errors[key] = Err("validation_missing_rel_records", "Failed to find all relation records with the provided ids.");
         }

@@ -137,10 +137,10 @@ public class CariTests(BackendFixture backend)
         var cari = await c.Cari.CreateAsync(CariForm(c.ProjeId, "KuleA-MST-001", "Ak Konut", "MUSTERI"));
         var file = await BackendFixture.TempFileAsync("cek.png", [0x89, 0x50, 0x4E, 0x47]);
 
-        // CekSenetDialog's record for a received cheque, with the owner the view model sets.
+        // CekSenetDialog's record for an issued cheque, with the owner the view model sets.
         var cek = new CekSenetRecord
         {
-            Id = null!, EvrakTipi = "CEK", IslemYonu = "MUSTERI_CEKI", CekSenetNo = "CK-1001", Banka = "Ziraat", Sube = "Bornova",
+            Id = null!, EvrakTipi = "CEK", IslemYonu = "VERILEN_CEK", CekSenetNo = "CK-1001", Banka = "Ziraat", Sube = "Bornova",
             KesideEden = "Ak Konut", DuzenlenmeTarihi = "2024-05-01", VadeTarihi = "2024-07-01", Aciklama = "Mayıs", Tutar = 5000m,
             Durum = "PORTFOY", CariId = cari.Id, ProjeId = c.ProjeId
         };
@@ -149,14 +149,15 @@ public class CariTests(BackendFixture backend)
         var listed = Assert.Single(await cekler.ListByCariAsync(cari.Id));
         Assert.True(listed.HasDosya);
         var hareket = Assert.Single(await c.Hareket.ListByCariAsync(cari.Id));
-        Assert.Equal(("ALACAK", "TAHSILAT", 5000m, "2024-07-01", created!.Id, created.Id),
+        Assert.Equal(("BORC", "ODEME", 5000m, "2024-07-01", created!.Id, created.Id),
             (hareket.HareketTipi, hareket.EvrakTipi, hareket.NetTutar, hareket.VadeTarihi, hareket.BaglantiId, hareket.CekSenetId));
 
         listed.Tutar = 6000m;
         listed.VadeTarihi = "2024-08-01";
+        listed.IslemYonu = "MUSTERI_CEKI";
         await cekler.UpdateWithFileAndHareketAsync(listed, c.Hareket, null);
         hareket = Assert.Single(await c.Hareket.ListByCariAsync(cari.Id));
-        Assert.Equal((6000m, 6000m, "2024-08-01"), (hareket.Tutar, hareket.NetTutar, hareket.VadeTarihi));
+        Assert.Equal(("ALACAK", "TAHSILAT", 6000m, 6000m, "2024-08-01"), (hareket.HareketTipi, hareket.EvrakTipi, hareket.Tutar, hareket.NetTutar, hareket.VadeTarihi));
 
         await cekler.DeleteWithHareketAsync(listed.Id, c.Hareket);
         Assert.Empty(await cekler.ListByCariAsync(cari.Id));

@@ -74,12 +74,14 @@ public class ImalatBetonMakinaTests(BackendFixture backend)
 
         await svc.DeleteImalatAsync(item.Id);
         Assert.Empty(await svc.ListImalatlarAsync(oda.Id));
-        await svc.DeleteOdaAsync(oda.Id);
-        await svc.DeleteMeskenAsync(mesken.Id);
+
+        // The block's one delete (OnDeleteMahal) takes its units, rooms and items along.
+        await NewImalatAsync(s, svc, projeId, oda.Id, "Seramik", "", "");
         await svc.DeleteMahalAsync(mahal.Id);
+        Assert.Empty(await svc.ListImalatlarAsync(oda.Id));
         Assert.Empty(await svc.ListOdalarAsync(mesken.Id));
-        Assert.Empty(await svc.ListMeskenlerAsync(mahal.Id));
         Assert.Empty(await svc.ListMahallarAsync(projeId));
+        await Assert.ThrowsAnyAsync<Exception>(() => s.Pb.GetAsync<MeskenRecord>($"/api/collections/yapi_mesken/records/{mesken.Id}"));
     }
 
     [Fact]
@@ -237,5 +239,19 @@ public class ImalatBetonMakinaTests(BackendFixture backend)
         var list = await svc.ListByProjectAsync(projeId);
         Assert.Equal(["anlaşmadan", "doğrudan"], list.Select(r => r.Aciklama).Order());
         Assert.False(list.Single(r => r.Aciklama == "doğrudan").HasDosya);
+    }
+
+    [Fact]
+    public async Task Machine_list_past_the_first_page_comes_back_whole_with_its_total()
+    {
+        var s = await backend.SignInNewUserAsync();
+        var projeId = await NewProjectAsync(s);
+        var svc = new IsMakinaService(s.Pb);
+        for (int i = 1; i <= 31; i++)
+            await svc.CreateAsync(new Dictionary<string, string> { { "proje_id", projeId }, { "calisma_suresi", "2" }, { "toplam_tutar", (100 * i).ToString(CultureInfo.InvariantCulture) } });
+
+        var list = await svc.ListByProjectAsync(projeId);
+        Assert.Equal(31, list.Count);
+        Assert.Equal(49600, list.Sum(x => x.ToplamTutar ?? 0));
     }
 }

@@ -18,10 +18,8 @@ namespace Valletor.App.Infrastructure.PocketBase
 
         public async Task<List<BetonTakipRecord>> ListBetonKayitlariAsync(string projeId)
         {
-            // The filter is not URL-escaped here; subcontractor details are expanded inline.
-            var path = $"/api/collections/beton_takip/records?filter=(proje_id='{projeId}')&sort=-tarih&expand=taseron_id";
-            var result = await _pb.GetAsync<PbListResult<BetonTakipRecord>>(path, authRequired: true);
-            return result.Items;
+            // Every page is read; subcontractor details are expanded inline.
+            return await _pb.FetchAllItemsAsync<BetonTakipRecord>("beton_takip", filter: $"(proje_id='{projeId}')", expand: "taseron_id", sort: "-tarih");
         }
 
         /// <summary>

@@ -35,12 +35,8 @@ public sealed class CariHesapService
             filter += $" && cari_tipi='{PbFilter.Escape(cariTipi)}'";
         }
         
-        // The filter is URL-encoded after escaping because it contains quotes, spaces and & that
-        // would otherwise break the query string.
-        var encodedFilter = Uri.EscapeDataString(filter);
-        var path = $"/api/collections/{CariNames.CariHesaplar}/records?filter={encodedFilter}&sort=-created&expand=proje_id";
-        var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, authRequired: true);
-        return result.Items ?? new List<CariHesapRecord>();
+        // Every page is read; the client URL-encodes the filter.
+        return await _pb.FetchAllItemsAsync<CariHesapRecord>(CariNames.CariHesaplar, filter: filter, expand: "proje_id", sort: "-created");
     }
 
     // ✅ Tek cari hesap getir
@@ -65,10 +61,8 @@ public sealed class CariHesapService
         var search = PbFilter.Escape(searchText);
         // The ~ operator does a substring match, so one search term checks name, code and tax
         // number together.
-        var filter = Uri.EscapeDataString($"(proje_id='{PbFilter.Escape(projeId)}') && (cari_adi~'{search}' || cari_kodu~'{search}' || vergi_no~'{search}')");
-        var path = $"/api/collections/{CariNames.CariHesaplar}/records?filter={filter}&sort=cari_adi";
-        var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, authRequired: true);
-        return result.Items ?? new List<CariHesapRecord>();
+        var filter = $"(proje_id='{PbFilter.Escape(projeId)}') && (cari_adi~'{search}' || cari_kodu~'{search}' || vergi_no~'{search}')";
+        return await _pb.FetchAllItemsAsync<CariHesapRecord>(CariNames.CariHesaplar, filter: filter, sort: "cari_adi");
     }
 
     // ✅ Cari hesap oluştur

@@ -23,11 +23,8 @@ namespace Valletor.App.Infrastructure.PocketBase
 
         public async Task<List<TaseronRecord>> ListTaseronlarAsync(string projeId)
         {
-            // The filter is put into the query string without escaping and with the id inside
-            // quotes; only the first page of the server's default size is read.
-            var url = $"/api/collections/taseronlar/records?filter=(proje_id='{projeId}')&sort=-created";
-            var result = await _pb.GetAsync<PbListResult<TaseronRecord>>(url, authRequired: true);
-            return result.Items;
+            // The id goes inside quotes; every page is read.
+            return await _pb.FetchAllItemsAsync<TaseronRecord>("taseronlar", filter: $"(proje_id='{projeId}')", sort: "-created");
         }
 
         public async Task<TaseronRecord> CreateTaseronAsync(object data)
@@ -52,11 +49,9 @@ namespace Valletor.App.Infrastructure.PocketBase
 
         public async Task<List<TaseronAnlasmaRecord>> ListAnlasmalarAsync(string taseronId)
         {
-            // Agreements come newest first by their tarih field, not by creation time; this is
-            // also a single unescaped, unpaged request.
-            var url = $"/api/collections/taseron_anlasmalar/records?filter=(taseron_id='{taseronId}')&sort=-tarih";
-            var result = await _pb.GetAsync<PbListResult<TaseronAnlasmaRecord>>(url, authRequired: true);
-            return result.Items;
+            // Agreements come newest first by their tarih field, not by creation time; every
+            // page is read.
+            return await _pb.FetchAllItemsAsync<TaseronAnlasmaRecord>("taseron_anlasmalar", filter: $"(taseron_id='{taseronId}')", sort: "-tarih");
         }
 
         public async Task CreateAnlasmaAsync(object data)

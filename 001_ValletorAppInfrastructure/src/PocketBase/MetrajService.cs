@@ -94,13 +94,8 @@ namespace Valletor.App.Infrastructure.PocketBase
                     filter += $" && (yazan_id='{userId}')";
                 }
 
-                var encodedFilter = Uri.EscapeDataString(filter);
-                // A single request with no page size, so only the server's default first page
-                // comes back.
-                var url = $"/api/collections/proje_notlari/records?sort=-created&filter={encodedFilter}&expand=yazan_id";
-                
-                var result = await _pb.GetAsync<PbListResult<ProjeNotuRecord>>(url, authRequired: true);
-                return result.Items ?? new List<ProjeNotuRecord>();
+                // Every page is read.
+                return await _pb.FetchAllItemsAsync<ProjeNotuRecord>("proje_notlari", filter: filter, expand: "yazan_id", sort: "-created");
             }
 
             public async Task CreateNoteAsync(string projeId, string userId, string icerik, string tur)

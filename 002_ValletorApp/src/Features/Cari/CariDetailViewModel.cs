@@ -981,6 +981,10 @@ public partial class CariDetailViewModel : ObservableObject
             Bakiye = decimal.Zero;
             BakiyeDurum = "DENKLEŞİK";
             BakiyeRenk = "#4CAF50";
+            BakiyeBrush = new(Microsoft.UI.ColorHelper.FromArgb(255, 76, 175, 80));
+            OnPropertyChanged(nameof(ToplamBorcDisplay));
+            OnPropertyChanged(nameof(ToplamAlacakDisplay));
+            OnPropertyChanged(nameof(BakiyeDisplay));
             return;
         }
 

@@ -147,7 +147,7 @@ public class FinansViewModel : ObservableObject
         // Chart (top 5)
         foreach(var item in grouped.Take(5))
         {
-            HakedisChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Color = GetRandomColor() });
+            HakedisChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Share = grouped[0].Total > 0 ? item.Total / grouped[0].Total : 0, Color = GetRandomColor() });
         }
 
         // List
@@ -179,7 +179,7 @@ public class FinansViewModel : ObservableObject
         // Chart
         foreach(var item in grouped.Take(5))
         {
-             MalzemeChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Color = GetRandomColor() });
+             MalzemeChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Share = grouped[0].Total > 0 ? item.Total / grouped[0].Total : 0, Color = GetRandomColor() });
         }
 
         // List
@@ -211,7 +211,7 @@ public class FinansViewModel : ObservableObject
         // Chart
         foreach(var item in grouped.Take(5))
         {
-             MakinaChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Color = GetRandomColor() });
+             MakinaChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Share = grouped[0].Total > 0 ? item.Total / grouped[0].Total : 0, Color = GetRandomColor() });
         }
 
         // List
@@ -259,6 +259,10 @@ public class ChartItem
 {
     public string Name { get; set; } = "";
     public double Value { get; set; }
+    /// <summary>
+    /// Value as a share of the largest amount in its chart (0 to 1), the length of the bar.
+    /// </summary>
+    public double Share { get; set; }
     public SolidColorBrush Color { get; set; } = null!;
     /// <summary>
     /// N2 uses the current culture's separators, and the lira sign is appended.

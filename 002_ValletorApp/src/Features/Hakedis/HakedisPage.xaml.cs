@@ -26,6 +26,7 @@ namespace Valletor.App.Features.Hakedis
         /// it entirely.
         /// </summary>
         private List<HakedisItemViewModel> _allHakedis = new();
+        private List<HakedisItemViewModel> _currentFilteredList = new();
         private List<TaseronRecord> _allTaseronlar = new();
 
         public HakedisPage()
@@ -176,7 +177,7 @@ namespace Valletor.App.Features.Hakedis
             }
 
             // Convert to list for labeling
-            var finalList = filtered.ToList();
+            var finalList = _currentFilteredList = filtered.ToList();
 
             // Create Groups
             var groups = finalList
@@ -296,12 +297,13 @@ namespace Valletor.App.Features.Hakedis
         }
 
         /// <summary>
-        /// Selected rows take precedence over everything else. With nothing selected, the stored
-        /// master list itself is returned, so callers must not modify it.
+        /// Selected rows take precedence over everything else. With nothing selected, the rows the
+        /// page shows (search and subcontractor filter applied) are returned, so callers must not
+        /// modify the list.
         /// </summary>
         private List<HakedisItemViewModel> GetItemsToExport()
         {
-            var source = _allHakedis;
+            var source = _currentFilteredList;
 
             // Check selection first
             if (HakedisList.SelectedItems.Count > 0)

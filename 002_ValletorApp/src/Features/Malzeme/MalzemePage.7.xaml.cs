@@ -37,7 +37,8 @@ namespace Valletor.App.Features.Malzeme
                         { "birim", mal.Birim ?? "" },
                         { "kullanim_yeri", txtQuickCikisYer.Text },
                         { "tarih", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") },
-                        { "aciklama", txtQuickCikisAciklama.Text }
+                        { "aciklama", txtQuickCikisAciklama.Text },
+                        { "teslim_alan", AppServices.Session.User?.DisplayName ?? "" }
                     };
 
                     await AppServices.Malzeme.CreateCikisAsync(data);

@@ -491,7 +491,8 @@ namespace Valletor.App.Features.Malzeme
             if (e.ClickedItem is MalzemeSozlesmeRecord contract)
             {
                 // The flyout is rebuilt on every click. Archived contracts get "Aktif Et", and
-                // others get the two delivery actions. Edit and delete are offered in both cases.
+                // others get the two delivery actions and "Arşivle / Kapat". Edit and delete are
+                // offered in both cases.
                 var flyout = new MenuFlyout();
 
                 if (contract.Durum == "Arşiv")
@@ -522,6 +523,14 @@ namespace Valletor.App.Features.Malzeme
                     var tGecItem = new MenuFlyoutItem { Text = "Teslimat Geçmişi", Icon = new FontIcon { Glyph = "\uE81C" } };
                     tGecItem.Click += async (s, a) => await ShowTeslimatGecmisiDialog(contract);
                     flyout.Items.Add(tGecItem);
+
+                    var arsivItem = new MenuFlyoutItem { Text = "Arşivle / Kapat", Icon = new FontIcon { Glyph = "\uE7B8" } };
+                    arsivItem.Click += async (s, a) =>
+                    {
+                        await AppServices.Malzeme.UpdateSozlesmeDurumAsync(contract.Id, new Dictionary<string, object> { { "durum", "Arşiv" }, { "arsiv_sebebi", "Manuel" } });
+                        await LoadData();
+                    };
+                    flyout.Items.Add(arsivItem);
                 }
 
                 var editItem = new MenuFlyoutItem { Text = "Düzenle", Icon = new FontIcon { Glyph = "\uE70F" } };
