@@ -314,8 +314,8 @@ public sealed class CekSenetService
                 net_tutar = updated.Tutar,
                 aciklama = $"{updated.EvrakTipi} Girişi - {updated.Aciklama}",
                 cek_senet_id = updated.Id,
-                hareket_tipi = updated.IslemYonu.StartsWith("MUSTERI") ? "ALACAK" : "BORC",
-                evrak_tipi = updated.IslemYonu.StartsWith("MUSTERI") ? "TAHSILAT" : "ODEME",
+                hareket_tipi = updated.CanBeCollected ? "ALACAK" : "BORC",
+                evrak_tipi = updated.CanBeCollected ? "TAHSILAT" : "ODEME",
             };
             await hareketService.UpdateAsync(linked.Id, req);
         }

@@ -980,25 +980,21 @@ public partial class CariDetailViewModel : ObservableObject
             ToplamAlacak = decimal.Zero;
             Bakiye = decimal.Zero;
             BakiyeDurum = "DENKLEŞİK";
-            BakiyeRenk = "#4CAF50";
-            BakiyeBrush = new(Microsoft.UI.ColorHelper.FromArgb(255, 76, 175, 80));
-            OnPropertyChanged(nameof(ToplamBorcDisplay));
-            OnPropertyChanged(nameof(ToplamAlacakDisplay));
-            OnPropertyChanged(nameof(BakiyeDisplay));
-            return;
         }
+        else
+        {
+            // Service kullanarak bakiye hesapla
+            var result = AppServices.CariHesaplama.HesaplaCariBackiyesi(Hareketler.ToList());
 
-        // Service kullanarak bakiye hesapla
-        var result = AppServices.CariHesaplama.HesaplaCariBackiyesi(Hareketler.ToList());
-        
-        ToplamBorc = result.ToplamBorc;
-        ToplamAlacak = result.ToplamAlacak;
-        Bakiye = result.Bakiye;
-        BakiyeDurum = result.Durum;
+            ToplamBorc = result.ToplamBorc;
+            ToplamAlacak = result.ToplamAlacak;
+            Bakiye = result.Bakiye;
+            BakiyeDurum = result.Durum;
+        }
         
         // Hex color for bindings. BORCLU maps to light green, ALACAKLI to red, and anything else
-        // to green.
-        BakiyeRenk = result.Durum switch
+        // (DENKLEŞİK among them) to green.
+        BakiyeRenk = BakiyeDurum switch
         {
             "BORCLU" => "#69F0AE", // Light Green
             "ALACAKLI" => "#FF5252", // Red
@@ -1007,7 +1003,7 @@ public partial class CariDetailViewModel : ObservableObject
 
         // Brush form of the same colors: 0x69F0AE, then 255/82/82, then 76/175/80 (#4CAF50). Keep
         // it in step with BakiyeRenk.
-        BakiyeBrush = result.Durum switch
+        BakiyeBrush = BakiyeDurum switch
         {
             "BORCLU" => new(Microsoft.UI.ColorHelper.FromArgb(255, 0x69, 0xF0, 0xAE)), // Light Green
             "ALACAKLI" => new(Microsoft.UI.ColorHelper.FromArgb(255, 255, 82, 82)),    // Red
