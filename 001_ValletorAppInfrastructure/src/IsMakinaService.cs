@@ -54,10 +54,7 @@ namespace Valletor.App.Infrastructure
         public async Task<List<TaseronAnlasmaRecord>> ListAgreementsByTaseronAsync(string taseronId)
         {
             var filter = $"(taseron_id='{taseronId}')";
-            // Unlike the other queries here, this filter is put into the URL without escaping.
-            var url = $"/api/collections/taseron_anlasmalar/records?filter={filter}";
-            var result = await _pb.GetAsync<PbListResult<TaseronAnlasmaRecord>>(url, true);
-            return result.Items;
+            return await _pb.FetchAllItemsAsync<TaseronAnlasmaRecord>("taseron_anlasmalar", filter: filter, sort: "");
         }
     }
 }

@@ -234,10 +234,8 @@ public sealed class OdemeTahsilatService
     // ✅ Cariye ait ödeme/tahsilatları listele
     public async Task<List<OdemeTahsilatRecord>> ListByCariAsync(string cariId)
     {
-        var filter = Uri.EscapeDataString($"(cari_id='{PbFilter.Escape(cariId)}')");
-        var path = $"/api/collections/{CariNames.OdemeTahsilat}/records?filter={filter}&sort=-islem_tarihi&expand=cari_id,cek_senet_id,hareket_id,kullanici_id";
-        var result = await _pb.GetAsync<PbListResult<OdemeTahsilatRecord>>(path, authRequired: true);
-        return result.Items ?? new List<OdemeTahsilatRecord>();
+        var filter = $"(cari_id='{PbFilter.Escape(cariId)}')";
+        return await _pb.FetchAllItemsAsync<OdemeTahsilatRecord>(CariNames.OdemeTahsilat, filter: filter, expand: "cari_id,cek_senet_id,hareket_id,kullanici_id", sort: "-islem_tarihi");
     }
 
     // ✅ Ödeme/Tahsilat oluştur

@@ -26,12 +26,8 @@ public sealed class CekSenetService
         var filter = $"(cari_id='{Esc(cariId)}')";
         if (!string.IsNullOrEmpty(durum))
             filter += $" && durum='{Esc(durum)}'";
-        // The filter is built first and URL-encoded as a whole, so spaces, quotes and && reach the
-        // server intact.
-        var f = Uri.EscapeDataString(filter);
-        var path = $"/api/collections/cek_senet/records?filter={f}&sort=vade_tarihi&expand=cari_id,proje_id";
-        var res = await _pb.GetAsync<PbListResult<CekSenetRecord>>(path, true);
-        return res.Items ?? new List<CekSenetRecord>();
+        // FetchAllItemsAsync URL-encodes the whole filter and reads every page.
+        return await _pb.FetchAllItemsAsync<CekSenetRecord>("cek_senet", filter: filter, expand: "cari_id,proje_id", sort: "vade_tarihi");
     }
 
     public async Task<List<CekSenetRecord>> ListVadeYaklasanlar(string projeId, int gunSayisi = 7)

@@ -12,11 +12,8 @@ public sealed class FaturaEvrakService
 
     public async Task<List<FaturaEvrakRecord>> ListByCariAsync(string cariId)
     {
-        var filter = Uri.EscapeDataString($"(cari_id='{Esc(cariId)}')");
         // Newest invoices come first; the linked cari and hareket are expanded into each record.
-        var path = $"/api/collections/fatura_evraklari/records?filter={filter}&sort=-fatura_tarihi&expand=cari_id,hareket_id";
-        var res = await _pb.GetAsync<PbListResult<FaturaEvrakRecord>>(path, authRequired: true);
-        return res.Items ?? new List<FaturaEvrakRecord>();
+        return await _pb.FetchAllItemsAsync<FaturaEvrakRecord>("fatura_evraklari", filter: $"(cari_id='{Esc(cariId)}')", expand: "cari_id,hareket_id", sort: "-fatura_tarihi");
     }
 
     public async Task<FaturaEvrakRecord?> CreateAsync(object data)
