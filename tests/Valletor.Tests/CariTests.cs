@@ -90,6 +90,10 @@ public class CariTests(BackendFixture backend)
         await c.Hareket.DeleteAsync(borc.Id);
         bakiye = new CariHesaplamaServisi().HesaplaCariBackiyesi(await c.Hareket.ListByCariAsync(cari.Id));
         Assert.Equal((400m, "ALACAKLI"), (bakiye.Bakiye, bakiye.Durum));
+
+        // The project's movements past the server's first page of 30 come back whole.
+        for (var i = 0; i < 30; i++) await c.Hareket.CreateAsync(Hareket(cari, "BORC", 1m));
+        Assert.Equal(31, (await c.Hareket.ListByProjeAsync(c.ProjeId)).Count);
     }
 
     [Fact]
@@ -152,6 +156,10 @@ public class CariTests(BackendFixture backend)
         Assert.Equal(("BORC", "ODEME", 5000m, "2024-07-01", created!.Id, created.Id),
             (hareket.HareketTipi, hareket.EvrakTipi, hareket.NetTutar, hareket.VadeTarihi, hareket.BaglantiId, hareket.CekSenetId));
 
+        // Back to the portfolio: the entry movement made with the cheque stays.
+        await cekler.UpdateStatusWithHareketAsync(created.Id, "PORTFOY", listed, c.Hareket);
+        Assert.Equal(hareket.Id, Assert.Single(await c.Hareket.ListByCariAsync(cari.Id)).Id);
+
         listed.Tutar = 6000m;
         listed.VadeTarihi = "2024-08-01";
         listed.IslemYonu = "MUSTERI_CEKI";
@@ -212,6 +220,11 @@ public class CariTests(BackendFixture backend)
         var hareket = Assert.Single(await c.Hareket.ListByCariAsync(cari.Id));
         Assert.Equal(("ALACAK", "HAKEDIS", 10000m, 20m, 12000m, "hakedis", hakedis.Id),
             (hareket.HareketTipi, hareket.EvrakTipi, hareket.Tutar, hareket.KdvOran, hareket.NetTutar, hareket.BaglantiTipi, hareket.BaglantiId));
+
+        // A payment removed at its source loses its movement on the next run.
+        await pb.DeleteAsync($"/api/collections/hakedisler/records/{hakedis.Id}");
+        await entegrasyon.MigrateHakedislerAsync(c.ProjeId);
+        Assert.Empty(await c.Hareket.ListByCariAsync(cari.Id));
     }
 
     [Fact]

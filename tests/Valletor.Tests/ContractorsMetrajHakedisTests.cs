@@ -130,6 +130,10 @@ public class ContractorsMetrajHakedisTests(BackendFixture backend)
 
         await svc.DeleteHakedisAsync((await svc.ListByProjeAsync(projeId)).Single().Id);
         Assert.Equal(2, (await svc.GetUnusedMetrajlarAsync(projeId, t.Id)).Count);
+
+        // A payment over several measurements marks every one of them used.
+        await svc.CreateHakedisAsync(Hakedis(projeId, anlasma, 15, 1200), [paid.Id, open.Id]);
+        Assert.Empty(await svc.GetUnusedMetrajlarAsync(projeId, t.Id));
     }
 
     [Fact]

@@ -97,22 +97,17 @@ namespace Valletor.App.Infrastructure.PocketBase
             // in one project resolve to the same account.
             var filter = $"(cari_adi='{escapedName}') && proje_id='{FilterDegeri(projeId)}'";
             
-            // Errors here are swallowed, so a network failure leads to creating a new account
-            // rather than an exception.
-            try
-            {
-                var escaped = Uri.EscapeDataString(filter);
-                var path = $"/api/collections/{CariNames.CariHesaplar}/records?filter={escaped}&perPage=1";
-                var res = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, authRequired: true);
+            // Errors here reach the caller, so a network failure never creates a second account.
+            var escaped = Uri.EscapeDataString(filter);
+            var path = $"/api/collections/{CariNames.CariHesaplar}/records?filter={escaped}&perPage=1";
+            var res = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, authRequired: true);
 
-                if (res.Items != null && res.Items.Count > 0)
-                {
-                    var existing = res.Items[0];
-                    localCache?.TryAdd(cacheKey, existing);
-                    return existing; 
-                }
+            if (res.Items != null && res.Items.Count > 0)
+            {
+                var existing = res.Items[0];
+                localCache?.TryAdd(cacheKey, existing);
+                return existing; 
             }
-            catch { }
 
             // 3. Hesap Yoksa Oluştur
             var cariKodu = await _cariKodGen.GenerateCariKoduAsync(projeId, cariTipi);
@@ -245,22 +240,15 @@ namespace Valletor.App.Infrastructure.PocketBase
         }
 
         /// <summary>
-        /// Returns true when an entry already links to this source record. Any request error
-        /// returns false, which lets the caller post the record again.
+        /// Returns true when an entry already links to this source record. A request error reaches
+        /// the caller, which records that source record as failed instead of posting it again.
         /// </summary>
         private async Task<bool> IsBaglantiExistsAsync(string baglantiId, string baglantiTipi)
         {
-            try
-            {
-                var filter = Uri.EscapeDataString($"(baglanti_id='{FilterDegeri(baglantiId)}' && baglanti_tipi='{FilterDegeri(baglantiTipi)}')");
-                var path = $"/api/collections/{CariNames.CariHareketler}/records?filter={filter}&perPage=1&fields=id";
-                var res = await _pb.GetAsync<PbListResult<CariHareketRecord>>(path, authRequired: true);
-                return res.Items != null && res.Items.Count > 0;
-            }
-            catch 
-            {
-                return false; 
-            }
+            var filter = Uri.EscapeDataString($"(baglanti_id='{FilterDegeri(baglantiId)}' && baglanti_tipi='{FilterDegeri(baglantiTipi)}')");
+            var path = $"/api/collections/{CariNames.CariHareketler}/records?filter={filter}&perPage=1&fields=id";
+            var res = await _pb.GetAsync<PbListResult<CariHareketRecord>>(path, authRequired: true);
+            return res.Items != null && res.Items.Count > 0;
         }
 
         /// <summary>

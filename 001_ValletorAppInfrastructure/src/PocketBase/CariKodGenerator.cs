@@ -57,27 +57,20 @@ namespace Valletor.App.Infrastructure.PocketBase
         }
 
         /// <summary>
-        /// Reads the code of the most recently created account of this project and type; any
-        /// failure restarts numbering at 0.
+        /// Reads the code of the most recently created account of this project and type; a failed
+        /// request reaches the caller rather than restarting numbering at 0.
         /// </summary>
         private async Task<int> GetSonSiraNoAsync(string projeId, string cariTipi)
         {
-            try
-            {
-                var filter = Uri.EscapeDataString($"(proje_id='{projeId}') && cari_tipi='{cariTipi}'");
-                var path = $"/api/collections/cari_hesaplar/records?filter={filter}&sort=-created&perPage=1&fields=cari_kodu";
-                var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, authRequired: true);
+            var filter = Uri.EscapeDataString($"(proje_id='{projeId}') && cari_tipi='{cariTipi}'");
+            var path = $"/api/collections/cari_hesaplar/records?filter={filter}&sort=-created&perPage=1&fields=cari_kodu";
+            var result = await _pb.GetAsync<PbListResult<CariHesapRecord>>(path, authRequired: true);
 
-                if (result.Items == null || result.Items.Count == 0)
-                    return 0;
-
-                var sonCari = result.Items[0];
-                return ExtractSiraNo(sonCari.CariKodu);
-            }
-            catch
-            {
+            if (result.Items == null || result.Items.Count == 0)
                 return 0;
-            }
+
+            var sonCari = result.Items[0];
+            return ExtractSiraNo(sonCari.CariKodu);
         }
 
         private int ExtractSiraNo(string cariKodu)

@@ -240,8 +240,8 @@ public class CariHareketRecord : PbRecordBase
         {
             if (string.IsNullOrEmpty(EvrakTipi))
                 return "-";
-            // Lowers with Turkish rules first so "I" maps to "ı"; e.g. "ODEME" becomes "Odeme".
-            return System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(EvrakTipi.ToLower(new System.Globalization.CultureInfo("tr-TR")));
+            // Codes are ASCII, so they are lowered invariantly and "I" stays "i"; e.g. "TAHSILAT" becomes "Tahsilat".
+            return System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(EvrakTipi.ToLowerInvariant());
         }
     }
 
@@ -327,7 +327,7 @@ public class OdemeTahsilatRecord : PbRecordBase
                     "CEK" => "Çek",
                     "SENET" => "Senet",
                     "MAHSUP" => "Mahsup",
-                    _ => System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(OdemeYontemi.ToLower(new System.Globalization.CultureInfo("tr-TR")).Replace("_", " "))
+                    _ => System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(OdemeYontemi.ToLowerInvariant().Replace("_", " "))
                 };
             }
         }

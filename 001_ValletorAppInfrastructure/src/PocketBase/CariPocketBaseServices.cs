@@ -169,12 +169,9 @@ public sealed class CariHareketService
     // ✅ Projeye ait tüm hareketleri listele (tüm cariler)
     public async Task<List<CariHareketRecord>> ListByProjeAsync(string projeId)
     {
-        var filter = Uri.EscapeDataString($"(proje_id='{PbFilter.Escape(projeId)}')");
-        // Returns only the server's first default page, unlike ListByCariAsync, which fetches
-        // every page.
-        var path = $"/api/collections/{CariNames.CariHareketler}/records?filter={filter}&sort=-evrak_tarihi";
-        var result = await _pb.GetAsync<PbListResult<CariHareketRecord>>(path, authRequired: true);
-        return result.Items ?? new List<CariHareketRecord>();
+        var filter = $"(proje_id='{PbFilter.Escape(projeId)}')";
+        // Every page is read, as ListByCariAsync does; the client URL-encodes the filter.
+        return await _pb.FetchAllItemsAsync<CariHareketRecord>(CariNames.CariHareketler, filter: filter, sort: "-evrak_tarihi");
     }
 
     // ✅ Cari hareket oluştur
@@ -318,9 +315,9 @@ public sealed class OdemeTahsilatService
             // TAHSILAT => Cari ALACAK (işverene para giriyor)
             HareketTipi = created.IslemTipi == "ODEME" ? "BORC" : "ALACAK",
             EvrakTipi = created.IslemTipi, // ODEME veya TAHSILAT
-            EvrakNo = created.ReferansNo ?? $"OD-{created.Id?.Substring(0, 8)}",
+            EvrakNo = string.IsNullOrEmpty(created.ReferansNo) ? $"OD-{created.Id?.Substring(0, 8)}" : created.ReferansNo,
             EvrakTarihi = created.IslemTarihi,
-            Aciklama = created.Aciklama ?? $"{created.IslemTipi} - {created.OdemeYontemi}",
+            Aciklama = string.IsNullOrEmpty(created.Aciklama) ? $"{created.IslemTipi} - {created.OdemeYontemi}" : created.Aciklama,
             Tutar = created.Tutar,
             NetTutar = created.Tutar,
             // ✅ Otomatik oluşturulan kaynakları işaretle:

@@ -219,9 +219,10 @@ public sealed class CekSenetService
         }
         else if (newStatus == "PORTFOY" || newStatus == "IADE")
         {
-            // Revert the automatic hareket if status is changed back
+            // Revert the automatic hareket if status is changed back; the entry movement made at
+            // creation (it carries cek_senet_id) stays.
             var hareketler = await hareketService.ListByCariAsync(cekSenet.CariId);
-            var existing = hareketler.FirstOrDefault(h => h.BaglantiId == id && h.BaglantiTipi == "cek_senet");
+            var existing = hareketler.FirstOrDefault(h => h.BaglantiId == id && h.BaglantiTipi == "cek_senet" && h.CekSenetId != id);
             if (existing != null)
             {
                 await hareketService.DeleteAsync(existing.Id);

@@ -49,7 +49,8 @@ public sealed class HakedisService
     public async Task CreateHakedisAsync(HakedisRecord hakedis, List<string> metrajIds)
     {
         string selectedMetrajId = null;
-        // Only the first id is linked; any further ids in the list are not used.
+        // The payment's own metraj_id holds the first id; every id in the list is marked used
+        // below.
         if (metrajIds != null && metrajIds.Any())
         {
             selectedMetrajId = metrajIds.First();
@@ -73,10 +74,10 @@ public sealed class HakedisService
         var created = await _pb.PostJsonAsync<HakedisRecord>("/api/collections/hakedisler/records", createBody);
         var newId = created.Id;
 
-        if (!string.IsNullOrEmpty(selectedMetrajId))
+        foreach (var metrajId in metrajIds ?? new List<string>())
         {
             var patchBody = new { hakedis_id = newId };
-            await _pb.PatchJsonAsync<MetrajRecord>($"/api/collections/metrajlar/records/{selectedMetrajId}", patchBody);
+            await _pb.PatchJsonAsync<MetrajRecord>($"/api/collections/metrajlar/records/{metrajId}", patchBody);
         }
     }
 
@@ -98,8 +99,8 @@ public sealed class HakedisService
 
         await _pb.DeleteAsync($"/api/collections/hakedisler/records/{hakedisId}");
 
-        // Errors while removing the ledger entry are swallowed, so the delete counts as done once
-        // the payment is gone.
+        // An error while removing the ledger entry reaches the caller, which is told the payment
+        // is gone but its entry is not.
         try
         {
             var cariFilter = Uri.EscapeDataString($"(baglanti_id='{hakedisId}' && baglanti_tipi='hakedis')");
@@ -116,7 +117,10 @@ public sealed class HakedisService
                 }
             }
         }
-        catch { }
+        catch (Exception ex)
+        {
+            throw new InvalidOperationException($"Hakediş silindi, ancak cari hareketi silinemedi: {ex.Message}", ex);
+        }
     }
 
     public async Task UpdateKdvDurumuAsync(string hakedisId, bool kdvEkle)

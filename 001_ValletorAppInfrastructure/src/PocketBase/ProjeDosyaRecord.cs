@@ -41,7 +41,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                 var f = MainFile;
                 if (string.IsNullOrEmpty(f)) return "";
                 var idx = f.LastIndexOf('.');
-                return idx >= 0 ? f[(idx + 1)..].ToLower() : "";
+                return idx >= 0 ? f[(idx + 1)..].ToLowerInvariant() : "";
             }
         }
     }
