@@ -24,7 +24,7 @@ public sealed partial class ContractorsPage : Page
     }
 
     /// <summary>
-    /// This produces the same text as AnlasmaFormatConverter.
+    /// This produces the same text as AnlasmaFormatConverter for unit-priced agreements.
     /// </summary>
     public string FormatAnlasmaText(double? price, string? unit)
     {
@@ -48,8 +48,9 @@ public sealed partial class ContractorsPage : Page
             
             TaseronList.ItemsSource = taseronlar;
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
         }
         finally
         {
@@ -87,9 +88,17 @@ public sealed partial class ContractorsPage : Page
         try
         {
             var anlasmalar = await AppServices.Contractors.ListAnlasmalarAsync(taseronId);
+            // A slower load for a contractor that is no longer selected must not overwrite the list.
+            if (_selectedTaseron?.Id != taseronId) return;
             AnlasmaList.ItemsSource = anlasmalar;
         }
-        catch (Exception) { }
+        catch (Exception ex)
+        {
+            if (_selectedTaseron?.Id != taseronId) return;
+            // The previous contractor's agreements must not stay under the new header.
+            AnlasmaList.ItemsSource = null;
+            await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+        }
     }
 
     private async void OnAddTaseron(object sender, RoutedEventArgs e)
@@ -111,13 +120,20 @@ public sealed partial class ContractorsPage : Page
         var r = await dialog.ShowAsync();
         if (r == ContentDialogResult.Primary)
         {
-            await AppServices.Contractors.DeleteTaseronAsync(_selectedTaseron.Id);
-            // The detail view is cleared before reloading because the deleted record can no longer
-            // be selected.
-            DetailPanel.Visibility = Visibility.Collapsed;
-            EmptyMessage.Visibility = Visibility.Visible;
-            _selectedTaseron = null;
-            await LoadTaseronlar();
+            try
+            {
+                await AppServices.Contractors.DeleteTaseronAsync(_selectedTaseron.Id);
+                // The detail view is cleared before reloading because the deleted record can no longer
+                // be selected.
+                DetailPanel.Visibility = Visibility.Collapsed;
+                EmptyMessage.Visibility = Visibility.Visible;
+                _selectedTaseron = null;
+                await LoadTaseronlar();
+            }
+            catch (Exception ex)
+            {
+                await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+            }
         }
     }
 
@@ -211,8 +227,15 @@ public sealed partial class ContractorsPage : Page
                 tarih = calTarih.Date?.ToString("yyyy-MM-dd") ?? ""
             };
             
-            await AppServices.Contractors.CreateAnlasmaAsync(data);
-            await LoadAnlasmalar(_selectedTaseron.Id);
+            try
+            {
+                await AppServices.Contractors.CreateAnlasmaAsync(data);
+                await LoadAnlasmalar(_selectedTaseron.Id);
+            }
+            catch (Exception ex)
+            {
+                await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+            }
         }
     }
 
@@ -221,8 +244,15 @@ public sealed partial class ContractorsPage : Page
         // The template binds each delete button's Tag to the agreement's Id.
         if (sender is Button btn && btn.Tag is string id)
         {
-            await AppServices.Contractors.DeleteAnlasmaAsync(id);
-            if (_selectedTaseron != null) await LoadAnlasmalar(_selectedTaseron.Id);
+            try
+            {
+                await AppServices.Contractors.DeleteAnlasmaAsync(id);
+                if (_selectedTaseron != null) await LoadAnlasmalar(_selectedTaseron.Id);
+            }
+            catch (Exception ex)
+            {
+                await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+            }
         }
     }
 
@@ -251,10 +281,17 @@ public sealed partial class ContractorsPage : Page
                 telefon = txtTelefon.Text 
             };
             
-            if (existing == null) await AppServices.Contractors.CreateTaseronAsync(data);
-            else await AppServices.Contractors.UpdateTaseronAsync(existing.Id, data);
-            
-            await LoadTaseronlar();
+            try
+            {
+                if (existing == null) await AppServices.Contractors.CreateTaseronAsync(data);
+                else await AppServices.Contractors.UpdateTaseronAsync(existing.Id, data);
+                
+                await LoadTaseronlar();
+            }
+            catch (Exception ex)
+            {
+                await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+            }
         }
     }
 
@@ -264,6 +301,9 @@ public sealed partial class ContractorsPage : Page
         {
             if (value is TaseronAnlasmaRecord r)
             {
+                // A lump sum keeps its amount in GoturuBedel (BirimFiyat is 0) and has no unit.
+                if (r.AnlasmaTuru == "goturu")
+                    return $"{r.GoturuBedel ?? 0:N2}₺";
                 // A null price shows as 0 and a blank unit as "-". N2 uses the current culture, so
                 // 1234.5 with "m2" reads "1,234.50₺ / m2" in en-US.
                 double price = r.BirimFiyat ?? 0;

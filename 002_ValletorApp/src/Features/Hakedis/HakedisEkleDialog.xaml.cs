@@ -29,7 +29,7 @@ namespace Valletor.App.Features.Hakedis
             try
             {
                 // Without a current project the subcontractor list stays empty. Load errors are
-                // ignored.
+                // shown in the dialog's error text.
                 var projId = AppServices.Project.CurrentProjectId;
                 if (!string.IsNullOrEmpty(projId))
                 {
@@ -37,7 +37,10 @@ namespace Valletor.App.Features.Hakedis
                     CmbTaseron.ItemsSource = taseronlar;
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                ShowError($"Hata: {ex.Message}");
+            }
         }
 
         private async void OnTaseronChanged(object sender, SelectionChangedEventArgs e)
@@ -127,7 +130,10 @@ namespace Valletor.App.Features.Hakedis
                     LstMetraj.ItemsSource = _loadedMetrajlar;
                     TxtEmptyList.Visibility = list.Any() ? Visibility.Collapsed : Visibility.Visible;
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    ShowError($"Hata: {ex.Message}");
+                }
                 finally { SaveProgress.Visibility = Visibility.Collapsed; }
             }
         }

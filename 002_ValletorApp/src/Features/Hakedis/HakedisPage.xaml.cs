@@ -331,7 +331,7 @@ namespace Valletor.App.Features.Hakedis
                 {
                     // Carries its own span markup because it is appended inside the h3 heading
                     // below.
-                    taseronAdi = $" <span style='font-size:14px; color:#555;'>({selected.FirmaAdi})</span>";
+                    taseronAdi = $" <span style='font-size:14px; color:#555;'>({System.Net.WebUtility.HtmlEncode(selected.FirmaAdi)})</span>";
                 }
 
                 // Basit bir HTML tablosu oluşturup Excel'e açılması mümkün
@@ -340,7 +340,7 @@ namespace Valletor.App.Features.Hakedis
                 // worksheet saved under .xls. Cells styled "Standard" are read as numbers.
                 html.Append("<html xmlns:o='urn:schemas-microsoft-com:office:office' xmlns:x='urn:schemas-microsoft-com:office:excel' xmlns='http://www.w3.org/TR/REC-html40'>");
                 html.Append("<head><meta charset='utf-8'><style>body{font-family:sans-serif;} table{border-collapse:collapse;width:100%;} th{background-color:#F97316;color:white;border:1px solid #ccc;padding:5px;text-align:left;} td{border:1px solid #ccc;padding:5px;vertical-align:middle;} .footer{font-weight:bold; background-color:#E5E7EB;}</style></head><body>");
-                html.Append($"<h3>{AppServices.Project.CurrentProjectName} - Hakediş Listesi{taseronAdi}</h3>");
+                html.Append($"<h3>{System.Net.WebUtility.HtmlEncode(AppServices.Project.CurrentProjectName)} - Hakediş Listesi{taseronAdi}</h3>");
                 // There are eight header columns. The footer's colspan of 7 plus the total cell
                 // must add up to the same eight.
                 html.Append("<table><thead><tr><th>Tarih</th><th>Konu</th><th>İmalat Yeri</th><th>Tür</th><th>Miktar</th><th>Birim Fiyat</th><th>KDV</th><th>Toplam</th></tr></thead><tbody>");
@@ -349,8 +349,8 @@ namespace Valletor.App.Features.Hakedis
                 {
                     html.Append("<tr>");
                     html.Append($"<td>{item.TarihFormatted}</td>");
-                    html.Append($"<td>{item.Konu}</td>");
-                    html.Append($"<td>{item.ImalatYeri}</td>");
+                    html.Append($"<td>{System.Net.WebUtility.HtmlEncode(item.Konu)}</td>");
+                    html.Append($"<td>{System.Net.WebUtility.HtmlEncode(item.ImalatYeri)}</td>");
                     html.Append($"<td>{item.TurDisplay}</td>");
                     
                     // Miktar Column

@@ -62,7 +62,13 @@ namespace Valletor.App.Features.Metraj
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                ShowError("Taşeron listesi yüklenemedi: " + ex.Message);
+                // In edit mode the fields were never filled, so saving would overwrite the record
+                // with blank values; only cancelling is left.
+                IsPrimaryButtonEnabled = _recordToEdit == null;
+            }
         }
         private async void OnPrimaryButtonClick(Microsoft.UI.Xaml.Controls.ContentDialog sender, Microsoft.UI.Xaml.Controls.ContentDialogButtonClickEventArgs args)
         {
@@ -96,7 +102,7 @@ namespace Valletor.App.Features.Metraj
                 {
                     proje_id = AppServices.Project.CurrentProjectId,
                     taseron_id = selectedTaseron?.Id ?? "",
-                    ana_baslik = TxtAnaBaslik.Text?.Trim() ?? "Genel",
+                    ana_baslik = string.IsNullOrWhiteSpace(TxtAnaBaslik.Text) ? "Genel" : TxtAnaBaslik.Text.Trim(),
                     alt_baslik = TxtAltBaslik.Text?.Trim() ?? "",
                     imalat_adi = TxtImalatAdi.Text.Trim(),
                     imalat_yeri = TxtKonum.Text?.Trim() ?? "",

@@ -57,7 +57,8 @@ public sealed partial class MetrajPage : Page
             EmptyText.Visibility = Visibility.Collapsed;
 
             var projeId = AppServices.Project.CurrentProjectId ?? "";
-            if (string.IsNullOrEmpty(projeId)) return;
+            // With no current project there is nothing to load: the ring stops and the empty text shows.
+            if (string.IsNullOrEmpty(projeId)) { LoadingRing.IsActive = false; EmptyText.Visibility = Visibility.Visible; return; }
 
             var taskMetraj = AppServices.Metraj.ListByProjeAsync(projeId);
             var taskTaseron = AppServices.Contractors.ListTaseronlarAsync(projeId);
@@ -441,7 +442,7 @@ public sealed partial class MetrajPage : Page
             // Excel read it as a worksheet.
             html.Append("<html xmlns:o='urn:schemas-microsoft-com:office:office' xmlns:x='urn:schemas-microsoft-com:office:excel' xmlns='http://www.w3.org/TR/REC-html40'>");
             html.Append("<head><meta charset='utf-8'><style>body{font-family:sans-serif;} table{border-collapse:collapse;width:100%;} th{background-color:#F97316;color:white;border:1px solid #ccc;padding:5px;text-align:left;} td{border:1px solid #ccc;padding:5px;vertical-align:middle;} .footer{font-weight:bold; background-color:#E5E7EB;}</style></head><body>");
-            html.Append($"<h3>{AppServices.Project.CurrentProjectName} - Metraj Listesi</h3>");
+            html.Append($"<h3>{System.Net.WebUtility.HtmlEncode(AppServices.Project.CurrentProjectName)} - Metraj Listesi</h3>");
             if (MetrajList.SelectedItems.Count > 0) html.Append("<p>(Sadece seçili kayıtlar dışa aktarıldı)</p>");
 
             html.Append("<table><thead><tr><th>Ana Başlık</th><th>Alt Başlık</th><th>Taşeron</th><th>İmalat Adı</th><th>Mahal/Yer</th><th>Miktar</th><th>Birim</th></tr></thead><tbody>");
@@ -449,15 +450,15 @@ public sealed partial class MetrajPage : Page
             foreach (var item in itemsToExport.OrderBy(x => x.AnaBaslik).ThenBy(x => x.AltBaslik))
             {
                 html.Append("<tr>");
-                html.Append($"<td>{item.AnaBaslik}</td>");
-                html.Append($"<td>{item.AltBaslik}</td>");
-                html.Append($"<td>{item.TaseronAdi}</td>");
-                html.Append($"<td>{item.ImalatAdi}</td>");
-                html.Append($"<td>{item.ImalatYeri}</td>");
+                html.Append($"<td>{System.Net.WebUtility.HtmlEncode(item.AnaBaslik)}</td>");
+                html.Append($"<td>{System.Net.WebUtility.HtmlEncode(item.AltBaslik)}</td>");
+                html.Append($"<td>{System.Net.WebUtility.HtmlEncode(item.TaseronAdi)}</td>");
+                html.Append($"<td>{System.Net.WebUtility.HtmlEncode(item.ImalatAdi)}</td>");
+                html.Append($"<td>{System.Net.WebUtility.HtmlEncode(item.ImalatYeri)}</td>");
                 // Standard number format makes Excel treat the quantity as a number rather than
                 // text.
                 html.Append($"<td style='mso-number-format:Standard;'>{item.Miktar}</td>");
-                html.Append($"<td>{item.Birim}</td>");
+                html.Append($"<td>{System.Net.WebUtility.HtmlEncode(item.Birim)}</td>");
                 html.Append("</tr>");
             }
 
@@ -465,7 +466,7 @@ public sealed partial class MetrajPage : Page
             // Five plus two spans the seven header cells. The extra "Birim" column exists here but
             // not in the PDF.
             html.Append("<td colspan='5' style='text-align:right;'>GENEL TOPLAM</td>");
-            html.Append($"<td colspan='2' style='text-align:left;'>{footerSummaryText}</td>");
+            html.Append($"<td colspan='2' style='text-align:left;'>{System.Net.WebUtility.HtmlEncode(footerSummaryText)}</td>");
             html.Append("</tr>");
 
             html.Append("</tbody></table></body></html>");

@@ -202,7 +202,12 @@ public sealed partial class ProjectsPage : Page
                     await AppServices.Projects.DeleteAsync(project.Id);
                     await LoadProjectsAsync();
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    // LoadProjectsAsync handles its own errors, so only a failed delete lands here.
+                    ErrorText.Text = $"Proje silinemedi: {ex.Message}";
+                    ErrorText.Visibility = Visibility.Visible;
+                }
             }
         }
     }
@@ -263,7 +268,12 @@ public sealed partial class ProjectsPage : Page
 
                 await LoadProjectsAsync();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                // The dialog is already closed here; the message says nothing was saved.
+                ErrorText.Text = $"Proje kaydedilemedi: {ex.Message}";
+                ErrorText.Visibility = Visibility.Visible;
+            }
         }
     }
 
