@@ -46,7 +46,10 @@ public sealed partial class BetonTakipPage : Page
 			// therefore grouped by their display string, not by the raw date.
 			GroupedList.ItemsSource = grouped;
 		}
-		catch { }
+		catch (Exception ex)
+		{
+			await new ContentDialog { Title = "Yükleme Hatası", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+		}
 		finally { LoadingRing.IsActive = false; }
 	}
 
@@ -118,8 +121,15 @@ public sealed partial class BetonTakipPage : Page
 				["beton_miktari"] = numMiktar.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)
 			};
 
-			await AppServices.Beton.CreateBetonKaydiAsync(data, selectedFile);
-			await LoadData();
+			try
+			{
+				await AppServices.Beton.CreateBetonKaydiAsync(data, selectedFile);
+				await LoadData();
+			}
+			catch (Exception ex)
+			{
+				await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+			}
 		}
 	}
 
@@ -133,8 +143,15 @@ public sealed partial class BetonTakipPage : Page
 
 			if (await dialog.ShowAsync() == ContentDialogResult.Primary)
 			{
-				await AppServices.Beton.DeleteBetonKaydiAsync(item.Id);
-				await LoadData();
+				try
+				{
+					await AppServices.Beton.DeleteBetonKaydiAsync(item.Id);
+					await LoadData();
+				}
+				catch (Exception ex)
+				{
+					await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+				}
 			}
 		}
 	}
@@ -165,17 +182,17 @@ public sealed partial class BetonTakipPage : Page
 			sb.Append("<html xmlns:o='urn:schemas-microsoft-com:office:office' xmlns:x='urn:schemas-microsoft-com:office:excel' xmlns='http://www.w3.org/TR/REC-html40'>");
 			sb.Append("<head><meta charset='utf-8'><style>body{font-family:sans-serif;} table{border-collapse:collapse;width:100%;} th{background-color:#F97316;color:white;border:1px solid #ccc;padding:5px;text-align:left;} td{border:1px solid #ccc;padding:5px;vertical-align:middle;} .footer{font-weight:bold; background-color:#E5E7EB;}</style></head><body>");
 
-			sb.Append($"<h3>{AppServices.Project.CurrentProjectName} - Beton Döküm Raporu</h3>");
+			sb.Append($"<h3>{System.Net.WebUtility.HtmlEncode(AppServices.Project.CurrentProjectName)} - Beton Döküm Raporu</h3>");
 			sb.Append("<table><thead><tr><th>Tarih</th><th>Taşeron</th><th>Yer</th><th>Kısım</th><th>Sınıf</th><th>Miktar (m³)</th><th>İrsaliye</th></tr></thead><tbody>");
 
 			foreach (var x in items)
 			{
 				sb.Append("<tr>");
 				sb.Append($"<td>{x.TarihDisplay}</td>");
-				sb.Append($"<td>{x.TaseronAdi}</td>");
-				sb.Append($"<td>{x.ImalatYeri}</td>");
-				sb.Append($"<td>{x.Kisim}</td>");
-				sb.Append($"<td>{x.BetonSinifi}</td>");
+				sb.Append($"<td>{System.Net.WebUtility.HtmlEncode(x.TaseronAdi)}</td>");
+				sb.Append($"<td>{System.Net.WebUtility.HtmlEncode(x.ImalatYeri)}</td>");
+				sb.Append($"<td>{System.Net.WebUtility.HtmlEncode(x.Kisim)}</td>");
+				sb.Append($"<td>{System.Net.WebUtility.HtmlEncode(x.BetonSinifi)}</td>");
 				// mso-number-format makes Excel read the cell as a number. The value is written
 				// with the current culture, and a null amount gives an empty cell.
 				sb.Append($"<td style='mso-number-format:Standard;'>{x.BetonMiktari}</td>");

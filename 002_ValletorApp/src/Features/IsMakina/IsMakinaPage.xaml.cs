@@ -95,12 +95,17 @@ public sealed partial class IsMakinaPage : Page
 
         try
         {
-            // A failure here is swallowed and leaves the subcontractor list empty, so no record
-            // can be saved from this dialog.
+            // Without the subcontractor list no record can be saved from this dialog, so a
+            // failure is shown and the dialog is not opened.
             var taseronlar = await AppServices.Contractors.ListTaseronlarAsync(AppServices.Project.CurrentProjectId);
             cmbTaseron.ItemsSource = taseronlar;
         }
-        catch { }
+        catch (Exception ex)
+        {
+            var d = new ContentDialog { Title = "Yükleme Hatası", Content = ex.Message, CloseButtonText = "OK", XamlRoot = XamlRoot };
+            await d.ShowAsync();
+            return;
+        }
 
         // Saat / Dakika kutucukları
         var numHours = new NumberBox { Header = "Saat", Value = 0, SpinButtonPlacementMode = NumberBoxSpinButtonPlacementMode.Inline, Minimum = 0, Maximum = 24 };
@@ -116,21 +121,28 @@ public sealed partial class IsMakinaPage : Page
 
         // Clears and disables the machine list before loading, so an agreement from the previously
         // chosen subcontractor can never stay selected. If the load fails, the list stays empty
-        // and disabled, and saving is then blocked by the check after the dialog.
+        // and disabled, the error shows under it (the dialog is open, so no second dialog), and
+        // saving is then blocked by the check after the dialog. A load that finishes after the
+        // user has chosen another subcontractor is dropped.
         cmbTaseron.SelectionChanged += async (s, args) =>
         {
             cmbMakina.ItemsSource = null;
             cmbMakina.IsEnabled = false;
+            cmbMakina.Description = null;
             
             if (cmbTaseron.SelectedItem is TaseronRecord t)
             {
                 try 
                 {
                     var anlasmalar = await AppServices.IsMakina.ListAgreementsByTaseronAsync(t.Id);
+                    if (cmbTaseron.SelectedItem != t) return;
                     cmbMakina.ItemsSource = anlasmalar;
                     cmbMakina.IsEnabled = true;
                 } 
-                catch { }
+                catch (Exception ex)
+                {
+                    if (cmbTaseron.SelectedItem == t) cmbMakina.Description = "Anlaşmalar yüklenemedi: " + ex.Message;
+                }
             }
         };
 
@@ -211,12 +223,16 @@ public sealed partial class IsMakinaPage : Page
 
             try
             {
-                // Reloads only after a successful create. Errors are swallowed, so a failed save
-                // leaves the list unchanged.
+                // Reloads only after a successful create. A failed save leaves the list unchanged
+                // and shows the error.
                 await AppServices.IsMakina.CreateAsync(data, selectedFile);
                 await LoadData();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                var d = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = XamlRoot };
+                await d.ShowAsync();
+            }
         }
     }
 
@@ -266,8 +282,16 @@ public sealed partial class IsMakinaPage : Page
             var d = new ContentDialog { Title = "Sil", Content = "Silinsin mi?", PrimaryButtonText = "Evet", CloseButtonText = "Hayır", XamlRoot = XamlRoot };
             if (await d.ShowAsync() == ContentDialogResult.Primary)
             {
-                await AppServices.IsMakina.DeleteAsync(r.Id);
-                await LoadData();
+                try
+                {
+                    await AppServices.IsMakina.DeleteAsync(r.Id);
+                    await LoadData();
+                }
+                catch (Exception ex)
+                {
+                    var err = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = XamlRoot };
+                    await err.ShowAsync();
+                }
             }
         }
     }
@@ -298,16 +322,16 @@ public sealed partial class IsMakinaPage : Page
             htmlBuilder.Append("<html xmlns:o='urn:schemas-microsoft-com:office:office' xmlns:x='urn:schemas-microsoft-com:office:excel' xmlns='http://www.w3.org/TR/REC-html40'>");
             htmlBuilder.Append("<head><meta charset='utf-8'><style>body{font-family:sans-serif;} table{border-collapse:collapse;width:100%;} th{background-color:#F97316;color:white;border:1px solid #ccc;padding:5px;text-align:left;} td{border:1px solid #ccc;padding:5px;vertical-align:middle;} .footer{font-weight:bold; background-color:#E5E7EB;}</style></head><body>");
 
-            htmlBuilder.Append($"<h3>{AppServices.Project.CurrentProjectName} - İş Makinası Raporu</h3>");
+            htmlBuilder.Append($"<h3>{System.Net.WebUtility.HtmlEncode(AppServices.Project.CurrentProjectName)} - İş Makinası Raporu</h3>");
             htmlBuilder.Append("<table><thead><tr><th>Tarih</th><th>Taşeron</th><th>Makina/Araç</th><th>Açıklama</th><th>Süre (Saat)</th><th>Tutar (TL)</th></tr></thead><tbody>");
 
             foreach (var item in items)
             {
                 htmlBuilder.Append("<tr>");
                 htmlBuilder.Append($"<td>{item.TarihDisplay}</td>");
-                htmlBuilder.Append($"<td>{item.TaseronAdi}</td>");
-                htmlBuilder.Append($"<td>{item.MakinaAdi}</td>");
-                htmlBuilder.Append($"<td>{item.Aciklama}</td>");
+                htmlBuilder.Append($"<td>{System.Net.WebUtility.HtmlEncode(item.TaseronAdi)}</td>");
+                htmlBuilder.Append($"<td>{System.Net.WebUtility.HtmlEncode(item.MakinaAdi)}</td>");
+                htmlBuilder.Append($"<td>{System.Net.WebUtility.HtmlEncode(item.Aciklama)}</td>");
                 // N2 uses the current culture's separators. A null duration or amount prints as an
                 // empty cell but counts as 0 in the totals.
                 htmlBuilder.Append($"<td style='mso-number-format:Standard;'>{item.CalismaSuresi:N2}</td>");

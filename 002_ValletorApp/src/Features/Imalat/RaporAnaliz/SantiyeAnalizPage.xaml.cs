@@ -36,7 +36,8 @@ namespace Valletor.App.Features.Imalat.RaporAnaliz
             // because QuestPDF refuses to generate without a license type.
             QuestPDF.Settings.License = LicenseType.Community;
             // A constructor cannot await, so loading keeps running after the page is built.
-            // Exceptions are caught inside LoadInitialData.
+            // Exceptions are caught inside LoadInitialData, which shows them in EmptyText, since
+            // the page may not be in the visual tree yet for a dialog.
             LoadInitialData();
         }
 
@@ -53,7 +54,11 @@ namespace Valletor.App.Features.Imalat.RaporAnaliz
                 string projId = AppServices.Project.CurrentProjectId ?? "";
                 // With no current project, every list stays empty and the filter panels show
                 // nothing.
-                if (string.IsNullOrEmpty(projId)) return;
+                if (string.IsNullOrEmpty(projId))
+                {
+                    LoadingRing.IsActive = false;
+                    return;
+                }
 
                 _allTaseron = await AppServices.Contractors.ListTaseronlarAsync(projId);
                 _allMahal = await AppServices.Imalat.GetMahallarByProjeAsync(projId);
@@ -84,9 +89,10 @@ namespace Valletor.App.Features.Imalat.RaporAnaliz
 
                 LoadingRing.IsActive = false;
             }
-            catch
+            catch (Exception ex)
             {
                 LoadingRing.IsActive = false;
+                EmptyText.Text = "Veriler yüklenemedi: " + ex.Message;
             }
         }
 
@@ -237,6 +243,10 @@ namespace Valletor.App.Features.Imalat.RaporAnaliz
                 AnalizList.ItemsSource = _displayList;
                 TxtTotalCount.Text = $"Toplam Kayıt: {_displayList.Count}";
             }
+            catch (Exception ex)
+            {
+                await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+            }
             finally
             {
                 LoadingRing.IsActive = false;
@@ -350,9 +360,16 @@ namespace Valletor.App.Features.Imalat.RaporAnaliz
                 });
 
                 // The PDF is written straight to file.Path and then opened with the default
-                // handler for .pdf.
-                doc.GeneratePdf(file.Path);
-                await Windows.System.Launcher.LaunchFileAsync(file, new Windows.System.LauncherOptions { DisplayApplicationPicker = false });
+                // handler for .pdf. Writing fails when the file is open in another program.
+                try
+                {
+                    doc.GeneratePdf(file.Path);
+                    await Windows.System.Launcher.LaunchFileAsync(file, new Windows.System.LauncherOptions { DisplayApplicationPicker = false });
+                }
+                catch (Exception ex)
+                {
+                    await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+                }
             }
         }
 
@@ -403,7 +420,14 @@ namespace Valletor.App.Features.Imalat.RaporAnaliz
             StorageFile? file = await savePicker.PickSaveFileAsync();
             if (file != null)
             {
-                await Windows.Storage.FileIO.WriteTextAsync(file, sb.ToString(), Windows.Storage.Streams.UnicodeEncoding.Utf8);
+                try
+                {
+                    await Windows.Storage.FileIO.WriteTextAsync(file, sb.ToString(), Windows.Storage.Streams.UnicodeEncoding.Utf8);
+                }
+                catch (Exception ex)
+                {
+                    await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+                }
             }
         }
     }

@@ -44,6 +44,10 @@ public sealed partial class SahaVeriGirisiPage : Page
 
             MahalList.ItemsSource = await AppServices.Imalat.ListMahallarAsync(projectId);
         }
+        catch (Exception ex)
+        {
+            await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+        }
         finally
         {
             LoadingRing.IsActive = false;
@@ -92,8 +96,15 @@ public sealed partial class SahaVeriGirisiPage : Page
         {
             if (await ConfirmDelete($"'{mahal.Ad}' bloğunu ve içindeki tüm verileri silmek istiyor musunuz?"))
             {
-                await AppServices.Imalat.DeleteMahalAsync(mahal.Id);
-                await LoadMahaller();
+                try
+                {
+                    await AppServices.Imalat.DeleteMahalAsync(mahal.Id);
+                    await LoadMahaller();
+                }
+                catch (Exception ex)
+                {
+                    await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+                }
             }
         }
     }
@@ -118,17 +129,24 @@ public sealed partial class SahaVeriGirisiPage : Page
         {
             // The same payload shape serves create and update, so an edit also resends the current
             // project id.
-            var data = new { proje_id = AppServices.Project.CurrentProjectId, ad = txtAd.Text };
-            if (isEditing)
+            try
             {
-                await AppServices.Imalat.UpdateMahalAsync(existing!.Id, data);
-            }
-            else
-            {
-                await AppServices.Imalat.CreateMahalAsync(data);
-            }
+                var data = new { proje_id = AppServices.Project.CurrentProjectId, ad = txtAd.Text };
+                if (isEditing)
+                {
+                    await AppServices.Imalat.UpdateMahalAsync(existing!.Id, data);
+                }
+                else
+                {
+                    await AppServices.Imalat.CreateMahalAsync(data);
+                }
 
-            await LoadMahaller();
+                await LoadMahaller();
+            }
+            catch (Exception ex)
+            {
+                await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+            }
         }
     }
 
@@ -137,7 +155,20 @@ public sealed partial class SahaVeriGirisiPage : Page
         try
         {
             LoadingRing.IsActive = true;
-            MeskenList.ItemsSource = await AppServices.Imalat.ListMeskenlerAsync(mahalId);
+            var meskenler = await AppServices.Imalat.ListMeskenlerAsync(mahalId);
+            // A load that finishes after its parent is no longer selected is dropped, so it
+            // cannot overwrite the list of the selection made after it.
+            if ((MahalList.SelectedItem as MahalRecord)?.Id == mahalId)
+            {
+                MeskenList.ItemsSource = meskenler;
+            }
+        }
+        catch (Exception ex)
+        {
+            if ((MahalList.SelectedItem as MahalRecord)?.Id == mahalId)
+            {
+                await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+            }
         }
         finally
         {
@@ -182,13 +213,20 @@ public sealed partial class SahaVeriGirisiPage : Page
         {
             if (await ConfirmDelete($"'{mesken.Ad}' meskenini silmek istiyor musunuz?"))
             {
-                await AppServices.Imalat.DeleteMeskenAsync(mesken.Id);
-                // The list is reloaded only while a block is still selected. Otherwise the deleted
-                // unit can stay visible.
-                var selectedMahal = MahalList.SelectedItem as MahalRecord;
-                if (selectedMahal is not null)
+                try
                 {
-                    await LoadMeskenler(selectedMahal.Id);
+                    await AppServices.Imalat.DeleteMeskenAsync(mesken.Id);
+                    // The list is reloaded only while a block is still selected. Otherwise the deleted
+                    // unit can stay visible.
+                    var selectedMahal = MahalList.SelectedItem as MahalRecord;
+                    if (selectedMahal is not null)
+                    {
+                        await LoadMeskenler(selectedMahal.Id);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
                 }
             }
         }
@@ -215,17 +253,24 @@ public sealed partial class SahaVeriGirisiPage : Page
 
             if (await dialog.ShowAsync() == ContentDialogResult.Primary && !string.IsNullOrWhiteSpace(txtAd.Text))
             {
-                var data = new { proje_id = AppServices.Project.CurrentProjectId, mahal_id = selectedMahal.Id, ad = txtAd.Text };
-                if (isEditing)
+                try
                 {
-                    await AppServices.Imalat.UpdateMeskenAsync(existing!.Id, data);
-                }
-                else
-                {
-                    await AppServices.Imalat.CreateMeskenAsync(data);
-                }
+                    var data = new { proje_id = AppServices.Project.CurrentProjectId, mahal_id = selectedMahal.Id, ad = txtAd.Text };
+                    if (isEditing)
+                    {
+                        await AppServices.Imalat.UpdateMeskenAsync(existing!.Id, data);
+                    }
+                    else
+                    {
+                        await AppServices.Imalat.CreateMeskenAsync(data);
+                    }
 
-                await LoadMeskenler(selectedMahal.Id);
+                    await LoadMeskenler(selectedMahal.Id);
+                }
+                catch (Exception ex)
+                {
+                    await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+                }
             }
         }
     }
@@ -235,7 +280,20 @@ public sealed partial class SahaVeriGirisiPage : Page
         try
         {
             LoadingRing.IsActive = true;
-            OdaList.ItemsSource = await AppServices.Imalat.ListOdalarAsync(meskenId);
+            var odalar = await AppServices.Imalat.ListOdalarAsync(meskenId);
+            // A load that finishes after its parent is no longer selected is dropped, so it
+            // cannot overwrite the list of the selection made after it.
+            if ((MeskenList.SelectedItem as MeskenRecord)?.Id == meskenId)
+            {
+                OdaList.ItemsSource = odalar;
+            }
+        }
+        catch (Exception ex)
+        {
+            if ((MeskenList.SelectedItem as MeskenRecord)?.Id == meskenId)
+            {
+                await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+            }
         }
         finally
         {
@@ -278,12 +336,19 @@ public sealed partial class SahaVeriGirisiPage : Page
         {
             if (await ConfirmDelete($"'{oda.Ad}' odasını silmek istiyor musunuz?"))
             {
-                await AppServices.Imalat.DeleteOdaAsync(oda.Id);
-                // The list is reloaded only while a unit is still selected.
-                var selectedMesken = MeskenList.SelectedItem as MeskenRecord;
-                if (selectedMesken is not null)
+                try
                 {
-                    await LoadOdalar(selectedMesken.Id);
+                    await AppServices.Imalat.DeleteOdaAsync(oda.Id);
+                    // The list is reloaded only while a unit is still selected.
+                    var selectedMesken = MeskenList.SelectedItem as MeskenRecord;
+                    if (selectedMesken is not null)
+                    {
+                        await LoadOdalar(selectedMesken.Id);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
                 }
             }
         }
@@ -310,17 +375,24 @@ public sealed partial class SahaVeriGirisiPage : Page
 
             if (await dialog.ShowAsync() == ContentDialogResult.Primary && !string.IsNullOrWhiteSpace(txtAd.Text))
             {
-                var data = new { proje_id = AppServices.Project.CurrentProjectId, mesken_id = selectedMesken.Id, ad = txtAd.Text };
-                if (isEditing)
+                try
                 {
-                    await AppServices.Imalat.UpdateOdaAsync(existing!.Id, data);
-                }
-                else
-                {
-                    await AppServices.Imalat.CreateOdaAsync(data);
-                }
+                    var data = new { proje_id = AppServices.Project.CurrentProjectId, mesken_id = selectedMesken.Id, ad = txtAd.Text };
+                    if (isEditing)
+                    {
+                        await AppServices.Imalat.UpdateOdaAsync(existing!.Id, data);
+                    }
+                    else
+                    {
+                        await AppServices.Imalat.CreateOdaAsync(data);
+                    }
 
-                await LoadOdalar(selectedMesken.Id);
+                    await LoadOdalar(selectedMesken.Id);
+                }
+                catch (Exception ex)
+                {
+                    await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+                }
             }
         }
     }
@@ -348,7 +420,20 @@ public sealed partial class SahaVeriGirisiPage : Page
         try
         {
             LoadingRing.IsActive = true;
-            ImalatList.ItemsSource = await AppServices.Imalat.ListImalatlarAsync(odaId);
+            var imalatlar = await AppServices.Imalat.ListImalatlarAsync(odaId);
+            // A load that finishes after its parent is no longer selected is dropped, so it
+            // cannot overwrite the list of the selection made after it.
+            if ((OdaList.SelectedItem as OdaRecord)?.Id == odaId)
+            {
+                ImalatList.ItemsSource = imalatlar;
+            }
+        }
+        catch (Exception ex)
+        {
+            if ((OdaList.SelectedItem as OdaRecord)?.Id == odaId)
+            {
+                await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+            }
         }
         finally
         {
@@ -470,12 +555,19 @@ public sealed partial class SahaVeriGirisiPage : Page
         {
             if (await ConfirmDelete($"'{imalat.Ad}' kaydını silmek istediğinize emin misiniz?"))
             {
-                await AppServices.Imalat.DeleteImalatAsync(imalat.Id);
-                // The item list is reloaded only while a room is still selected.
-                var selectedOda = OdaList.SelectedItem as OdaRecord;
-                if (selectedOda is not null)
+                try
                 {
-                    await LoadImalatlar(selectedOda.Id);
+                    await AppServices.Imalat.DeleteImalatAsync(imalat.Id);
+                    // The item list is reloaded only while a room is still selected.
+                    var selectedOda = OdaList.SelectedItem as OdaRecord;
+                    if (selectedOda is not null)
+                    {
+                        await LoadImalatlar(selectedOda.Id);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
                 }
             }
         }
@@ -546,42 +638,50 @@ public sealed partial class SahaVeriGirisiPage : Page
                 // saved.
                 if (string.IsNullOrWhiteSpace(txtAd.Text)) return;
 
-                // With no subcontractor chosen, an empty string is sent as taseronId.
-                var selectedTaseronId = (cmbTaseron.SelectedItem as TaseronRecord)?.Id ?? "";
+                // With no subcontractor chosen (the list can't be cleared, but it stays empty when
+                // loading failed) an edit keeps the item's current one and a new item sends "".
+                var selectedTaseronId = (cmbTaseron.SelectedItem as TaseronRecord)?.Id ?? existing?.TaseronId ?? "";
 
                 // Updates do not send durum, so editing keeps the current status. Only creation
                 // sets it, to "YAPILMADI".
-                if (isEditing)
+                try
                 {
-                    var updateData = new
+                    if (isEditing)
                     {
-                        proje_id = AppServices.Project.CurrentProjectId,
-                        oda_id = selectedOda.Id,
-                        ad = txtAd.Text,
-                        not = txtNot.Text,
-                        taseron_id = selectedTaseronId,
-                        son_guncelleyen_id = AppServices.Session.User?.Id,
-                        son_guncelleme_tarihi = DateTime.UtcNow
-                    };
-                    await AppServices.Imalat.UpdateImalatAsync(existing!.Id, updateData);
-                }
-                else
-                {
-                    var createData = new
+                        var updateData = new
+                        {
+                            proje_id = AppServices.Project.CurrentProjectId,
+                            oda_id = selectedOda.Id,
+                            ad = txtAd.Text,
+                            not = txtNot.Text,
+                            taseron_id = selectedTaseronId,
+                            son_guncelleyen_id = AppServices.Session.User?.Id,
+                            son_guncelleme_tarihi = DateTime.UtcNow
+                        };
+                        await AppServices.Imalat.UpdateImalatAsync(existing!.Id, updateData);
+                    }
+                    else
                     {
-                        proje_id = AppServices.Project.CurrentProjectId,
-                        oda_id = selectedOda.Id,
-                        ad = txtAd.Text,
-                        not = txtNot.Text,
-                        taseron_id = selectedTaseronId,
-                        durum = "YAPILMADI",
-                        son_guncelleyen_id = AppServices.Session.User?.Id,
-                        son_guncelleme_tarihi = DateTime.UtcNow
-                    };
-                    await AppServices.Imalat.CreateImalatAsync(createData);
-                }
+                        var createData = new
+                        {
+                            proje_id = AppServices.Project.CurrentProjectId,
+                            oda_id = selectedOda.Id,
+                            ad = txtAd.Text,
+                            not = txtNot.Text,
+                            taseron_id = selectedTaseronId,
+                            durum = "YAPILMADI",
+                            son_guncelleyen_id = AppServices.Session.User?.Id,
+                            son_guncelleme_tarihi = DateTime.UtcNow
+                        };
+                        await AppServices.Imalat.CreateImalatAsync(createData);
+                    }
 
-                await LoadImalatlar(selectedOda.Id);
+                    await LoadImalatlar(selectedOda.Id);
+                }
+                catch (Exception ex)
+                {
+                    await new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot }.ShowAsync();
+                }
             }
         }
     }
