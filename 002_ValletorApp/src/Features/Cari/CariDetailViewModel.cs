@@ -300,6 +300,8 @@ public partial class CariDetailViewModel : ObservableObject
         finally
         {
             IsHareketlerLoading = false;
+            // The flag above was raised while loading was still true, so it is raised again now.
+            OnPropertyChanged(nameof(ShowHareketlerEmptyState));
         }
     }
 
@@ -905,7 +907,7 @@ public partial class CariDetailViewModel : ObservableObject
     private bool IsImageFile(string fileName)
     {
         // Lower-cased so ".JPG" also matches. A name without an extension is not an image.
-        var ext = System.IO.Path.GetExtension(fileName)?.ToLower();
+        var ext = System.IO.Path.GetExtension(fileName)?.ToLowerInvariant();
         return ext is ".jpg" or ".jpeg" or ".png" or ".bmp" or ".gif" or ".webp";
     }
 

@@ -24,9 +24,23 @@ public sealed partial class CariFormPage : Page
 
         // A null, empty or non-string parameter opens the form for a new account; only a non-empty
         // code loads one for editing.
-        if (e.Parameter is string cariKodu && !string.IsNullOrEmpty(cariKodu))
-            await ViewModel.InitializeForEditAsync(cariKodu);
-        else
-            await ViewModel.InitializeForNewAsync();
+        try
+        {
+            if (e.Parameter is string cariKodu && !string.IsNullOrEmpty(cariKodu))
+                await ViewModel.InitializeForEditAsync(cariKodu);
+            else
+                await ViewModel.InitializeForNewAsync();
+        }
+        catch (System.Exception ex)
+        {
+            // A failed fetch must not escape this async void handler.
+            await new ContentDialog
+            {
+                Title = "Hata",
+                Content = $"Veri yükleme hatası: {ex.Message}",
+                CloseButtonText = "Tamam",
+                XamlRoot = App.MainWindowInstance.Content.XamlRoot
+            }.ShowAsync();
+        }
     }
 }

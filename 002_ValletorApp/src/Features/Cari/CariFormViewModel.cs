@@ -118,21 +118,26 @@ public partial class CariFormViewModel : ObservableObject
             return;
         }
 
+        // Quick type changes start overlapping generations; a result for a type that is no longer
+        // selected is dropped, so it cannot overwrite the code of the current type.
+        var cariTipi = SelectedCariTipi;
         try
         {
-            CariKodu = await _cariKodGen.GenerateCariKoduAsync(_session.CurrentProjeId, SelectedCariTipi);
+            var kod = await _cariKodGen.GenerateCariKoduAsync(_session.CurrentProjeId, cariTipi);
+            if (cariTipi == SelectedCariTipi) CariKodu = kod;
         }
         catch (Exception)
         {
             // Any generator failure is shown as a marker text in the field instead of being
             // thrown.
-            CariKodu = "AUTO-GEN-ERROR";
+            if (cariTipi == SelectedCariTipi) CariKodu = "AUTO-GEN-ERROR";
         }
     }
 
     /// <summary>
     /// Both checks always run, so each error message is either set or cleared. The method returns
     /// false if either field is blank or whitespace.
+    /// It also returns false for the generator's marker texts and when no project is selected.
     /// </summary>
     private bool ValidateForm()
     {
@@ -151,6 +156,18 @@ public partial class CariFormViewModel : ObservableObject
         if (string.IsNullOrWhiteSpace(CariKodu))
         {
             CariKoduError = "Cari kodu zorunludur";
+            isValid = false;
+        }
+        else if (string.IsNullOrEmpty(_session.CurrentProjeId))
+        {
+            // The record would be stored without its proje_id.
+            CariKoduError = "Proje seçili değil";
+            isValid = false;
+        }
+        else if (CariKodu is "PROJE-SECILMEDI" or "AUTO-GEN-ERROR")
+        {
+            // Marker texts from GenerateCariKoduAsync are not codes.
+            CariKoduError = "Cari kodu üretilemedi, lütfen bir kod giriniz";
             isValid = false;
         }
         else
@@ -212,9 +229,15 @@ public partial class CariFormViewModel : ObservableObject
             // form stays open.
             App.MainWindowInstance.GoBack();
         }
-        catch (Exception)
+        catch (Exception ex)
         {
-            // Ignore
+            await new Microsoft.UI.Xaml.Controls.ContentDialog
+            {
+                Title = "Hata",
+                Content = $"Kayıt hatası: {ex.Message}",
+                CloseButtonText = "Tamam",
+                XamlRoot = App.MainWindowInstance.Content.XamlRoot
+            }.ShowAsync();
         }
         finally
         {
@@ -243,9 +266,15 @@ public partial class CariFormViewModel : ObservableObject
             await _cariService.DeleteAsync(CariId);
             App.MainWindowInstance.GoBack();
         }
-        catch (Exception)
+        catch (Exception ex)
         {
-            // Ignore
+            await new Microsoft.UI.Xaml.Controls.ContentDialog
+            {
+                Title = "Hata",
+                Content = $"Silme hatası: {ex.Message}",
+                CloseButtonText = "Tamam",
+                XamlRoot = App.MainWindowInstance.Content.XamlRoot
+            }.ShowAsync();
         }
         finally
         {

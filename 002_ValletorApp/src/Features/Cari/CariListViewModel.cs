@@ -46,6 +46,9 @@ namespace Valletor.App.Features.Cari
         [ObservableProperty]
         private decimal _toplamBorc;
 
+        // Counts started loads, so a slower earlier load does not overwrite a newer one.
+        private int _loadVersion;
+
         public CariListViewModel(
             CariHesapService cariService,
             CariHareketService hareketService,
@@ -75,6 +78,7 @@ namespace Valletor.App.Features.Cari
             if (string.IsNullOrEmpty(_session.CurrentProjeId))
                 return;
 
+            var version = ++_loadVersion;
             IsLoading = true;
             try
             {
@@ -108,6 +112,10 @@ namespace Valletor.App.Features.Cari
                     });
                 }
 
+                // A newer load (e.g. another filter) started meanwhile; its result wins.
+                if (version != _loadVersion)
+                    return;
+
                 // The whole collection is replaced rather than cleared and refilled, so the view
                 // gets a single property-change notification.
                 CariListesi = new ObservableCollection<CariListItemDto>(listItems);
@@ -118,8 +126,20 @@ namespace Valletor.App.Features.Cari
                 ToplamAlacak = CariListesi.Where(c => c.BakiyeDurum == "ALACAKLI").Sum(c => c.Bakiye);
                 ToplamBorc = CariListesi.Where(c => c.BakiyeDurum == "BORCLU").Sum(c => c.Bakiye);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // Only the newest load reports, so overlapping failures open one dialog.
+                if (version == _loadVersion)
+                {
+                    var errorDialog = new Microsoft.UI.Xaml.Controls.ContentDialog
+                    {
+                        Title = "Hata",
+                        Content = $"Cari listesi yüklenemedi: {ex.Message}",
+                        CloseButtonText = "Tamam",
+                        XamlRoot = App.MainWindowInstance.Content.XamlRoot
+                    };
+                    await errorDialog.ShowAsync();
+                }
             }
             finally
             {
@@ -167,6 +187,17 @@ namespace Valletor.App.Features.Cari
                     });
                 }
                 CariListesi = new ObservableCollection<CariListItemDto>(listItems);
+            }
+            catch (Exception ex)
+            {
+                var errorDialog = new Microsoft.UI.Xaml.Controls.ContentDialog
+                {
+                    Title = "Hata",
+                    Content = $"Arama yapılamadı: {ex.Message}",
+                    CloseButtonText = "Tamam",
+                    XamlRoot = App.MainWindowInstance.Content.XamlRoot
+                };
+                await errorDialog.ShowAsync();
             }
             finally
             {

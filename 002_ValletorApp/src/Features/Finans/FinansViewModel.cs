@@ -167,7 +167,8 @@ public class FinansViewModel : ObservableObject
         MalzemeChartData.Clear();
 
         // Group by Product
-        var grouped = list.Where(x => x.BirimFiyat > 0 && x.Miktar.GetValueOrDefault() > 0)
+        // An entry with a positive ToplamTutar is kept as in MalzemeTotal, even without price or quantity.
+        var grouped = list.Where(x => x.ToplamTutar > 0 || (x.BirimFiyat > 0 && x.Miktar.GetValueOrDefault() > 0))
                           .GroupBy(x => x.Expand?.Malzeme?.MalzemeAdi ?? "Diğer")
                           .Select(g => new {
                               Name = g.Key,

@@ -88,7 +88,8 @@ public sealed partial class YeniFaturaDialog : ContentDialog
         if (_isRecalculating) return;
         _isRecalculating = true;
         // Hand edits to the VAT amount keep the rate unchanged and only refresh the total.
-        GenelToplamBox.Value = AraToplamBox.Value + KdvToplamBox.Value;
+        // A cleared box reports NaN and counts as 0 here, as in ToDecimal, so the total stays a number.
+        GenelToplamBox.Value = (double.IsNaN(AraToplamBox.Value) ? 0 : AraToplamBox.Value) + (double.IsNaN(KdvToplamBox.Value) ? 0 : KdvToplamBox.Value);
         _isRecalculating = false;
     }
 
