@@ -141,7 +141,16 @@ public sealed partial class MalzemePage : Page
             }
         }
 
-        await LoadTeslimatlarAsync();
+        try
+        {
+            await LoadTeslimatlarAsync();
+        }
+        catch (Exception ex)
+        {
+            var edialog = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot };
+            await edialog.ShowAsync();
+            return;
+        }
 
         dialog = new ContentDialog
         {

@@ -58,7 +58,17 @@ public sealed partial class MalzemePage : Page
 
     private async Task DeleteContractAsync(MalzemeSozlesmeRecord contract)
     {
-        var deliveries = await AppServices.Malzeme.ListTeslimatlarAsync(contract.Id);
+        List<MalzemeTeslimatRecord> deliveries;
+        try
+        {
+            deliveries = await AppServices.Malzeme.ListTeslimatlarAsync(contract.Id);
+        }
+        catch (Exception ex)
+        {
+            var errDialog = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = this.XamlRoot };
+            await errDialog.ShowAsync();
+            return;
+        }
         if (deliveries.Count > 0)
         {
             var warnDialog = new ContentDialog

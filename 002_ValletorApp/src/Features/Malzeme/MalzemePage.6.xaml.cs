@@ -85,8 +85,16 @@ namespace Valletor.App.Features.Malzeme
                     };
                     // The list is reloaded only after the create call completes, so the new order
                     // appears in it.
-                    await AppServices.Malzeme.CreateSozlesmeAsync(data);
-                    await LoadData();
+                    try
+                    {
+                        await AppServices.Malzeme.CreateSozlesmeAsync(data);
+                        await LoadData();
+                    }
+                    catch (Exception ex)
+                    {
+                        var errorDialog = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = XamlRoot };
+                        await errorDialog.ShowAsync();
+                    }
                 }
             }
         }
@@ -224,13 +232,21 @@ namespace Valletor.App.Features.Malzeme
                 {
                     ["proje_id"] = AppServices.Project.CurrentProjectId ?? "",
                     ["malzeme_id"] = malzeme.Id,
-                    ["cikis_tarihi"] = DateTimeOffset.Now.ToString("yyyy-MM-dd HH:mm:ss"),
-                    ["cikis_miktari"] = miktar,
-                    ["teslim_alan_personel"] = txtPersonel.Text,
+                    ["tarih"] = DateTimeOffset.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+                    ["miktar"] = miktar,
+                    ["teslim_alan"] = txtPersonel.Text,
                     ["aciklama"] = txtAciklama.Text
                 };
-                await AppServices.Malzeme.CreateCikisAsync(data);
-                await LoadData();
+                try
+                {
+                    await AppServices.Malzeme.CreateCikisAsync(data);
+                    await LoadData();
+                }
+                catch (Exception ex)
+                {
+                    var errorDialog = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "OK", XamlRoot = XamlRoot };
+                    await errorDialog.ShowAsync();
+                }
             }
         }
 

@@ -30,6 +30,9 @@ namespace Valletor.App.Features.Malzeme
                 try
                 {
                     LoadingRing.IsActive = true;
+                    // Disabled until this save ends, so a second click cannot start from the same
+                    // cached stock.
+                    ((Button)sender).IsEnabled = false;
                     var data = new Dictionary<string, object> {
                         { "proje_id", AppServices.Project.CurrentProjectId ?? "" },
                         { "malzeme_id", mal.Id },
@@ -66,6 +69,7 @@ namespace Valletor.App.Features.Malzeme
                 finally
                 {
                     LoadingRing.IsActive = false;
+                    ((Button)sender).IsEnabled = true;
                 }
             }
             else
@@ -120,6 +124,7 @@ namespace Valletor.App.Features.Malzeme
                 try
                 {
                     LoadingRing.IsActive = true;
+                    ((Button)sender).IsEnabled = false;
 
                     string finalAciklama = txtQuickGirisAciklama.Text;
                     if (kdvEkle)
@@ -174,6 +179,7 @@ namespace Valletor.App.Features.Malzeme
                 finally
                 {
                     LoadingRing.IsActive = false;
+                    ((Button)sender).IsEnabled = true;
                 }
             }
             else

@@ -236,6 +236,9 @@ public sealed partial class MalzemePage : Page
             dialog.Content = new ScrollViewer { Content = stack, MaxHeight = 300 };
             await dialog.ShowAsync();
         }
-        catch { }
+        catch (Exception ex)
+        {
+            await new ContentDialog { Title = "Hata", Content = "Teslimatlar yüklenemedi:\n" + ex.Message, CloseButtonText = "Tamam", XamlRoot = this.XamlRoot }.ShowAsync();
+        }
     }
 }

@@ -177,7 +177,7 @@ namespace Valletor.App.Features.Malzeme
             catch (Exception ex)
             {
                 System.Diagnostics.Debug.WriteLine($"Error loading malzeme data: {ex}");
-                new ContentDialog { Title = "Hata", Content = $"Veriler yüklenirken hata oluştu: {ex.Message}", CloseButtonText = "Tamam", XamlRoot = this.XamlRoot }.ShowAsync();
+                await new ContentDialog { Title = "Hata", Content = $"Veriler yüklenirken hata oluştu: {ex.Message}", CloseButtonText = "Tamam", XamlRoot = this.XamlRoot }.ShowAsync();
             }
             finally
             {
@@ -434,7 +434,7 @@ namespace Valletor.App.Features.Malzeme
             {
                 LoadingRing.IsActive = true;
                 // The id is looked up in the cached list. If it is not there, nothing is deleted
-                // and nothing is reloaded. This method has no catch, so errors reach the caller.
+                // and nothing is reloaded. Errors are shown by the catch below.
                 var giris = _allGirisler.FirstOrDefault(g => g.Id == id);
                 if (giris != null)
                 {
@@ -453,6 +453,11 @@ namespace Valletor.App.Features.Malzeme
 
                     await LoadData();
                 }
+            }
+            catch (Exception ex)
+            {
+                var errDlg = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "Tamam", XamlRoot = this.XamlRoot };
+                await errDlg.ShowAsync();
             }
             finally { LoadingRing.IsActive = false; }
         }
@@ -480,6 +485,11 @@ namespace Valletor.App.Features.Malzeme
                     await LoadData();
                 }
             }
+            catch (Exception ex)
+            {
+                var errDlg = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "Tamam", XamlRoot = this.XamlRoot };
+                await errDlg.ShowAsync();
+            }
             finally { LoadingRing.IsActive = false; }
         }
         #endregion
@@ -506,10 +516,18 @@ namespace Valletor.App.Features.Malzeme
                             // The serialize and deserialize round trip yields a separate copy, so
                             // the before state cannot change with the record.
                             var origRecord = System.Text.Json.JsonSerializer.Deserialize<MalzemeSozlesmeRecord>(System.Text.Json.JsonSerializer.Serialize(record));
-                            // Only the durum field is patched.
-                            await AppServices.Malzeme.UpdateSozlesmeDurumAsync(record.Id, "Aktif");
-                            await AppServices.AuditHistory.LogChangesAsync(origRecord: origRecord, modifiedRecord: null, reason: "Arşivden çıkarıldı", sourcePath: "malzeme_sozlesmeler", groupId: record.Id, priority: "LOW");
-                            await LoadData();
+                            try
+                            {
+                                // Only the durum field is patched.
+                                await AppServices.Malzeme.UpdateSozlesmeDurumAsync(record.Id, "Aktif");
+                                await AppServices.AuditHistory.LogChangesAsync(origRecord: origRecord, modifiedRecord: null, reason: "Arşivden çıkarıldı", sourcePath: "malzeme_sozlesmeler", groupId: record.Id, priority: "LOW");
+                                await LoadData();
+                            }
+                            catch (Exception ex)
+                            {
+                                var errDlg = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "Tamam", XamlRoot = this.XamlRoot };
+                                await errDlg.ShowAsync();
+                            }
                         }
                     };
                     flyout.Items.Add(actItem);
@@ -527,8 +545,16 @@ namespace Valletor.App.Features.Malzeme
                     var arsivItem = new MenuFlyoutItem { Text = "Arşivle / Kapat", Icon = new FontIcon { Glyph = "\uE7B8" } };
                     arsivItem.Click += async (s, a) =>
                     {
-                        await AppServices.Malzeme.UpdateSozlesmeDurumAsync(contract.Id, new Dictionary<string, object> { { "durum", "Arşiv" }, { "arsiv_sebebi", "Manuel" } });
-                        await LoadData();
+                        try
+                        {
+                            await AppServices.Malzeme.UpdateSozlesmeDurumAsync(contract.Id, new Dictionary<string, object> { { "durum", "Arşiv" }, { "arsiv_sebebi", "Manuel" } });
+                            await LoadData();
+                        }
+                        catch (Exception ex)
+                        {
+                            var errDlg = new ContentDialog { Title = "Hata", Content = ex.Message, CloseButtonText = "Tamam", XamlRoot = this.XamlRoot };
+                            await errDlg.ShowAsync();
+                        }
                     };
                     flyout.Items.Add(arsivItem);
                 }
