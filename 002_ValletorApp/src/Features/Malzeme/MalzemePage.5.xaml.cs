@@ -132,7 +132,8 @@ public sealed partial class MalzemePage : Microsoft.UI.Xaml.Controls.Page
     {
         if (sender is MenuFlyoutItem menuItem && menuItem.Tag is LogItemViewModel logItem)
         {
-            if (logItem.RecordType == "giris")
+            // A contract delivery is a stock entry too, so it is deleted the same way.
+            if (logItem.RecordType == "giris" || logItem.RecordType == "teslimat")
             {
                 // The leading "+" is trimmed from AmountDisplay so the message shows the plain
                 // quantity.
