@@ -44,8 +44,6 @@ namespace Valletor.App.Infrastructure.PocketBase
     }
 
 
-    // === YENİ EKLENEN MODELLER ===
-
     public class ProjectRecord : PbRecordBase
     {
         [JsonPropertyName("ad")]
@@ -58,7 +56,6 @@ namespace Valletor.App.Infrastructure.PocketBase
         [JsonPropertyName("resim")]
         public string? Resim { get; set; }
 
-        // YENİ VİTRİN ALANLARI
         [JsonPropertyName("ada_parsel")]
         public string AdaParsel { get; set; } = "";
 
@@ -123,8 +120,6 @@ namespace Valletor.App.Infrastructure.PocketBase
 
         [JsonPropertyName("expand")]
         public TaseronAnlasmaExpand Expand { get; set; }
-
-        // --- YENİ EKLENEN KISIM: GÖTÜRÜ ---
 
         /// <summary>
         /// "metraj", "goturu"
@@ -290,14 +285,13 @@ namespace Valletor.App.Infrastructure.PocketBase
         [JsonPropertyName("not")]
         public string? Not { get; set; }
 
-        // YENİ EKLENEN ALANLAR:
         [JsonPropertyName("son_guncelleyen_id")]
         public string? SonGuncelleyenId { get; set; } // Kimliği (ID)
 
         private string? _sonGuncellemeTarihi; // Arka plan değişkeni
 
         [JsonPropertyName("son_guncelleme_tarihi")]
-        public string? SonGuncellemeTarihi // Artık "set" bekçisi var
+        public string? SonGuncellemeTarihi
         {
             get => _sonGuncellemeTarihi;
             set
@@ -354,8 +348,6 @@ namespace Valletor.App.Infrastructure.PocketBase
         [JsonIgnore]
         public bool HasNot => !string.IsNullOrEmpty(Not);
 
-        // YENİ EKLENEN YARDIMCI (HELPER) ALANLAR:
-
         [JsonIgnore]
         public string TamKonum =>
             $"{Expand?.Oda?.Expand?.Mesken?.Expand?.Mahal?.Ad ?? "?"} • {Expand?.Oda?.Expand?.Mesken?.Ad ?? "?"} • {Expand?.Oda?.Ad ?? "?"}";
@@ -369,7 +361,6 @@ namespace Valletor.App.Infrastructure.PocketBase
                 // expand. The name falls back to "Bilinmeyen" when the user expand is absent.
                 if (string.IsNullOrEmpty(SonGuncellemeTarihi)) return "İşlem yok";
 
-                // expand.son_guncelleyen_id alanını ekleyeceğiz (Aşağıda var)
                 var isim = Expand?.SonGuncelleyen?.DisplayName ?? "Bilinmeyen";
 
                 // Tarihi okunaklı yap
