@@ -32,7 +32,7 @@ namespace Valletor.App.Infrastructure.PocketBase
             return (value ?? string.Empty).Replace("'", "\\'");
         }
 
-        // YENİ: ID tabanlı, hızlı ve güvenilir cari hesap eşleştirme
+        // ID tabanlı, hızlı ve güvenilir cari hesap eşleştirme
         public async Task<CariHesapRecord> GetOrCreateCariHesapAsync(
             string cariAdi,
             string cariTipi,
@@ -41,8 +41,8 @@ namespace Valletor.App.Infrastructure.PocketBase
             string? vergiNo = null,
             string? vergiDairesi = null,
             Dictionary<string, CariHesapRecord>? localCache = null,
-            string? baglantiId = null,   // YENİ: Kaynak kaydın ID'si
-            string? baglantiTipi = null) // YENİ: Kaynak kaydın tipi (taseron vs)
+            string? baglantiId = null,   // Kaynak kaydın ID'si
+            string? baglantiTipi = null) // Kaynak kaydın tipi (taseron vs)
         {
             // The name is trimmed before it is used as a cache key, in the name filter and in the
             // stored record, so names differing only in outer whitespace resolve to the same
@@ -122,7 +122,6 @@ namespace Valletor.App.Infrastructure.PocketBase
                 vergi_no = vergiNo ?? "",
                 vergi_dairesi = vergiDairesi ?? "",
                 aktif = true,
-                // YENİ VALİDASYON ALANLARI
                 baglanti_id = baglantiId ?? "", 
                 baglanti_tipi = baglantiTipi ?? ""
             };
@@ -295,7 +294,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                             projeId: projeId,
                             tutar: tutar,
                             stopajOran: 0m,
-                            kdvOran: kdvOran, // YENİ: KDV Oranı paslanıyor
+                            kdvOran: kdvOran,
                             digerKesintiler: 0m,
                             evrakNo: "HAK-" + h.Tarih, // Evrak No
                             evrakTarihi: DateTime.Parse(h.Tarih)
