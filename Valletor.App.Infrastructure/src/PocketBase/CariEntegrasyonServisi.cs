@@ -382,10 +382,10 @@ namespace Valletor.App.Infrastructure.PocketBase
 
                         // VAT is fixed at 20% here. For example, a base of 500 gives 100 VAT and
                         // 600 net. A missing total yields an all-zero entry.
-                        var baseKdv20 = (decimal)(c.ToplamTutar ?? 0);
-                        var oran20 = 20m;
-                        var val20 = baseKdv20 * 0.2m;
-                        var toplam20 = baseKdv20 + val20;
+                        var brutTutar = (decimal)(c.ToplamTutar ?? 0);
+                        var kdvOran = 20m;
+                        var kdvTutar = brutTutar * 0.2m;
+                        var netTutar = brutTutar + kdvTutar;
                         
                         DateTime.TryParse(c.CalismaTarihi, out var tarihC);
                         // If parsing fails, tarihC stays default, so the current time is
@@ -405,12 +405,12 @@ namespace Valletor.App.Infrastructure.PocketBase
                             evrak_tarihi = c.CalismaTarihi ?? DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                             aciklama = $"Makina Çalışma: {makinaTipiMetin} ({c.CalismaSuresi} Saat) +%20 KDV",
                             
-                            tutar = baseKdv20,
-                            kdv_oran = oran20,
-                            kdv_tutar = val20,
+                            tutar = brutTutar,
+                            kdv_oran = kdvOran,
+                            kdv_tutar = kdvTutar,
                             stopaj_oran = 0,
                             stopaj_tutar = 0,
-                            net_tutar = toplam20,
+                            net_tutar = netTutar,
 
                             // Ödeme durumu ve Kaynak bilgileri
                             odeme_durumu = "ODENMEDI", 
@@ -483,9 +483,9 @@ namespace Valletor.App.Infrastructure.PocketBase
                         // Tutar is taken as the base before VAT. For example, 1000 becomes 200 VAT
                         // and 1200 net.
                         var baseVal = hareket.Tutar; // Tutar alanı baz değer (KDV hariç)
-                        var oran20 = 20m;
-                        var val20 = baseVal * 0.2m;
-                        var toplam20 = baseVal + val20;
+                        var kdvOran = 20m;
+                        var kdvTutar = baseVal * 0.2m;
+                        var netTutar = baseVal + kdvTutar;
 
                         var aciklama = hareket.Aciklama;
                         // Contains throws if Aciklama is null; that entry is then recorded as
@@ -497,9 +497,9 @@ namespace Valletor.App.Infrastructure.PocketBase
 
                         var updateBody = new
                         {
-                            kdv_oran = oran20,
-                            kdv_tutar = val20,
-                            net_tutar = toplam20, // Net tutar da güncelleniyor
+                            kdv_oran = kdvOran,
+                            kdv_tutar = kdvTutar,
+                            net_tutar = netTutar, // Net tutar da güncelleniyor
                             aciklama = aciklama
                         };
 
