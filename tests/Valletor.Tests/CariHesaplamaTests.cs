@@ -27,7 +27,7 @@ public class CariHesaplamaTests
             new() { HareketTipi = "DIGER", NetTutar = 999m },
         };
 
-        var sonuc = _hesaplama.HesaplaCariBackiyesi(hareketler);
+        var sonuc = _hesaplama.HesaplaCariBakiyesi(hareketler);
 
         Assert.Equal(borc, sonuc.ToplamBorc);
         Assert.Equal(alacak, sonuc.ToplamAlacak);

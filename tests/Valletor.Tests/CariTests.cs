@@ -70,7 +70,7 @@ public class CariTests(BackendFixture backend)
         Assert.Equal([taseron.Id], (await c.Cari.SearchAsync(c.ProjeId, "TSR-001")).Select(x => x.Id));
         Assert.Equal(2, (await c.Cari.SearchAsync(c.ProjeId, "12345678")).Count);
 
-        var bakiye = new CariHesaplamaServisi().HesaplaCariBackiyesi(await c.Hareket.ListByCariAsync(tedarikci.Id));
+        var bakiye = new CariHesaplamaServisi().HesaplaCariBakiyesi(await c.Hareket.ListByCariAsync(tedarikci.Id));
         Assert.Equal((750m, "ALACAKLI"), (bakiye.Bakiye, bakiye.Durum));
     }
 
@@ -84,11 +84,11 @@ public class CariTests(BackendFixture backend)
 
         var hareketler = await c.Hareket.ListByCariAsync(cari.Id);
         Assert.Equal(["ALACAK", "BORC"], hareketler.Select(h => h.HareketTipi).Order());
-        var bakiye = new CariHesaplamaServisi().HesaplaCariBackiyesi(hareketler);
+        var bakiye = new CariHesaplamaServisi().HesaplaCariBakiyesi(hareketler);
         Assert.Equal((1000m, 400m, 600m, "BORCLU"), (bakiye.ToplamBorc, bakiye.ToplamAlacak, bakiye.Bakiye, bakiye.Durum));
 
         await c.Hareket.DeleteAsync(borc.Id);
-        bakiye = new CariHesaplamaServisi().HesaplaCariBackiyesi(await c.Hareket.ListByCariAsync(cari.Id));
+        bakiye = new CariHesaplamaServisi().HesaplaCariBakiyesi(await c.Hareket.ListByCariAsync(cari.Id));
         Assert.Equal((400m, "ALACAKLI"), (bakiye.Bakiye, bakiye.Durum));
 
         // The project's movements past the server's first page of 30 come back whole.

@@ -26,7 +26,7 @@ namespace Valletor.App.Infrastructure.PocketBase
             return tutar * (stopajOran / 100);
         }
 
-        public CariBackiyeDto HesaplaCariBackiyesi(System.Collections.Generic.List<CariHareketRecord> hareketler)
+        public CariBakiyeDto HesaplaCariBakiyesi(System.Collections.Generic.List<CariHareketRecord> hareketler)
         {
             // Only the exact type strings BORC and ALACAK count; any other value is left out of
             // both totals.
@@ -41,7 +41,7 @@ namespace Valletor.App.Infrastructure.PocketBase
             else if (bakiye < 0) durum = "BORCLU";
             else durum = "DENKLESIK";
 
-            return new CariBackiyeDto
+            return new CariBakiyeDto
             {
                 ToplamBorc = borçlar,
                 ToplamAlacak = alacaklar,
@@ -65,7 +65,7 @@ namespace Valletor.App.Infrastructure.PocketBase
         }
     }
 
-    public class CariBackiyeDto
+    public class CariBakiyeDto
     {
         public decimal ToplamBorc { get; set; }
         public decimal ToplamAlacak { get; set; }

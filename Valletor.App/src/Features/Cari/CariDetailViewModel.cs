@@ -986,7 +986,7 @@ public partial class CariDetailViewModel : ObservableObject
         else
         {
             // Service kullanarak bakiye hesapla
-            var result = AppServices.CariHesaplama.HesaplaCariBackiyesi(Hareketler.ToList());
+            var result = AppServices.CariHesaplama.HesaplaCariBakiyesi(Hareketler.ToList());
 
             ToplamBorc = result.ToplamBorc;
             ToplamAlacak = result.ToplamAlacak;

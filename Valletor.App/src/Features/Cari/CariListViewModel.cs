@@ -93,7 +93,7 @@ namespace Valletor.App.Features.Cari
                     // Movements are fetched one account at a time, in order, so load time grows
                     // with the number of accounts in the project.
                     var hareketler = await _hareketService.ListByCariAsync(cari.Id);
-                    var backiye = _hesaplama.HesaplaCariBackiyesi(hareketler);
+                    var backiye = _hesaplama.HesaplaCariBakiyesi(hareketler);
 
                     listItems.Add(new CariListItemDto
                     {
@@ -168,7 +168,7 @@ namespace Valletor.App.Features.Cari
                 foreach (var cari in cariRecords)
                 {
                     var hareketler = await _hareketService.ListByCariAsync(cari.Id);
-                    var backiye = _hesaplama.HesaplaCariBackiyesi(hareketler);
+                    var backiye = _hesaplama.HesaplaCariBakiyesi(hareketler);
 
                     listItems.Add(new CariListItemDto
                     {
