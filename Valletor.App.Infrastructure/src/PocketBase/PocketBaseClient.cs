@@ -104,12 +104,12 @@ public sealed class PocketBaseClient
         using var content = new StringContent(json, Encoding.UTF8, "application/json");
         using var req = BuildRequest(HttpMethod.Post, path, authRequired, content);
         using var res = await _http.SendAsync(req);
-        var s = await res.Content.ReadAsStringAsync();
+        var responseBody = await res.Content.ReadAsStringAsync();
 
         if (!res.IsSuccessStatusCode)
-            throw BuildPbException(s, (int)res.StatusCode);
+            throw BuildPbException(responseBody, (int)res.StatusCode);
 
-        return JsonSerializer.Deserialize<T>(s, _json);
+        return JsonSerializer.Deserialize<T>(responseBody, _json);
     }
 
     public async Task<T> PostMultipartAsync<T>(string path,
@@ -137,12 +137,12 @@ public sealed class PocketBaseClient
 
         using var req = BuildRequest(HttpMethod.Post, path, authRequired, content);
         using var res = await _http.SendAsync(req);
-        var s = await res.Content.ReadAsStringAsync();
+        var responseBody = await res.Content.ReadAsStringAsync();
 
         if (!res.IsSuccessStatusCode)
-            throw BuildPbException(s, (int)res.StatusCode);
+            throw BuildPbException(responseBody, (int)res.StatusCode);
 
-        return JsonSerializer.Deserialize<T>(s, _json);
+        return JsonSerializer.Deserialize<T>(responseBody, _json);
     }
 
     /// <summary>
@@ -170,12 +170,12 @@ public sealed class PocketBaseClient
 
         using var req = BuildRequest(HttpMethod.Patch, path, authRequired, content);
         using var res = await _http.SendAsync(req);
-        var s = await res.Content.ReadAsStringAsync();
+        var responseBody = await res.Content.ReadAsStringAsync();
 
         if (!res.IsSuccessStatusCode)
-            throw BuildPbException(s, (int)res.StatusCode);
+            throw BuildPbException(responseBody, (int)res.StatusCode);
 
-        return JsonSerializer.Deserialize<T>(s, _json);
+        return JsonSerializer.Deserialize<T>(responseBody, _json);
     }
 
     public async Task<T> PatchJsonAsync<T>(string path, object body, bool authRequired = true)
@@ -184,12 +184,12 @@ public sealed class PocketBaseClient
         using var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
         using var req = BuildRequest(HttpMethod.Patch, path, authRequired, content);
         using var res = await _http.SendAsync(req);
-        var s = await res.Content.ReadAsStringAsync();
+        var responseBody = await res.Content.ReadAsStringAsync();
 
         if (!res.IsSuccessStatusCode)
-            throw BuildPbException(s, (int)res.StatusCode);
+            throw BuildPbException(responseBody, (int)res.StatusCode);
 
-        return JsonSerializer.Deserialize<T>(s, _json);
+        return JsonSerializer.Deserialize<T>(responseBody, _json);
     }
 
     public async Task DeleteAsync(string path, bool authRequired = true)
