@@ -36,8 +36,8 @@ public sealed class CekSenetService
         // 7, on the 10th everything due up to the 17th matches.
         var tarih = DateTime.Now.AddDays(gunSayisi).ToString("yyyy-MM-dd");
         var filter = $"(proje_id='{Esc(projeId)}') && vade_tarihi<='{tarih}' && (durum='PORTFOY' || durum='CIRO_EDILDI')";
-        var f = Uri.EscapeDataString(filter);
-        var path = $"/api/collections/cek_senet/records?filter={f}&sort=vade_tarihi&expand=cari_id";
+        var encodedFilter = Uri.EscapeDataString(filter);
+        var path = $"/api/collections/cek_senet/records?filter={encodedFilter}&sort=vade_tarihi&expand=cari_id";
         var res = await _pb.GetAsync<PbListResult<CekSenetRecord>>(path, true);
         return res.Items ?? new List<CekSenetRecord>();
     }
