@@ -38,10 +38,10 @@ namespace Valletor.App.Infrastructure.PocketBase
         {
             get
             {
-                var f = MainFile;
-                if (string.IsNullOrEmpty(f)) return "";
-                var idx = f.LastIndexOf('.');
-                return idx >= 0 ? f[(idx + 1)..].ToLowerInvariant() : "";
+                var fileName = MainFile;
+                if (string.IsNullOrEmpty(fileName)) return "";
+                var idx = fileName.LastIndexOf('.');
+                return idx >= 0 ? fileName[(idx + 1)..].ToLowerInvariant() : "";
             }
         }
     }
