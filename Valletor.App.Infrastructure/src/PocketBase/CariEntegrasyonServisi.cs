@@ -532,7 +532,6 @@ namespace Valletor.App.Infrastructure.PocketBase
             
             try
             {
-                var malzemeService = new MalzemeService(_pb);
                 int page = 1;
 
                 // Pages through 100 items at a time. A short page ends the loop, and so does an
