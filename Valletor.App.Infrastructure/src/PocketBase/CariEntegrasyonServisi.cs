@@ -143,7 +143,7 @@ namespace Valletor.App.Infrastructure.PocketBase
         /// </summary>
         public async Task CreateHareketFromHakedisAsync(
             string hakedisId,
-            string taseronId,
+            string cariId,
             string projeId,
             decimal tutar,
             decimal? stopajOran = null,
@@ -162,7 +162,7 @@ namespace Valletor.App.Infrastructure.PocketBase
             // Cari hesap hareketi oluştur (BORÇLU - Taşeron alacaklı oluyor)
             var body = new
             {
-                cari_id = taseronId,
+                cari_id = cariId,
                 proje_id = projeId,
                 hareket_tipi = "ALACAK",
                 evrak_tipi = "HAKEDIS",
@@ -290,7 +290,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                         
                         await CreateHareketFromHakedisAsync(
                             hakedisId: h.Id,
-                            taseronId: cariHesap.Id,
+                            cariId: cariHesap.Id,
                             projeId: projeId,
                             tutar: tutar,
                             stopajOran: 0m,
