@@ -86,8 +86,8 @@ public sealed class HakedisService
     /// </summary>
     public async Task DeleteHakedisAsync(string hakedisId)
     {
-        var filter = $"/api/collections/metrajlar/records?filter=(hakedis_id='{hakedisId}')&perPage=500";
-        var metrajlar = await _pb.GetAsync<PbListResult<MetrajRecord>>(filter);
+        var path = $"/api/collections/metrajlar/records?filter=(hakedis_id='{hakedisId}')&perPage=500";
+        var metrajlar = await _pb.GetAsync<PbListResult<MetrajRecord>>(path);
         if (metrajlar.Items != null && metrajlar.Items.Any())
         {
             // Measurements are released before the payment is deleted, so they show as unused
@@ -110,10 +110,10 @@ public sealed class HakedisService
             var cariSearch = await _pb.GetAsync<PbListResult<PbRecordBase>>(cariPath);
             if (cariSearch.Items != null && cariSearch.Items.Any())
             {
-                var cariId = cariSearch.Items.First().Id;
-                if (!string.IsNullOrEmpty(cariId))
+                var hareketId = cariSearch.Items.First().Id;
+                if (!string.IsNullOrEmpty(hareketId))
                 {
-                    await _pb.DeleteAsync($"/api/collections/cari_hareketler/records/{cariId}");
+                    await _pb.DeleteAsync($"/api/collections/cari_hareketler/records/{hareketId}");
                 }
             }
         }
