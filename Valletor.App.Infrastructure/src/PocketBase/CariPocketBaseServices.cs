@@ -26,7 +26,7 @@ public sealed class CariHesapService
         _pb = pb;
     }
 
-    // ✅ Proje bazında cari hesapları listele
+    // Proje bazında cari hesapları listele
     public async Task<List<CariHesapRecord>> ListByProjeAsync(string projeId, string? cariTipi = null)
     {
         var filter = $"(proje_id='{PbFilter.Escape(projeId)}')";
@@ -39,7 +39,7 @@ public sealed class CariHesapService
         return await _pb.FetchAllItemsAsync<CariHesapRecord>(CariNames.CariHesaplar, filter: filter, expand: "proje_id", sort: "-created");
     }
 
-    // ✅ Tek cari hesap getir
+    // Tek cari hesap getir
     public async Task<CariHesapRecord?> GetByIdAsync(string id)
     {
         // Any failure, including not found, network or authentication errors, returns null, so
@@ -55,7 +55,7 @@ public sealed class CariHesapService
         }
     }
 
-    // ✅ Cari hesap ara
+    // Cari hesap ara
     public async Task<List<CariHesapRecord>> SearchAsync(string projeId, string searchText)
     {
         var search = PbFilter.Escape(searchText);
@@ -65,7 +65,7 @@ public sealed class CariHesapService
         return await _pb.FetchAllItemsAsync<CariHesapRecord>(CariNames.CariHesaplar, filter: filter, sort: "cari_adi");
     }
 
-    // ✅ Cari hesap oluştur
+    // Cari hesap oluştur
     public async Task<CariHesapRecord> CreateAsync(object data)
     {
         return await _pb.PostJsonAsync<CariHesapRecord>(
@@ -74,7 +74,7 @@ public sealed class CariHesapService
             authRequired: true);
     }
 
-    // ✅ Cari hesap güncelle
+    // Cari hesap güncelle
     public async Task<CariHesapRecord> UpdateAsync(string id, object data)
     {
         return await _pb.PatchJsonAsync<CariHesapRecord>(
@@ -83,7 +83,7 @@ public sealed class CariHesapService
             authRequired: true);
     }
 
-    // ✅ Cari hesap sil
+    // Cari hesap sil
     public async Task DeleteAsync(string id)
     {
         await _pb.DeleteAsync(
@@ -91,7 +91,7 @@ public sealed class CariHesapService
             authRequired: true);
     }
 
-    // ✅ Benzersiz cari kodu kontrolü
+    // Benzersiz cari kodu kontrolü
     public async Task<bool> IsCariKoduUniqueAsync(string projeId, string cariKodu, string? excludeId = null)
     {
         // Exact match on the code within the project; pass excludeId when editing so the record
@@ -120,7 +120,7 @@ public sealed class CariHareketService
         _pb = pb;
     }
 
-    // ✅ Cariye ait tüm hareketleri listele
+    // Cariye ait tüm hareketleri listele
     public async Task<List<CariHareketRecord>> ListByCariAsync(string cariId, DateTime? baslangic = null, DateTime? bitis = null)
     {
         var filter = $"(cari_id='{PbFilter.Escape(cariId)}')";
@@ -166,7 +166,7 @@ public sealed class CariHareketService
         return allItems;
     }
 
-    // ✅ Projeye ait tüm hareketleri listele (tüm cariler)
+    // Projeye ait tüm hareketleri listele (tüm cariler)
     public async Task<List<CariHareketRecord>> ListByProjeAsync(string projeId)
     {
         var filter = $"(proje_id='{PbFilter.Escape(projeId)}')";
@@ -174,7 +174,7 @@ public sealed class CariHareketService
         return await _pb.FetchAllItemsAsync<CariHareketRecord>(CariNames.CariHareketler, filter: filter, sort: "-evrak_tarihi");
     }
 
-    // ✅ Cari hareket oluştur
+    // Cari hareket oluştur
     public async Task<CariHareketRecord> CreateAsync(object data)
     {
         return await _pb.PostJsonAsync<CariHareketRecord>(
@@ -183,7 +183,7 @@ public sealed class CariHareketService
             authRequired: true);
     }
 
-    // ✅ Cari hareket güncelle
+    // Cari hareket güncelle
     public async Task<CariHareketRecord> UpdateAsync(string id, object data)
     {
         return await _pb.PatchJsonAsync<CariHareketRecord>(
@@ -192,7 +192,7 @@ public sealed class CariHareketService
             authRequired: true);
     }
 
-    // ✅ Cari hareket sil
+    // Cari hareket sil
     public async Task DeleteAsync(string id)
     {
         await _pb.DeleteAsync(
@@ -200,7 +200,7 @@ public sealed class CariHareketService
             authRequired: true);
     }
 
-    // ✅ Ödeme durumunu güncelle
+    // Ödeme durumunu güncelle
     public async Task UpdateOdemeDurumuAsync(string id, string odemeDurumu, decimal odenenTutar)
     {
         var data = new
@@ -228,14 +228,14 @@ public sealed class OdemeTahsilatService
         _pb = pb;
     }
 
-    // ✅ Cariye ait ödeme/tahsilatları listele
+    // Cariye ait ödeme/tahsilatları listele
     public async Task<List<OdemeTahsilatRecord>> ListByCariAsync(string cariId)
     {
         var filter = $"(cari_id='{PbFilter.Escape(cariId)}')";
         return await _pb.FetchAllItemsAsync<OdemeTahsilatRecord>(CariNames.OdemeTahsilat, filter: filter, expand: "cari_id,cek_senet_id,hareket_id,kullanici_id", sort: "-islem_tarihi");
     }
 
-    // ✅ Ödeme/Tahsilat oluştur
+    // Ödeme/Tahsilat oluştur
     public async Task<OdemeTahsilatRecord> CreateAsync(object data)
     {
         return await _pb.PostJsonAsync<OdemeTahsilatRecord>(
@@ -244,7 +244,7 @@ public sealed class OdemeTahsilatService
             authRequired: true);
     }
 
-    // ✅ Ödeme/Tahsilat güncelle
+    // Ödeme/Tahsilat güncelle
     public async Task<OdemeTahsilatRecord> UpdateAsync(string id, object data)
     {
         return await _pb.PatchJsonAsync<OdemeTahsilatRecord>(
@@ -253,7 +253,7 @@ public sealed class OdemeTahsilatService
             authRequired: true);
     }
 
-    // ✅ Ödeme/Tahsilat sil
+    // Ödeme/Tahsilat sil
     public async Task DeleteAsync(string id)
     {
         await _pb.DeleteAsync(
@@ -271,7 +271,7 @@ public sealed class OdemeTahsilatService
         return $"{_pb.BaseUrl}/api/files/{rec.CollectionId}/{rec.Id}/{fileName}";
     }
 
-    // ✅ Ödeme/Tahsilat oluştur VE cari hareket oluştur (ilişkilendir)
+    // Ödeme/Tahsilat oluştur VE cari hareket oluştur (ilişkilendir)
     public async Task<OdemeTahsilatRecord> CreateWithHareketAsync(OdemeTahsilatRecord odeme, CariHareketService hareketService, Windows.Storage.StorageFile? file = null)
     {
         OdemeTahsilatRecord created;
@@ -310,7 +310,7 @@ public sealed class OdemeTahsilatService
         {
             CariId = created.CariId,
             ProjeId = created.ProjeId ?? string.Empty,
-            // ✅ DOĞRU MANTIK (Muhasebe kayıt türünden bağımsız, cari yöne göre):
+            // Muhasebe kayıt türünden bağımsız, cari yöne göre:
             // ODEME => Cari BORC (işverenden para çıkıyor)
             // TAHSILAT => Cari ALACAK (işverene para giriyor)
             HareketTipi = created.IslemTipi == "ODEME" ? "BORC" : "ALACAK",
@@ -320,7 +320,7 @@ public sealed class OdemeTahsilatService
             Aciklama = string.IsNullOrEmpty(created.Aciklama) ? $"{created.IslemTipi} - {created.OdemeYontemi}" : created.Aciklama,
             Tutar = created.Tutar,
             NetTutar = created.Tutar,
-            // ✅ Otomatik oluşturulan kaynakları işaretle:
+            // Otomatik oluşturulan kaynakları işaretle:
             // - Hareket listesinde düzenleme/silme kapatılır
             // - Bu kaynağın kendisi (ödeme/tahsilat) düzenlenir, hareket otomatik güncellenir
             BaglantiId = created.Id,
@@ -348,7 +348,7 @@ public sealed class OdemeTahsilatService
         return created;
     }
 
-    // ✅ Ödeme/Tahsilat sil VE ilişkili cari hareketi sil
+    // Ödeme/Tahsilat sil VE ilişkili cari hareketi sil
     public async Task DeleteWithHareketAsync(string id, CariHareketService hareketService)
     {
         // 1. Önce ödeme/tahsilat kaydını getir (hareket_id lazım)
