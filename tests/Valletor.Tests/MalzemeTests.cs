@@ -12,7 +12,7 @@ public class MalzemeTests(BackendFixture backend)
     static async Task<string> NewProjectAsync(SignedIn s) =>
         (await new ProjectsService(s.Pb).CreateAsync(new { ad = "Malzeme " + Guid.NewGuid().ToString("N")[..6] })).Id;
 
-    // MalzemePage.OnNewMalzemeClicked (.6)
+    // MalzemePage.OnNewMalzemeClicked (.CreateAndDelete)
     static async Task<MalzemeRecord> NewMalzemeAsync(MalzemeService svc, string projeId, string adi, double stok) =>
         await svc.CreateMalzemeAsync(new Dictionary<string, object>
         {
@@ -23,7 +23,7 @@ public class MalzemeTests(BackendFixture backend)
     static async Task<double?> StockAsync(MalzemeService svc, string projeId, string id) =>
         (await svc.ListMalzemelerAsync(projeId)).Single(m => m.Id == id).StokMiktari;
 
-    // MalzemePage.OnQuickGirisClicked (.7): 10 × 25 with %20 VAT, then the stock goes up.
+    // MalzemePage.OnQuickGirisClicked (.QuickEntryExit): 10 × 25 with %20 VAT, then the stock goes up.
     static async Task<MalzemeGirisRecord> QuickGirisAsync(MalzemeService svc, string projeId, MalzemeRecord mal, double miktar, double fiyat, StorageFile? file)
     {
         var giris = await svc.CreateGirisAsync(new Dictionary<string, object>
@@ -56,7 +56,7 @@ public class MalzemeTests(BackendFixture backend)
         using (var http = new HttpClient())
             Assert.Equal(photo, await http.GetByteArrayAsync(svc.BuildFileUrl("malzeme_giris", g.Id, g.Dosya!)));
 
-        // MalzemePage.OnQuickCikisClicked (.7): the stock goes down from the listed value.
+        // MalzemePage.OnQuickCikisClicked (.QuickEntryExit): the stock goes down from the listed value.
         await svc.CreateCikisAsync(new Dictionary<string, object>
         {
             ["proje_id"] = projeId, ["malzeme_id"] = mal.Id, ["miktar"] = 8.0, ["birim"] = "Torba",
@@ -77,7 +77,7 @@ public class MalzemeTests(BackendFixture backend)
         var projeId = await NewProjectAsync(s);
         var mal = await NewMalzemeAsync(svc, projeId, "Demir", 50);
 
-        // MalzemePage.OnNewContractClicked (.6)
+        // MalzemePage.OnNewContractClicked (.CreateAndDelete)
         await svc.CreateSozlesmeAsync(new Dictionary<string, object>
         {
             ["proje_id"] = projeId, ["malzeme_id"] = mal.Id, ["tedarikci"] = "Kardemir", ["siparis_tarihi"] = "2025-03-01 00:00:00",
@@ -87,7 +87,7 @@ public class MalzemeTests(BackendFixture backend)
         var contract = Assert.Single(await svc.ListSozlesmelerAsync(projeId));
         Assert.Equal(("Demir", "Kardemir", "Aktif"), (contract.MalzemeAdi, contract.Tedarikci, contract.Durum));
 
-        // MalzemePage.ShowTeslimatDialog (.9): delivery with its waybill photo, a stock entry, the stock, the contract.
+        // MalzemePage.ShowTeslimatDialog (.BindingsAndDeliveryEntry): delivery with its waybill photo, a stock entry, the stock, the contract.
         var file = await BackendFixture.TempFileAsync("irs.png", [1, 2, 3, 4]);
         await svc.CreateTeslimatAsync(new Dictionary<string, object>
         {
@@ -107,7 +107,7 @@ public class MalzemeTests(BackendFixture backend)
         Assert.Equal(80.0, await StockAsync(svc, projeId, mal.Id));
         Assert.Equal("irs.png", Assert.Single(await svc.ListGirislerAsync(projeId)).Dosya);
 
-        // MalzemePage.ShowTeslimatGecmisiDialog (.3) lists it; ShowIrsaliye opens its first file.
+        // MalzemePage.ShowTeslimatGecmisiDialog (.DeliveryHistory) lists it; ShowIrsaliye opens its first file.
         var t = Assert.Single(await svc.ListTeslimatlarAsync(contract.Id));
         Assert.Equal((30.0, "IRS-9"), (t.TeslimMiktari, t.Aciklama));
         using (var http = new HttpClient())
@@ -128,7 +128,7 @@ public class MalzemeTests(BackendFixture backend)
         });
         await svc.CreateTeslimatAsync(new Dictionary<string, object> { ["sozlesme_id"] = contract.Id, ["teslim_miktari"] = 20.0 });
 
-        // MalzemePage.EditSozlesmeAsync (.8): more ordered than delivered reopens it.
+        // MalzemePage.EditSozlesmeAsync (.ContractEdit): more ordered than delivered reopens it.
         await svc.UpdateSozlesmeAsync(contract.Id, new Dictionary<string, object> { { "siparis_miktari", 25.0 }, { "tedarikci", "Tuğla AŞ" }, { "aciklama", "Ek sipariş" }, { "durum", "Aktif" } });
         var edited = Assert.Single(await svc.ListSozlesmelerAsync(projeId));
         Assert.Equal((25.0, "Ek sipariş", "Aktif"), (edited.SiparisMiktari, edited.Aciklama, edited.Durum));
@@ -138,7 +138,7 @@ public class MalzemeTests(BackendFixture backend)
         await svc.UpdateSozlesmeDurumAsync(contract.Id, "Aktif");
         Assert.Equal((25.0, "Aktif"), (await svc.ListSozlesmelerAsync(projeId)).Select(c => (c.SiparisMiktari, c.Durum)).Single());
 
-        // MalzemePage.DeleteContractAsync (.4): each delivery goes first, then the contract.
+        // MalzemePage.DeleteContractAsync (.IrsaliyeAndContractDelete): each delivery goes first, then the contract.
         foreach (var d in await svc.ListTeslimatlarAsync(contract.Id)) await svc.DeleteTeslimatAsync(d.Id);
         await svc.DeleteSozlesmeAsync(contract.Id);
         Assert.Empty(await svc.ListTeslimatlarAsync(contract.Id));
