@@ -48,19 +48,19 @@ namespace Valletor.App.Features.Malzeme
             {
                 LoadingRing.IsActive = true;
 
-                var task1 = AppServices.Malzeme.ListMalzemelerAsync(AppServices.Project.CurrentProjectId ?? "");
-                var task2 = AppServices.Malzeme.ListSozlesmelerAsync(AppServices.Project.CurrentProjectId ?? "");
-                var task3 = AppServices.Malzeme.ListGirislerAsync(AppServices.Project.CurrentProjectId ?? "");
-                var task4 = AppServices.Malzeme.ListCikislarAsync(AppServices.Project.CurrentProjectId ?? "");
+                var malzemelerTask = AppServices.Malzeme.ListMalzemelerAsync(AppServices.Project.CurrentProjectId ?? "");
+                var contractsTask = AppServices.Malzeme.ListSozlesmelerAsync(AppServices.Project.CurrentProjectId ?? "");
+                var girislerTask = AppServices.Malzeme.ListGirislerAsync(AppServices.Project.CurrentProjectId ?? "");
+                var cikislarTask = AppServices.Malzeme.ListCikislarAsync(AppServices.Project.CurrentProjectId ?? "");
                 // The four requests run in parallel. After WhenAll, reading .Result cannot block.
                 // If any request fails, WhenAll throws into the catch below before any field is
                 // reassigned, so the lists keep what they showed before.
-                await Task.WhenAll(task1, task2, task3, task4);
+                await Task.WhenAll(malzemelerTask, contractsTask, girislerTask, cikislarTask);
 
-                _allMalzemeler = task1.Result.ToList();
-                _allContracts = task2.Result.ToList();
-                _allGirisler = task3.Result.ToList();
-                _allCikislar = task4.Result.ToList();
+                _allMalzemeler = malzemelerTask.Result.ToList();
+                _allContracts = contractsTask.Result.ToList();
+                _allGirisler = girislerTask.Result.ToList();
+                _allCikislar = cikislarTask.Result.ToList();
 
                 // Initial Filter
                 FilterContracts();
