@@ -37,9 +37,6 @@ public sealed partial class MalzemePage : Microsoft.UI.Xaml.Controls.Page
             _allCikislar = await cikislarTask;
             _allContracts = await contractsTask;
 
-            var maxGirisler = _allGirisler;
-            var maxCikislar = _allCikislar;
-
             ListStok.ItemsSource = _allMalzemeler;
             cmbQuickGirisMalzeme.ItemsSource = _allMalzemeler;
             cmbQuickCikisMalzeme.ItemsSource = _allMalzemeler;
@@ -47,7 +44,7 @@ public sealed partial class MalzemePage : Microsoft.UI.Xaml.Controls.Page
             // 1. Tüm kayıtları (Giriş ve Çıkış) tek bir log listesinde topluyoruz
             var allLogs = new List<LogItemViewModel>();
 
-            foreach (var giris in maxGirisler)
+            foreach (var giris in _allGirisler)
             {
                 // The subtitle uses the raw Aciklama, so a delivery subtitle still shows any KDV
                 // tag. Only CleanDescription has it removed.
@@ -94,7 +91,7 @@ public sealed partial class MalzemePage : Microsoft.UI.Xaml.Controls.Page
                 });
             }
 
-            foreach (var cikis in maxCikislar)
+            foreach (var cikis in _allCikislar)
             {
                 allLogs.Add(new LogItemViewModel
                 {
