@@ -91,7 +91,7 @@ public class LogItemViewModel
 /// <summary>
 /// Tek dosya seçtirir; pencere tutamacı ana pencereden alınır. Vazgeçilirse null döner.
 /// </summary>
-public static class ProjectManager
+public static class FilePickerHelper
 {
     public static async Task<StorageFile?> PickFileAsync()
     {
@@ -134,7 +134,7 @@ public sealed partial class MalzemePage : Page
         var btnFile = new Button { Content = "İrsaliye Fotoğrafı", HorizontalAlignment = HorizontalAlignment.Stretch };
         // The lambda captures selectedFile, so whatever was picked last is what gets saved. If the
         // picker returns null, the choice is cleared and the button label resets.
-        btnFile.Click += async (s, ev) => { selectedFile = await ProjectManager.PickFileAsync(); btnFile.Content = selectedFile != null ? "Seçildi" : "İrsaliye Fotoğrafı"; };
+        btnFile.Click += async (s, ev) => { selectedFile = await FilePickerHelper.PickFileAsync(); btnFile.Content = selectedFile != null ? "Seçildi" : "İrsaliye Fotoğrafı"; };
 
         stack.Children.Add(dpTeslim);
         stack.Children.Add(numMiktar);
