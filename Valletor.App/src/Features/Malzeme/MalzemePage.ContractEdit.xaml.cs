@@ -84,7 +84,7 @@ public sealed partial class MalzemePage : Page
         finally { LoadingRing.IsActive = false; }
     }
 
-    private async Task ShowMetrajPreviewAsync(string collection, string recordId, string fileName)
+    private async Task ShowFilePreviewAsync(string collection, string recordId, string fileName)
     {
         try
         {
