@@ -146,7 +146,7 @@ namespace Valletor.App.Features.Malzeme
                     };
 
                     // The file is null when no photo was chosen.
-                    var record = await AppServices.Malzeme.CreateGirisAsync(data, _selectedGirisFile);
+                    await AppServices.Malzeme.CreateGirisAsync(data, _selectedGirisFile);
 
                     // Stok güncelleme
                     double newStok = (mal.StokMiktari ?? 0) + miktar;
