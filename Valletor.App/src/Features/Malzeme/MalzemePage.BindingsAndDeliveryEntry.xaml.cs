@@ -145,7 +145,6 @@ public sealed partial class MalzemePage : Page
         
         var result = await dialog.ShowAsync();
         
-        // SAFE EXTRACTION
         var miktar = numMiktar.Value; 
         
         // NumberBox.Value is NaN when the box is left empty, so this check rejects empty, zero and

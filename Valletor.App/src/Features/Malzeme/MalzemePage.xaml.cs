@@ -260,9 +260,6 @@ namespace Valletor.App.Features.Malzeme
 
         #endregion
 
-        #region Stok Tab (Add - Direct Save)
-        #endregion
-
         #region Log Context Menu (Edit/Delete)
         private void OnLogContextMenuOpening(object sender, object e)
         {
