@@ -275,7 +275,6 @@ public partial class CariDetailViewModel : ObservableObject
             }
             else
             {
-                // ✅ AUTO-FIX: Eksik cek_senet_id ve VadeTarihi için repair logic
                 await FixMissingCekSenetRelations(hareketler);
                 // Newest documents come first. A new collection is assigned instead of clearing
                 // and refilling, so bound views get one change instead of one per item.
@@ -307,7 +306,6 @@ public partial class CariDetailViewModel : ObservableObject
 
     /// <summary>
     /// Eksik cek_senet_id ve VadeTarihi ilişkilerini gerçek zamanlı düzelt (auto-repair)
-    /// ✅ OPTIMIZE EDİLMİŞ: Cache kullan
     /// </summary>
     private async Task FixMissingCekSenetRelations(List<CariHareketRecord> hareketler)
     {
