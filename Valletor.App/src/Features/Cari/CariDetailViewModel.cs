@@ -832,15 +832,13 @@ public partial class CariDetailViewModel : ObservableObject
         try
         {
             // Only the first attached file of a payment is opened.
-            var path = record.Dosyalar.FirstOrDefault();
-            if (string.IsNullOrEmpty(path)) return;
+            var fileName = record.Dosyalar.FirstOrDefault();
+            if (string.IsNullOrEmpty(fileName)) return;
 
-            var fileName = path;
             var collection = record.CollectionId;
             var id = record.Id;
             // Relative server path used for the authenticated stream requests below.
             var apiPath = $"/api/files/{collection}/{id}/{fileName}";
-            var fileUrl = AppServices.OdemeTahsilat.BuildFileUrl(record, fileName);
 
             // Resim dosyası mı kontrol et
             if (IsImageFile(fileName))
@@ -880,7 +878,6 @@ public partial class CariDetailViewModel : ObservableObject
             var collection = record.CollectionId;
             var id = record.Id;
             var apiPath = $"/api/files/{collection}/{id}/{fileName}";
-            var fileUrl = AppServices.CekSenet.BuildFileUrl(record, fileName);
 
             // Resim dosyası mı kontrol et
             if (IsImageFile(fileName))
