@@ -124,8 +124,7 @@ public sealed partial class CariDetailPage : Page
     {
         if (sender is MenuFlyoutItem menuItem)
         {
-            var dataContext = menuItem.DataContext;
-            var odeme = dataContext as Infrastructure.PocketBase.OdemeTahsilatRecord;
+            var odeme = menuItem.DataContext as Infrastructure.PocketBase.OdemeTahsilatRecord;
             // Only ödeme deletion asks for confirmation in this page; hareket and çek/senet
             // deletes go straight to the view model.
             if (odeme != null)
