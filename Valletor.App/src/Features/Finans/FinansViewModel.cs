@@ -86,7 +86,6 @@ public class FinansViewModel : ObservableObject
             var makinalar = taskMakina.Result;
 
             // Calculate Totals
-            HakedisTotal = hakedisler.Sum(h => h.KdvEkle ? h.Tutar * 1.20 : h.Tutar);
             // KdvEkle adds 20% VAT only to that payment, e.g. Tutar 1000 gives 1200.
             HakedisTotal = hakedisler.Sum(h => h.KdvEkle ? h.Tutar * 1.2 : h.Tutar);
             // A positive ToplamTutar wins. Otherwise a missing Miktar or BirimFiyat counts as 0,
