@@ -146,7 +146,7 @@ public class FinansViewModel : ObservableObject
         // Chart (top 5)
         foreach(var item in grouped.Take(5))
         {
-            HakedisChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Share = grouped[0].Total > 0 ? item.Total / grouped[0].Total : 0, Color = GetRandomColor() });
+            HakedisChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Share = grouped[0].Total > 0 ? item.Total / grouped[0].Total : 0, Color = GetChartColor() });
         }
 
         // List
@@ -179,7 +179,7 @@ public class FinansViewModel : ObservableObject
         // Chart
         foreach(var item in grouped.Take(5))
         {
-             MalzemeChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Share = grouped[0].Total > 0 ? item.Total / grouped[0].Total : 0, Color = GetRandomColor() });
+             MalzemeChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Share = grouped[0].Total > 0 ? item.Total / grouped[0].Total : 0, Color = GetChartColor() });
         }
 
         // List
@@ -211,7 +211,7 @@ public class FinansViewModel : ObservableObject
         // Chart
         foreach(var item in grouped.Take(5))
         {
-             MakinaChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Share = grouped[0].Total > 0 ? item.Total / grouped[0].Total : 0, Color = GetRandomColor() });
+             MakinaChartData.Add(new ChartItem { Name = item.Name, Value = item.Total, Share = grouped[0].Total > 0 ? item.Total / grouped[0].Total : 0, Color = GetChartColor() });
         }
 
         // List
@@ -228,7 +228,7 @@ public class FinansViewModel : ObservableObject
     /// <summary>
     /// Every call returns a new DodgerBlue brush, so all chart entries share one color.
     /// </summary>
-    private SolidColorBrush GetRandomColor()
+    private SolidColorBrush GetChartColor()
     {
         return new SolidColorBrush(Colors.DodgerBlue);
     }
