@@ -71,7 +71,7 @@ public class FinansViewModel : ObservableObject
         try
         {
             // Fetch all data in parallel
-            var taskProject = AppServices.PocketBase.GetAsync<ProjectRecord>($"/api/collections/projeler/records/{_projeId}", true);
+            var taskProject = AppServices.PocketBase.GetAsync<ProjectRecord>($"/api/collections/{PbNames.ProjectsCollection}/records/{_projeId}", true);
             var taskHakedis = AppServices.Hakedis.ListByProjeAsync(_projeId);
             var taskMalzeme = AppServices.Malzeme.ListGirislerAsync(_projeId);
             var taskMakina = AppServices.IsMakina.ListByProjectAsync(_projeId);
