@@ -80,8 +80,8 @@ public sealed partial class FileManagerPage : Page
     {
         if (sender is Button btn && btn.Tag is DosyaKlasorRecord folder)
         {
-            var d = new ContentDialog { Title = "Sil", Content = $"'{folder.KlasorAdi}' klasörü silinsin mi?", PrimaryButtonText = "Evet", CloseButtonText = "Hayır", XamlRoot = XamlRoot };
-            if (await d.ShowAsync() != ContentDialogResult.Primary) return;
+            var confirmDialog = new ContentDialog { Title = "Sil", Content = $"'{folder.KlasorAdi}' klasörü silinsin mi?", PrimaryButtonText = "Evet", CloseButtonText = "Hayır", XamlRoot = XamlRoot };
+            if (await confirmDialog.ShowAsync() != ContentDialogResult.Primary) return;
 
             try
             {
@@ -147,14 +147,14 @@ public sealed partial class FileManagerPage : Page
 
         try
         {
-            var saveP = new FileSavePicker { SuggestedStartLocation = PickerLocationId.DocumentsLibrary };
+            var savePicker = new FileSavePicker { SuggestedStartLocation = PickerLocationId.DocumentsLibrary };
             // The picker needs one extension; a file with none is offered as ".bin".
             var ext = string.IsNullOrEmpty(f.Extension) ? ".bin" : "." + f.Extension;
-            saveP.FileTypeChoices.Add("Dosya", new List<string> { ext });
-            saveP.SuggestedFileName = Path.GetFileNameWithoutExtension(string.IsNullOrEmpty(f.DosyaAdi) ? f.MainFile : f.DosyaAdi);
-            InitializeWithWindow.Initialize(saveP, WindowNative.GetWindowHandle(App.MainWindowInstance));
+            savePicker.FileTypeChoices.Add("Dosya", new List<string> { ext });
+            savePicker.SuggestedFileName = Path.GetFileNameWithoutExtension(string.IsNullOrEmpty(f.DosyaAdi) ? f.MainFile : f.DosyaAdi);
+            InitializeWithWindow.Initialize(savePicker, WindowNative.GetWindowHandle(App.MainWindowInstance));
 
-            var target = await saveP.PickSaveFileAsync();
+            var target = await savePicker.PickSaveFileAsync();
             if (target == null) return;
 
             using var source = await AppServices.Dosya.DownloadFileStreamAsync(f.CollectionId, f.Id, f.MainFile);
@@ -173,8 +173,8 @@ public sealed partial class FileManagerPage : Page
     {
         if (sender is Button btn && btn.Tag is ProjeDosyaRecord f)
         {
-            var d = new ContentDialog { Title = "Sil", Content = $"'{f.DosyaAdi}' silinsin mi?", PrimaryButtonText = "Evet", CloseButtonText = "Hayır", XamlRoot = XamlRoot };
-            if (await d.ShowAsync() != ContentDialogResult.Primary) return;
+            var confirmDialog = new ContentDialog { Title = "Sil", Content = $"'{f.DosyaAdi}' silinsin mi?", PrimaryButtonText = "Evet", CloseButtonText = "Hayır", XamlRoot = XamlRoot };
+            if (await confirmDialog.ShowAsync() != ContentDialogResult.Primary) return;
 
             try
             {
