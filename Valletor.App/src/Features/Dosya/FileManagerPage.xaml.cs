@@ -134,30 +134,30 @@ public sealed partial class FileManagerPage : Page
 
     private async void OnOpenFileClicked(object sender, RoutedEventArgs e)
     {
-        if (sender is Button btn && btn.Tag is ProjeDosyaRecord f && !string.IsNullOrEmpty(f.MainFile))
+        if (sender is Button btn && btn.Tag is ProjeDosyaRecord file && !string.IsNullOrEmpty(file.MainFile))
         {
-            var url = AppServices.Dosya.BuildFileUrl(f.CollectionId, f.Id, f.MainFile);
+            var url = AppServices.Dosya.BuildFileUrl(file.CollectionId, file.Id, file.MainFile);
             await Windows.System.Launcher.LaunchUriAsync(new Uri(url));
         }
     }
 
     private async void OnDownloadFileClicked(object sender, RoutedEventArgs e)
     {
-        if (sender is not Button btn || btn.Tag is not ProjeDosyaRecord f || string.IsNullOrEmpty(f.MainFile)) return;
+        if (sender is not Button btn || btn.Tag is not ProjeDosyaRecord file || string.IsNullOrEmpty(file.MainFile)) return;
 
         try
         {
             var savePicker = new FileSavePicker { SuggestedStartLocation = PickerLocationId.DocumentsLibrary };
             // The picker needs one extension; a file with none is offered as ".bin".
-            var ext = string.IsNullOrEmpty(f.Extension) ? ".bin" : "." + f.Extension;
+            var ext = string.IsNullOrEmpty(file.Extension) ? ".bin" : "." + file.Extension;
             savePicker.FileTypeChoices.Add("Dosya", new List<string> { ext });
-            savePicker.SuggestedFileName = Path.GetFileNameWithoutExtension(string.IsNullOrEmpty(f.DosyaAdi) ? f.MainFile : f.DosyaAdi);
+            savePicker.SuggestedFileName = Path.GetFileNameWithoutExtension(string.IsNullOrEmpty(file.DosyaAdi) ? file.MainFile : file.DosyaAdi);
             InitializeWithWindow.Initialize(savePicker, WindowNative.GetWindowHandle(App.MainWindowInstance));
 
             var target = await savePicker.PickSaveFileAsync();
             if (target == null) return;
 
-            using var source = await AppServices.Dosya.DownloadFileStreamAsync(f.CollectionId, f.Id, f.MainFile);
+            using var source = await AppServices.Dosya.DownloadFileStreamAsync(file.CollectionId, file.Id, file.MainFile);
             using var output = await target.OpenStreamForWriteAsync();
             // A file picked for overwrite keeps its old length unless cut first.
             output.SetLength(0);
@@ -171,14 +171,14 @@ public sealed partial class FileManagerPage : Page
 
     private async void OnDeleteFileClicked(object sender, RoutedEventArgs e)
     {
-        if (sender is Button btn && btn.Tag is ProjeDosyaRecord f)
+        if (sender is Button btn && btn.Tag is ProjeDosyaRecord file)
         {
-            var confirmDialog = new ContentDialog { Title = "Sil", Content = $"'{f.DosyaAdi}' silinsin mi?", PrimaryButtonText = "Evet", CloseButtonText = "Hayır", XamlRoot = XamlRoot };
+            var confirmDialog = new ContentDialog { Title = "Sil", Content = $"'{file.DosyaAdi}' silinsin mi?", PrimaryButtonText = "Evet", CloseButtonText = "Hayır", XamlRoot = XamlRoot };
             if (await confirmDialog.ShowAsync() != ContentDialogResult.Primary) return;
 
             try
             {
-                await AppServices.Dosya.DeleteFileAsync(f.Id);
+                await AppServices.Dosya.DeleteFileAsync(file.Id);
                 await ViewModel.LoadCurrentFolderCommand.ExecuteAsync(null);
             }
             catch (Exception ex)
