@@ -93,7 +93,7 @@ namespace Valletor.App.Features.Cari
                     // Movements are fetched one account at a time, in order, so load time grows
                     // with the number of accounts in the project.
                     var hareketler = await _hareketService.ListByCariAsync(cari.Id);
-                    var backiye = _hesaplama.HesaplaCariBakiyesi(hareketler);
+                    var bakiye = _hesaplama.HesaplaCariBakiyesi(hareketler);
 
                     listItems.Add(new CariListItemDto
                     {
@@ -104,11 +104,11 @@ namespace Valletor.App.Features.Cari
                         Telefon = cari.Telefon ?? "-",
                         VergiNo = cari.VergiNo ?? "-",
                         Aktif = cari.Aktif,
-                        ToplamBorc = backiye.ToplamBorc,
-                        ToplamAlacak = backiye.ToplamAlacak,
-                        Bakiye = backiye.Bakiye,
-                        BakiyeDurum = backiye.Durum,
-                        BakiyeRenk = backiye.RenkKodu
+                        ToplamBorc = bakiye.ToplamBorc,
+                        ToplamAlacak = bakiye.ToplamAlacak,
+                        Bakiye = bakiye.Bakiye,
+                        BakiyeDurum = bakiye.Durum,
+                        BakiyeRenk = bakiye.RenkKodu
                     });
                 }
 
@@ -168,7 +168,7 @@ namespace Valletor.App.Features.Cari
                 foreach (var cari in cariRecords)
                 {
                     var hareketler = await _hareketService.ListByCariAsync(cari.Id);
-                    var backiye = _hesaplama.HesaplaCariBakiyesi(hareketler);
+                    var bakiye = _hesaplama.HesaplaCariBakiyesi(hareketler);
 
                     listItems.Add(new CariListItemDto
                     {
@@ -179,11 +179,11 @@ namespace Valletor.App.Features.Cari
                         Telefon = cari.Telefon ?? "-",
                         VergiNo = cari.VergiNo ?? "-",
                         Aktif = cari.Aktif,
-                        ToplamBorc = backiye.ToplamBorc,
-                        ToplamAlacak = backiye.ToplamAlacak,
-                        Bakiye = backiye.Bakiye,
-                        BakiyeDurum = backiye.Durum,
-                        BakiyeRenk = backiye.RenkKodu
+                        ToplamBorc = bakiye.ToplamBorc,
+                        ToplamAlacak = bakiye.ToplamAlacak,
+                        Bakiye = bakiye.Bakiye,
+                        BakiyeDurum = bakiye.Durum,
+                        BakiyeRenk = bakiye.RenkKodu
                     });
                 }
                 CariListesi = new ObservableCollection<CariListItemDto>(listItems);
