@@ -23,7 +23,7 @@ public sealed partial class YeniFaturaDialog : ContentDialog
         ErrorText.Visibility = Visibility.Collapsed;
 
         var no = FaturaNoBox.Text?.Trim() ?? string.Empty;
-        var top = GenelToplamBox.Value;
+        var genelToplam = GenelToplamBox.Value;
 
         if (string.IsNullOrEmpty(no))
         {
@@ -33,7 +33,7 @@ public sealed partial class YeniFaturaDialog : ContentDialog
             return;
         }
         // Only the grand total must be positive; subtotal and VAT may be empty and are saved as 0.
-        if (double.IsNaN(top) || top <= 0)
+        if (double.IsNaN(genelToplam) || genelToplam <= 0)
         {
             ShowError("Lütfen geçerli bir tutar giriniz.");
             args.Cancel = true;
