@@ -113,14 +113,14 @@ public sealed partial class CekSenetDialog : ContentDialog
         if (EvrakTipiCombo.SelectedItem is ComboBoxItem evrakItem && evrakItem.Tag is string strEvrak)
             evrakTipiTag = strEvrak;
 
-        string isYonuTag = "ALINAN";
+        string islemYonuTag = "ALINAN";
         if (IslemYonuCombo.SelectedItem is ComboBoxItem yonuItem && yonuItem.Tag is string strYonu)
-            isYonuTag = strYonu;
+            islemYonuTag = strYonu;
 
         // The stored direction combines the direction and the document type. For example, received
         // plus SENET gives MUSTERI_SENEDI, and issued plus CEK gives VERILEN_CEK.
         string finalIslemYonu = "";
-        if (isYonuTag == "ALINAN")
+        if (islemYonuTag == "ALINAN")
         {
             finalIslemYonu = evrakTipiTag == "CEK" ? "MUSTERI_CEKI" : "MUSTERI_SENEDI";
         }
