@@ -52,9 +52,9 @@ public sealed partial class CariHareketKayitDialog : ContentDialog
         string hareketTipi = "BORC";
         // The Tag on the selected item wins; without one, index 0 means BORC and any other index
         // means ALACAK.
-        if (HareketTipiCombo.SelectedItem is ComboBoxItem hItem && hItem.Tag is string strH)
+        if (HareketTipiCombo.SelectedItem is ComboBoxItem tipItem && tipItem.Tag is string tipTag)
         {
-            hareketTipi = strH;
+            hareketTipi = tipTag;
         }
         else
         {
