@@ -43,7 +43,7 @@ public sealed partial class MalzemePage : Page
                     
                     // The date is parsed with the current culture; an unparseable value shows as
                     // "-".
-                    string tarihStr = DateTime.TryParse(t.TeslimTarihi, out var d2) ? d2.ToShortDateString() : "-";
+                    string tarihStr = DateTime.TryParse(t.TeslimTarihi, out var teslimTarihi) ? teslimTarihi.ToShortDateString() : "-";
                     var sp = new StackPanel { Spacing = 4 };
                     sp.Children.Add(new TextBlock { Text = $"{t.TeslimMiktari} {contract.Birim}", FontWeight = Microsoft.UI.Text.FontWeights.Bold, Foreground = new SolidColorBrush(Microsoft.UI.Colors.White), FontSize = 14 });
                     sp.Children.Add(new TextBlock { Text = $"{tarihStr} - {t.Aciklama}", FontSize = 11, Foreground = new SolidColorBrush(Microsoft.UI.Colors.LightGray) });
@@ -93,8 +93,8 @@ public sealed partial class MalzemePage : Page
 
                                 // Progress never goes below zero. For example, 5 delivered minus a
                                 // 8 delivery gives 0.
-                                double rev = t.TeslimMiktari ?? 0;
-                                double newProgress = (contract.TeslimEdilenMiktar ?? 0) - rev;
+                                double geriAlinan = t.TeslimMiktari ?? 0;
+                                double newProgress = (contract.TeslimEdilenMiktar ?? 0) - geriAlinan;
                                 if (newProgress < 0) newProgress = 0;
                                 
                                 var updates = new Dictionary<string, object?> { ["teslim_edilen_miktar"] = newProgress };
@@ -108,7 +108,7 @@ public sealed partial class MalzemePage : Page
                                 var m = _allMalzemeler.FirstOrDefault(x => x.Id == contract.MalzemeId);
                                 if (m != null)
                                 {
-                                    double newStok = (m.StokMiktari ?? 0) - rev;
+                                    double newStok = (m.StokMiktari ?? 0) - geriAlinan;
                                     if (!string.IsNullOrEmpty(contract.MalzemeId))
                                         await AppServices.Malzeme.UpdateMalzemeAsync(contract.MalzemeId, new() { ["stok_miktari"] = newStok });
                                     // The cached record is kept in step until the LoadData below
