@@ -115,12 +115,12 @@ public sealed partial class MalzemePage : Page
                     if (mal != null)
                     {
                         // A delivery with no quantity lowers stock by 0.
-                        var toplam = d.TeslimMiktari ?? 0;
+                        var teslimMiktari = d.TeslimMiktari ?? 0;
                         // The running value in kalanStok is used because the cached StokMiktari is
                         // not refreshed inside this loop. Example: stock 100 with deliveries 30
                         // and 20 writes 70, then 50; starting from the cache each time would write
                         // 80 last.
-                        var yeniStok = (kalanStok ?? mal.StokMiktari ?? 0) - toplam;
+                        var yeniStok = (kalanStok ?? mal.StokMiktari ?? 0) - teslimMiktari;
                         kalanStok = yeniStok;
                         if (!string.IsNullOrEmpty(contract.MalzemeId))
                         {
