@@ -315,7 +315,7 @@ namespace Valletor.App.Features.Malzeme
             // so no menu is shown.
             if (args.OriginalSource is not FrameworkElement fe || fe.DataContext is not MalzemeSozlesmeRecord record) return;
             
-            var items = new MenuFlyout();
+            var flyout = new MenuFlyout();
             
             var editItem = new MenuFlyoutItem
             {
@@ -323,7 +323,7 @@ namespace Valletor.App.Features.Malzeme
                 Icon = new SymbolIcon(Symbol.Edit)
             };
             editItem.Click += async (s, e) => await EditSozlesmeAsync(record);
-            items.Items.Add(editItem);
+            flyout.Items.Add(editItem);
             
             var deleteItem = new MenuFlyoutItem
             {
@@ -336,10 +336,10 @@ namespace Valletor.App.Features.Malzeme
             // the record from the sender's DataContext. Without it, the handler's pattern match
             // fails and it returns without deleting anything.
             deleteItem.Click += (s, e) => OnDeleteSozlesme(s, new RoutedEventArgs());
-            items.Items.Add(deleteItem);
+            flyout.Items.Add(deleteItem);
             
             // The menu is anchored to the ListView itself, not to the clicked item.
-            items.ShowAt(sender);
+            flyout.ShowAt(sender);
         }
         
         #endregion
