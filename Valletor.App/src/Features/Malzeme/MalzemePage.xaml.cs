@@ -507,17 +507,16 @@ namespace Valletor.App.Features.Malzeme
                     var actItem = new MenuFlyoutItem { Text = "Aktif Et", Icon = new FontIcon { Glyph = "\uE918" } };
                     actItem.Click += async (s, a) =>
                     {
-                        var record = contract;
-                        if (record != null)
+                        if (contract != null)
                         {
                             // The serialize and deserialize round trip yields a separate copy, so
                             // the before state cannot change with the record.
-                            var origRecord = System.Text.Json.JsonSerializer.Deserialize<MalzemeSozlesmeRecord>(System.Text.Json.JsonSerializer.Serialize(record));
+                            var origRecord = System.Text.Json.JsonSerializer.Deserialize<MalzemeSozlesmeRecord>(System.Text.Json.JsonSerializer.Serialize(contract));
                             try
                             {
                                 // Only the durum field is patched.
-                                await AppServices.Malzeme.UpdateSozlesmeDurumAsync(record.Id, "Aktif");
-                                await AppServices.AuditHistory.LogChangesAsync(origRecord: origRecord, modifiedRecord: null, reason: "Arşivden çıkarıldı", sourcePath: "malzeme_sozlesmeler", groupId: record.Id, priority: "LOW");
+                                await AppServices.Malzeme.UpdateSozlesmeDurumAsync(contract.Id, "Aktif");
+                                await AppServices.AuditHistory.LogChangesAsync(origRecord: origRecord, modifiedRecord: null, reason: "Arşivden çıkarıldı", sourcePath: "malzeme_sozlesmeler", groupId: contract.Id, priority: "LOW");
                                 await LoadData();
                             }
                             catch (Exception ex)
