@@ -193,8 +193,7 @@ namespace Valletor.App.Features.Hakedis
             }
             else if (tur == "goturu")
             {
-                double t = double.IsNaN(NbGoturuTutar.Value) ? 0 : NbGoturuTutar.Value;
-                total = t;
+                total = double.IsNaN(NbGoturuTutar.Value) ? 0 : NbGoturuTutar.Value;
             }
             
             // KDV

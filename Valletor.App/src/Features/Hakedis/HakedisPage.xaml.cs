@@ -82,7 +82,7 @@ namespace Valletor.App.Features.Hakedis
                     // "Yevmiye" only for a "yevmiye" agreement, otherwise empty. BirimFiyat is 0
                     // without an agreement. Konu prefers Aciklama, then the agreement subject,
                     // then "Genel Hakediş".
-                    var vm = new HakedisItemViewModel
+                    return new HakedisItemViewModel
                     {
                         Id = h.Id,
                         OriginalRecord = h,
@@ -104,7 +104,6 @@ namespace Valletor.App.Features.Hakedis
                         Konu = !string.IsNullOrEmpty(h.Aciklama) ? h.Aciklama : (anlasma?.IsKonusu ?? "Genel Hakediş"),
                         Aciklama = h.Aciklama
                     };
-                    return vm;
                 })
                 .OrderByDescending(x => x.Tarih)
                 .ToList();
@@ -303,15 +302,13 @@ namespace Valletor.App.Features.Hakedis
         /// </summary>
         private List<HakedisItemViewModel> GetItemsToExport()
         {
-            var source = _currentFilteredList;
-
             // Check selection first
             if (HakedisList.SelectedItems.Count > 0)
             {
                 return HakedisList.SelectedItems.Cast<HakedisItemViewModel>().ToList();
             }
 
-            return source;
+            return _currentFilteredList;
         }
 
         private async void OnExportExcel(object sender, RoutedEventArgs e)
