@@ -2,7 +2,6 @@ using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using System;
 using System.Threading.Tasks;
-using ServiceInfra = Valletor.App.Infrastructure.PocketBase;
 using AppServices = Valletor.App.AppServices;
 using Valletor.App.Infrastructure.PocketBase; // TaseronRecord ve TaseronAnlasmaRecord'u görmesi için
 
@@ -117,8 +116,8 @@ public sealed partial class ContractorsPage : Page
         if (_selectedTaseron == null) return;
         // Close is the default button, so pressing Enter cancels the delete.
         var dialog = new ContentDialog { Title = "Taşeronu Sil", Content = "Bu taşeronu ve bağlı tüm anlaşmaları silmek istediğinize emin misiniz?", PrimaryButtonText = "Sil", CloseButtonText = "İptal", XamlRoot = this.XamlRoot, DefaultButton = ContentDialogButton.Close };
-        var r = await dialog.ShowAsync();
-        if (r == ContentDialogResult.Primary)
+        var result = await dialog.ShowAsync();
+        if (result == ContentDialogResult.Primary)
         {
             try
             {
@@ -153,13 +152,13 @@ public sealed partial class ContractorsPage : Page
         // initial choice. The initial labels therefore have to match Metraj.
         cmbTur.SelectionChanged += (s, args) =>
         {
-            var val = cmbTur.SelectedValue as string ?? "Metraj";
-            if (val == "Götürü")
+            var turVal = cmbTur.SelectedValue as string ?? "Metraj";
+            if (turVal == "Götürü")
             {
                 txtFiyat.Header = "Toplam Anlaşma Bedeli (₺)";
                 txtBirim.Visibility = Visibility.Collapsed;
             }
-            else if (val == "Yevmiye")
+            else if (turVal == "Yevmiye")
             {
                 txtFiyat.Header = "Günlük Yevmiye Ücreti (₺)";
                 txtBirim.Visibility = Visibility.Collapsed;
