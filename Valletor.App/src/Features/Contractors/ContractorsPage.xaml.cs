@@ -183,7 +183,7 @@ public sealed partial class ContractorsPage : Page
         if (result == ContentDialogResult.Primary)
         {
             // An empty NumberBox reports NaN rather than null, so a blank price is saved as 0.
-            var rawFiyat = double.IsNaN(txtFiyat.Value) ? (double?)0 : txtFiyat.Value;
+            var rawFiyat = double.IsNaN(txtFiyat.Value) ? 0 : txtFiyat.Value;
             // The items are plain strings, so SelectedValue is the label itself. Metraj is the
             // fallback when nothing is selected.
             var turVal = cmbTur.SelectedValue as string ?? "Metraj";
@@ -198,13 +198,13 @@ public sealed partial class ContractorsPage : Page
             if (turVal == "Götürü")
             {
                 turCode = "goturu";
-                goturuTutar = rawFiyat ?? 0;
+                goturuTutar = rawFiyat;
                 birimFiyat = 0;
             }
             else if (turVal == "Yevmiye")
             {
                 turCode = "yevmiye";
-                birimFiyat = rawFiyat ?? 0;
+                birimFiyat = rawFiyat;
                 // The unit box is hidden for a daily wage, so "Yevmiye" is written into it to
                 // become the saved unit.
                 txtBirim.Text = "Yevmiye";
@@ -212,7 +212,7 @@ public sealed partial class ContractorsPage : Page
             else
             {
                 turCode = "metraj";
-                birimFiyat = rawFiyat ?? 0;
+                birimFiyat = rawFiyat;
             }
 
             // The date is sent as yyyy-MM-dd, or as an empty string when none was picked.
