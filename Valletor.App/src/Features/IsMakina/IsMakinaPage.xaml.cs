@@ -130,18 +130,18 @@ public sealed partial class IsMakinaPage : Page
             cmbMakina.IsEnabled = false;
             cmbMakina.Description = null;
             
-            if (cmbTaseron.SelectedItem is TaseronRecord t)
+            if (cmbTaseron.SelectedItem is TaseronRecord taseron)
             {
                 try 
                 {
-                    var anlasmalar = await AppServices.IsMakina.ListAgreementsByTaseronAsync(t.Id);
-                    if (cmbTaseron.SelectedItem != t) return;
+                    var anlasmalar = await AppServices.IsMakina.ListAgreementsByTaseronAsync(taseron.Id);
+                    if (cmbTaseron.SelectedItem != taseron) return;
                     cmbMakina.ItemsSource = anlasmalar;
                     cmbMakina.IsEnabled = true;
                 } 
                 catch (Exception ex)
                 {
-                    if (cmbTaseron.SelectedItem == t) cmbMakina.Description = "Anlaşmalar yüklenemedi: " + ex.Message;
+                    if (cmbTaseron.SelectedItem == taseron) cmbMakina.Description = "Anlaşmalar yüklenemedi: " + ex.Message;
                 }
             }
         };
@@ -238,9 +238,9 @@ public sealed partial class IsMakinaPage : Page
 
     private async void OnFileClicked(object sender, RoutedEventArgs e)
     {
-        if (sender is Button btn && btn.Tag is MakinaCalismaRecord r)
+        if (sender is Button btn && btn.Tag is MakinaCalismaRecord calisma)
         {
-            string url = AppServices.IsMakina.BuildFileUrl(r);
+            string url = AppServices.IsMakina.BuildFileUrl(calisma);
             if (string.IsNullOrEmpty(url)) return;
 
             FrameworkElement content;
@@ -265,7 +265,7 @@ public sealed partial class IsMakinaPage : Page
 
             var d = new ContentDialog
             {
-                Title = $"Fiş: {r.TarihDisplay} - {r.MakinaAdi}",
+                Title = $"Fiş: {calisma.TarihDisplay} - {calisma.MakinaAdi}",
                 Content = content,
                 CloseButtonText = "Kapat",
                 XamlRoot = XamlRoot,
@@ -277,14 +277,14 @@ public sealed partial class IsMakinaPage : Page
 
     private async void OnDeleteClicked(object sender, RoutedEventArgs e)
     {
-        if (sender is Button btn && btn.Tag is MakinaCalismaRecord r)
+        if (sender is Button btn && btn.Tag is MakinaCalismaRecord calisma)
         {
             var d = new ContentDialog { Title = "Sil", Content = "Silinsin mi?", PrimaryButtonText = "Evet", CloseButtonText = "Hayır", XamlRoot = XamlRoot };
             if (await d.ShowAsync() == ContentDialogResult.Primary)
             {
                 try
                 {
-                    await AppServices.IsMakina.DeleteAsync(r.Id);
+                    await AppServices.IsMakina.DeleteAsync(calisma.Id);
                     await LoadData();
                 }
                 catch (Exception ex)
@@ -350,17 +350,17 @@ public sealed partial class IsMakinaPage : Page
 
             htmlBuilder.Append("</tbody></table></body></html>");
 
-            var saveP = new FileSavePicker { SuggestedStartLocation = PickerLocationId.DocumentsLibrary };
-            saveP.FileTypeChoices.Add("Excel Dosyası", new List<string> { ".xls" });
+            var picker = new FileSavePicker { SuggestedStartLocation = PickerLocationId.DocumentsLibrary };
+            picker.FileTypeChoices.Add("Excel Dosyası", new List<string> { ".xls" });
             // The suggested name carries today's date, so exports made on the same day propose the
             // same name.
-            saveP.SuggestedFileName = $"IsMakina_Raporu_{DateTime.Now:yyyyMMdd}";
-            InitializeWithWindow.Initialize(saveP, WindowNative.GetWindowHandle(App.MainWindowInstance));
+            picker.SuggestedFileName = $"IsMakina_Raporu_{DateTime.Now:yyyyMMdd}";
+            InitializeWithWindow.Initialize(picker, WindowNative.GetWindowHandle(App.MainWindowInstance));
 
-            var f = await saveP.PickSaveFileAsync();
-            if (f != null)
+            var file = await picker.PickSaveFileAsync();
+            if (file != null)
             {
-                await Windows.Storage.FileIO.WriteTextAsync(f, htmlBuilder.ToString(), Windows.Storage.Streams.UnicodeEncoding.Utf8);
+                await Windows.Storage.FileIO.WriteTextAsync(file, htmlBuilder.ToString(), Windows.Storage.Streams.UnicodeEncoding.Utf8);
             }
         }
         catch (Exception ex)
@@ -380,14 +380,14 @@ public sealed partial class IsMakinaPage : Page
             var items = GetAllItems();
             if (!items.Any()) return;
 
-            var saveP = new FileSavePicker { SuggestedStartLocation = PickerLocationId.DocumentsLibrary };
-            saveP.FileTypeChoices.Add("PDF Dosyası", new List<string> { ".pdf" });
-            saveP.SuggestedFileName = $"IsMakina_Raporu_{DateTime.Now:yyyyMMdd}";
-            InitializeWithWindow.Initialize(saveP, WindowNative.GetWindowHandle(App.MainWindowInstance));
+            var picker = new FileSavePicker { SuggestedStartLocation = PickerLocationId.DocumentsLibrary };
+            picker.FileTypeChoices.Add("PDF Dosyası", new List<string> { ".pdf" });
+            picker.SuggestedFileName = $"IsMakina_Raporu_{DateTime.Now:yyyyMMdd}";
+            InitializeWithWindow.Initialize(picker, WindowNative.GetWindowHandle(App.MainWindowInstance));
 
-            var f = await saveP.PickSaveFileAsync();
+            var file = await picker.PickSaveFileAsync();
 
-            if (f != null)
+            if (file != null)
             {
                 // GeneratePdf writes synchronously to the picked path on the UI thread, and the
                 // file is then opened in the default viewer.
@@ -463,9 +463,9 @@ public sealed partial class IsMakinaPage : Page
                             x.TotalPages();
                         });
                     });
-                }).GeneratePdf(f.Path);
+                }).GeneratePdf(file.Path);
 
-                await Windows.System.Launcher.LaunchFileAsync(f);
+                await Windows.System.Launcher.LaunchFileAsync(file);
             }
         }
         catch (Exception ex)
