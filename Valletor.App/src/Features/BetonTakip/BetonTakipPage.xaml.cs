@@ -85,12 +85,12 @@ public sealed partial class BetonTakipPage : Page
 			picker.FileTypeFilter.Add(".jpeg");
 			picker.FileTypeFilter.Add(".png");
 
-			var f = await picker.PickSingleFileAsync();
+			var file = await picker.PickSingleFileAsync();
 			// A cancelled pick returns null and keeps the earlier selection.
-			if (f != null)
+			if (file != null)
 			{
-				selectedFile = f;
-				btnFile.Content = $"Seçildi: {f.Name}";
+				selectedFile = file;
+				btnFile.Content = $"Seçildi: {file.Name}";
 			}
 		};
 
