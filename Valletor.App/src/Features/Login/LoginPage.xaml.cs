@@ -57,7 +57,7 @@ public sealed partial class LoginPage : Page
 
     private async Task HandleDeviceMismatchAsync(DeviceMismatchException ex)
     {
-        const string allowChange = "Transfer Talep Et";
+        const string requestTransfer = "Transfer Talep Et";
         const string cancel = "İptal";
 
         // A WinUI 3 ContentDialog needs XamlRoot set before ShowAsync.
@@ -65,7 +65,7 @@ public sealed partial class LoginPage : Page
         {
             Title = "Cihaz Uyuşmazlığı",
             Content = $"Bu hesap şu anda '{ex.User.RegisteredDeviceName}' cihazında aktif.\n\nYeni cihaza geçmek için yöneticiden onay talep edin.",
-            PrimaryButtonText = allowChange,
+            PrimaryButtonText = requestTransfer,
             CloseButtonText = cancel,
             XamlRoot = XamlRoot,
         };
