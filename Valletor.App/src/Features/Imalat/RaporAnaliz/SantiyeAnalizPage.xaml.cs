@@ -218,7 +218,7 @@ namespace Valletor.App.Features.Imalat.RaporAnaliz
                 {
                     // "Bilinmiyor" is used when the expanded last-updater relation or its Name is
                     // missing.
-                    string guncelleyenApi = x.imalat.Expand?.SonGuncelleyen?.Name ?? "Bilinmiyor";
+                    string guncelleyen = x.imalat.Expand?.SonGuncelleyen?.Name ?? "Bilinmiyor";
                     string tarihStr = "-";
                     // The timestamp is parsed with the current culture. A null or unparsable value
                     // shows as "-". Otherwise it is shown day first with a 24-hour clock.
@@ -235,7 +235,7 @@ namespace Valletor.App.Features.Imalat.RaporAnaliz
                         TaseronAdi = x.imalat.TaseronAdi,
                         Durum = x.imalat.Durum ?? "YAPILMADI",
                         Not = x.imalat.Not ?? "",
-                        GuncelleyenKisi = guncelleyenApi,
+                        GuncelleyenKisi = guncelleyen,
                         GuncellemeTarihi = tarihStr
                     };
                 }).ToList();
