@@ -48,12 +48,12 @@ namespace Valletor.App.Features.Hakedis
             ResetUI();
             CmbAnlasma.ItemsSource = null;
             
-            if (CmbTaseron.SelectedItem is TaseronRecord t)
+            if (CmbTaseron.SelectedItem is TaseronRecord taseron)
             {
                 try
                 {
                     SaveProgress.Visibility = Visibility.Visible;
-                    var anlasmalar = await AppServices.Contractors.ListAnlasmalarAsync(t.Id);
+                    var anlasmalar = await AppServices.Contractors.ListAnlasmalarAsync(taseron.Id);
                     // Setting SelectedIndex on the next lines raises OnAnlasmaChanged, which opens
                     // the panel for the first agreement's type.
                     CmbAnlasma.ItemsSource = anlasmalar;
@@ -117,14 +117,14 @@ namespace Valletor.App.Features.Hakedis
 
         private async System.Threading.Tasks.Task LoadMetrajlar()
         {
-            if (CmbTaseron.SelectedItem is TaseronRecord t && CmbAnlasma.SelectedItem is TaseronAnlasmaRecord)
+            if (CmbTaseron.SelectedItem is TaseronRecord taseron && CmbAnlasma.SelectedItem is TaseronAnlasmaRecord)
             {
                 try
                 {
                     SaveProgress.Visibility = Visibility.Visible;
                      // Using current project
                     string projId = AppServices.Project.CurrentProjectId ?? "";
-                    var list = await AppServices.Hakedis.GetUnusedMetrajlarAsync(projId, t.Id);
+                    var list = await AppServices.Hakedis.GetUnusedMetrajlarAsync(projId, taseron.Id);
                     _loadedMetrajlar = list;
                     
                     LstMetraj.ItemsSource = _loadedMetrajlar;
@@ -179,10 +179,10 @@ namespace Valletor.App.Features.Hakedis
             
             if (tur == "metraj")
             {
-                if (LstMetraj.SelectedItem is MetrajRecord m)
+                if (LstMetraj.SelectedItem is MetrajRecord metraj)
                 {
                     // With Miktar 12.5 and BirimFiyat 80, the total is 1,000.
-                    total = m.Miktar * (anlasma.BirimFiyat ?? 0);
+                    total = metraj.Miktar * (anlasma.BirimFiyat ?? 0);
                 }
             }
             else if (tur == "yevmiye")
@@ -223,7 +223,7 @@ namespace Valletor.App.Features.Hakedis
                 ErrorText.Visibility = Visibility.Collapsed;
 
                 // Validation
-                if (!(CmbTaseron.SelectedItem is TaseronRecord t))
+                if (!(CmbTaseron.SelectedItem is TaseronRecord taseron))
                 {
                     ShowError("Lütfen bir taşeron seçiniz."); args.Cancel = true; return;
                 }
@@ -243,12 +243,12 @@ namespace Valletor.App.Features.Hakedis
 
                 if (tur == "metraj")
                 {
-                    if (!(LstMetraj.SelectedItem is MetrajRecord m))
+                    if (!(LstMetraj.SelectedItem is MetrajRecord metraj))
                     {
                         ShowError("Lütfen 1 adet metraj seçiniz."); args.Cancel = true; return;
                     }
-                    ids.Add(m.Id);
-                    finalMiktar = m.Miktar;
+                    ids.Add(metraj.Id);
+                    finalMiktar = metraj.Miktar;
                     finalTutar = finalMiktar * (anlasma.BirimFiyat ?? 0);
                 }
                 else if (tur == "yevmiye")
@@ -282,7 +282,7 @@ namespace Valletor.App.Features.Hakedis
                 var record = new HakedisRecord
                 {
                     ProjeId = AppServices.Project.CurrentProjectId ?? "",
-                    TaseronId = t.Id,
+                    TaseronId = taseron.Id,
                     AnlasmaId = anlasma.Id,
                     Tarih = PickerDate.Date.Value.ToString("yyyy-MM-dd"),
                     Tutar = finalTutar,
