@@ -298,15 +298,15 @@ public sealed partial class ContractorsPage : Page
     {
         public object Convert(object value, Type targetType, object parameter, string language)
         {
-            if (value is TaseronAnlasmaRecord r)
+            if (value is TaseronAnlasmaRecord anlasma)
             {
                 // A lump sum keeps its amount in GoturuBedel (BirimFiyat is 0) and has no unit.
-                if (r.AnlasmaTuru == "goturu")
-                    return $"{r.GoturuBedel ?? 0:N2}₺";
+                if (anlasma.AnlasmaTuru == "goturu")
+                    return $"{anlasma.GoturuBedel ?? 0:N2}₺";
                 // A null price shows as 0 and a blank unit as "-". N2 uses the current culture, so
                 // 1234.5 with "m2" reads "1,234.50₺ / m2" in en-US.
-                double price = r.BirimFiyat ?? 0;
-                string unit = string.IsNullOrWhiteSpace(r.Birim) ? "-" : r.Birim;
+                double price = anlasma.BirimFiyat ?? 0;
+                string unit = string.IsNullOrWhiteSpace(anlasma.Birim) ? "-" : anlasma.Birim;
                 return $"{price:N2}₺ / {unit}";
             }
             // Hata fırlatmak yerine boş string dönüyoruz ki uygulama çökmesin
