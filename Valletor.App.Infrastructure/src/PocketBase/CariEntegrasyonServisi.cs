@@ -204,10 +204,10 @@ namespace Valletor.App.Infrastructure.PocketBase
 
             // Gross is quantity times unit price, for example 10 x 25.50 = 255.00, before VAT and
             // withholding.
-            var brutTutar = miktar * birimFiyat;
-            var net = _hesaplama.HesaplaNetTutar(brutTutar, kdvOran ?? 0, stopajOran ?? 0);
-            var kdv = _hesaplama.HesaplaKdvTutar(brutTutar, kdvOran ?? 0);
-            var stopaj = _hesaplama.HesaplaStopajTutar(brutTutar, stopajOran ?? 0);
+            var matrah = miktar * birimFiyat;
+            var net = _hesaplama.HesaplaNetTutar(matrah, kdvOran ?? 0, stopajOran ?? 0);
+            var kdv = _hesaplama.HesaplaKdvTutar(matrah, kdvOran ?? 0);
+            var stopaj = _hesaplama.HesaplaStopajTutar(matrah, stopajOran ?? 0);
 
             // Cari hesap hareketi oluştur (BORÇLU - Tedarikçiye borçlanıyoruz)
             var body = new
@@ -219,7 +219,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                 evrak_no = irsaliyeNo ?? "",
                 evrak_tarihi = (tarih ?? DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss"),
                 aciklama = $"Malzeme Alımı: {miktar} br x {birimFiyat:N2}",
-                tutar = brutTutar,
+                tutar = matrah,
                 kdv_oran = kdvOran ?? 0,
                 kdv_tutar = kdv,
                 stopaj_oran = stopajOran ?? 0,
@@ -382,16 +382,10 @@ namespace Valletor.App.Infrastructure.PocketBase
 
                         // VAT is fixed at 20% here. For example, a base of 500 gives 100 VAT and
                         // 600 net. A missing total yields an all-zero entry.
-                        var brutTutar = (decimal)(c.ToplamTutar ?? 0);
+                        var matrah = (decimal)(c.ToplamTutar ?? 0);
                         var kdvOran = 20m;
-                        var kdvTutar = brutTutar * 0.2m;
-                        var netTutar = brutTutar + kdvTutar;
-                        
-                        DateTime.TryParse(c.CalismaTarihi, out var tarihC);
-                        // If parsing fails, tarihC stays default, so the current time is
-                        // substituted for messages. evrak_tarihi below still sends the raw string
-                        // when it is not null.
-                        if (tarihC == default) tarihC = DateTime.Now;
+                        var kdvTutar = matrah * 0.2m;
+                        var netTutar = matrah + kdvTutar;
                         
                         var makinaTipiMetin = c.Expand?.MakinaAnlasma?.IsKonusu ?? "Makina";
 
@@ -405,7 +399,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                             evrak_tarihi = c.CalismaTarihi ?? DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                             aciklama = $"Makina Çalışma: {makinaTipiMetin} ({c.CalismaSuresi} Saat) +%20 KDV",
                             
-                            tutar = brutTutar,
+                            tutar = matrah,
                             kdv_oran = kdvOran,
                             kdv_tutar = kdvTutar,
                             stopaj_oran = 0,
@@ -596,11 +590,11 @@ namespace Valletor.App.Infrastructure.PocketBase
                             }
                             
                             // Net tutar = Brüt + KDV (Eğer KDV 0 ise, KDV eklenmez)
-                            var brutTutar = hareketMiktari * birimFiyat;
-                            var kdvTutar = _hesaplama.HesaplaKdvTutar(brutTutar, kdvOran);
+                            var matrah = hareketMiktari * birimFiyat;
+                            var kdvTutar = _hesaplama.HesaplaKdvTutar(matrah, kdvOran);
                             // Net is gross plus VAT with no withholding. For example, 255.00 with
                             // 20% gives 51.00 VAT and 306.00 net.
-                            var netTutar = brutTutar + kdvTutar;
+                            var netTutar = matrah + kdvTutar;
 
                             var body = new
                             {
@@ -612,7 +606,7 @@ namespace Valletor.App.Infrastructure.PocketBase
                                 evrak_tarihi = DateTime.TryParse(m.Tarih, out var t) ? t.ToString("yyyy-MM-dd HH:mm:ss") : DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                                 aciklama = string.IsNullOrEmpty(aciklama) ? $"Malzeme: {m.Miktar} {m.Expand?.Malzeme?.Birim ?? "br"}" : aciklama,
                                 
-                                tutar = brutTutar,
+                                tutar = matrah,
                                 kdv_oran = kdvOran, // Kaynak kayıttaki ile AYNI
                                 kdv_tutar = kdvTutar, // Eğer oran 0 ise bu da 0 olur
                                 stopaj_oran = 0,
